@@ -1,0 +1,54 @@
+namespace Fentenex.Quavodor.Core
+{
+  using Model;
+  using Fentenex.Quavodor.Core.Graphics.Drawable;
+  using SkiaSharp;
+
+  /// <summary>
+  /// Process-wide mutable state, created once by the static constructor and shared through
+  /// Instance.
+  /// </summary>
+  public sealed class GlobalState
+  {
+    static GlobalState()
+    {
+      Instance = new GlobalState();
+    }
+
+    private GlobalState()
+    {
+    }
+
+    public static GlobalState Instance { get; private set; }
+
+    public Deck SelectedDeck { get; set; }
+
+    public System.Drawing.Color SelectedColor { get; set; }
+
+    /// <summary>
+    /// Derived on each read from SelectedColor, so it never holds a value of its own.
+    /// </summary>
+    public SKColor SelectedSKColor => Colors.CBColors.ConvertMvxColorToSKColor(Instance.SelectedColor);
+
+    public bool IsConnectedToCBNetwork { get; set; }
+
+    public float Scale { get; set; }
+
+    public SKSize CurrentResolution { get; set; }
+
+    public LineThickness SelectedLineThickness { get; set; } = LineThickness.Thin;
+
+    public PlayerVisiblityState PlayerVisibility { get; set; } = PlayerVisiblityState.Closed;
+
+    public bool IsFullScreen { get; set; }
+
+    public string NewFolderName { get; set; }
+
+    public bool HasSeenOverLayAfterDisconnecting { get; set; }
+
+    /// <summary>
+    /// Always false here; no setter exists.
+    /// </summary>
+    public bool Streamonly => false;
+  }
+}

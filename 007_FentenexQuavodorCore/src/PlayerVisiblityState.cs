@@ -1,0 +1,18 @@
+namespace Fentenex.Quavodor.Core
+{
+    /// <summary>
+    /// TemporarilyClosedOnPhone keeps 3 after Closed, which is 2.
+    /// </summary>
+    public enum PlayerVisiblityState
+    {
+        Showing,
+
+        Hidden,
+
+        Closed,
+        
+        TemporarilyClosedOnPhone = 3
+    }
+
+
+}

@@ -1,0 +1,23 @@
+namespace Fentenex.Quavodor.Core
+{
+  using Model;
+  using MvvmCross.Plugin.Messenger;
+
+  /// <summary>
+  /// Carries ids as strings, not objects, so receivers have to look up the deck and snapshot
+  /// themselves.
+  /// </summary>
+  public class ShowSnapshotMessage : MvxMessage
+  {
+    public ShowSnapshotMessage(object sender, string deck, string snapshotId)
+        : base(sender)
+    {
+      this.SelectedDeck = deck;
+      this.SelectedSnapshotId = snapshotId;
+    }
+
+    public string SelectedDeck { get; set; }
+
+    public string SelectedSnapshotId { get; set; }
+  }
+}
