@@ -1,0 +1,7 @@
+namespace BelroNex.Plugin.Database
+{
+	public interface IDatabaseFactory
+	{
+		IDatabase GetFromPath(string path);
+	}
+}
