@@ -23,7 +23,7 @@ namespace Fentenex.Quavodor.Droid
     /// Fragment shown in the main activity's content frame; the search text, category and layout
     /// choice are wired to the view model in OnResume and unwired in OnPause.
     /// </summary>
-    [MvxFragmentPresentation(typeof(DroidMainViewModel), Resource.Id.contentFrame, true)]
+    [MvxFragmentPresentation(typeof(DroidMainViewModel), Resource.Id.content_frame, true)]
     [Register("fentenex.quavodor.droid.GeneralSearchView")]
     public class GeneralSearchView : BaseFragmentView<GeneralSearchViewModel>, AdapterView.IOnItemClickListener
     {

@@ -32,7 +32,7 @@ namespace Fentenex.Quavodor.Droid
 
             // Looked up on the host activity, not the dialog, so it is null if the activity layout
             // lacks it.
-            content = Activity.FindViewById<View>( Resource.Id.main_content );
+            content = Activity.FindViewById<View>( Resource.Id.mainContent );
 
             var settingsService = Mvx.IoCProvider.Resolve<ISettingsService>();
 

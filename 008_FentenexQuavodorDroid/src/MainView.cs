@@ -51,7 +51,7 @@ namespace Fentenex.Quavodor.Droid {
 		public override View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) {
 			var view = base.OnCreateView (inflater, container, savedInstanceState);
 
-			_viewPager = view.FindViewById <ViewPager> (Resource.Id.viewpager);
+			_viewPager = view.FindViewById <ViewPager> (Resource.Id.view_pager);
 			_fragmentInfo = new List <MvxViewPagerFragmentInfo>
 			{
 				new FragmentInfo (

@@ -15,7 +15,7 @@ namespace Fentenex.Quavodor.Droid
             new Dictionary<Type, int>
             {
                 { typeof(NewSnapshot), Resource.Layout.item_deck_snapshot_new },
-                { typeof(Snapshot), Resource.Layout.item_snapshot }
+                { typeof(Snapshot), Resource.Layout.cell_list }
             };
 
         public int ItemTemplateId { get; set; }

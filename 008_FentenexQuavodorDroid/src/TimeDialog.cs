@@ -98,7 +98,7 @@ namespace Fentenex.Quavodor.Droid
 
          Dialog.Window.RequestFeature(WindowFeatures.NoTitle);
 
-         var view = this.BindingInflate(Resource.Layout.TimeWheels, null);
+         var view = this.BindingInflate(Resource.Layout.timewheels, null);
          view.FindViewById<TextView>(Resource.Id.lblTitle).Text = _lblTitle;
          wdgWheelHour = view.FindViewById<WheelView>(Resource.Id.hour);
          // how many to show
