@@ -10,6 +10,7 @@ using Fentenex.Quavodor.Core.Repositories.Interface;
 using Fentenex.Quavodor.Core.Services.Interfaces;
 using Fentenex.Quavodor.Core.Utils;
 using Fentenex.Quavodor.Core.Utils.Extensions;
+using Fentenex.Quavodor.Core.ViewModels.Base;
 
 namespace Fentenex.Quavodor.Core
 {

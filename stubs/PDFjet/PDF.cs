@@ -58,7 +58,7 @@ namespace PDFjet.NET
         public const int UNICODE = -1;
     }
 
-    public class Font
+    public partial class Font
     {
         internal readonly SKPaint Paint;
 

@@ -23,5 +23,13 @@ namespace Fentenex.Quavodor.Core.Messages
 			this.Y = y;
 			this.Show = show;
 		}
+
+		/// <summary>
+		/// Without a position the message closes the detail.
+		/// </summary>
+		public ShowAnnotationDetailMessage(object sender, string annotationId)
+			: this(sender, annotationId, 0, 0, false)
+		{
+		}
 	}
 }

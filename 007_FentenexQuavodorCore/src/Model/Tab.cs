@@ -24,13 +24,13 @@ namespace Fentenex.Quavodor.Core.Model
 
 		public Action OnActive { get; set; }
 
-		public Tab(int id, TabPageEnum pageType, MvxViewModel viewModel, string title, string assetName, bool active = false)
+		public Tab(int id, TabPageEnum tabPageEnum, MvxViewModel viewModel, string title, string iconName, bool active = false)
 		{
 			this.Id = id;
-			this.PageType = pageType;
+			this.PageType = tabPageEnum;
 			this.ViewModel = viewModel;
 			this.Title = title;
-			this.AssetName = assetName;
+			this.AssetName = iconName;
 			this.Active = active;
 		}
 

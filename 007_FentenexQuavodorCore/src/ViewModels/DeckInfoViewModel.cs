@@ -192,7 +192,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             {
                 // The name section is built with no remove or edit handlers and passes false as
                 // its last argument, unlike the two tag sections.
-                items.Add(new SectionInfoItem(I18n.Translate("Decks-Rename-Deck-Placeholder")?.ToUpper(), new TextInputInfoItem(_currentSelectedDeck.Name, null, null, radius: 50), false));
+                items.Add(new SectionInfoItem(I18n.Translate("Decks-Rename-Deck-Placeholder")?.ToUpper(), new TextInputInfoItem(_currentSelectedDeck.Name, null, null, maxLength: 50), false));
                 items.Add(new SectionInfoItem(I18n.Translate("DeckInfo-Presenter")?.ToUpper(), new List<object>(presenters.Select(x => new TextInputInfoItem(x, int.MaxValue))), true));
                 items.Add(new SectionInfoItem(I18n.Translate("DeckInfo-Locations")?.ToUpper(), new List<object>(locations.Select(x => new TextInputInfoItem(x, int.MaxValue))), true));
             }
@@ -385,12 +385,12 @@ namespace Fentenex.Quavodor.Core.ViewModels
                             // The entry is replaced with a new item rather than updated in place,
                             // and it is inserted at the same index so the item keeps its position
                             // in the list.
-                            Items[_section].Items.Insert(index, new TextInputInfoItem(item.Tag.ToString(), OnRemove, OnEditMacGroup, radius: int.MaxValue));
+                            Items[_section].Items.Insert(index, new TextInputInfoItem(item.Tag.ToString(), OnRemove, OnEditMacGroup, maxLength: int.MaxValue));
                         }
                     }
                     else
                     {
-                        TextInputInfoItem textItem = new TextInputInfoItem(new Tag(_tagType, obj.Text), OnRemove, OnEditMacGroup, radius: int.MaxValue);
+                        TextInputInfoItem textItem = new TextInputInfoItem(new Tag(_tagType, obj.Text), OnRemove, OnEditMacGroup, maxLength: int.MaxValue);
                         // Inserting at Count appends, so new presenters or locations appear at the
                         // end of the section.
                         Items[_section].Items.Insert(Items[_section].Items.Count, textItem);

@@ -16,6 +16,7 @@ using Fentenex.Quavodor.Core.Model;
 using Fentenex.Quavodor.Core.Repositories;
 using Fentenex.Quavodor.Core.Repositories.Interface;
 using Fentenex.Quavodor.Core.Services.Interfaces;
+using Fentenex.Quavodor.Core.ViewModels.Base;
 using Fentenex.Quavodor.Core.ViewPresentation;
 
 namespace Fentenex.Quavodor.Core.ViewModels

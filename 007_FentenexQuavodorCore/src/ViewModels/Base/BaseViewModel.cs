@@ -138,7 +138,7 @@ namespace Fentenex.Quavodor.Core.ViewModels.Base
         /// false. For example, two loads start and one finishes, leaving a count of 1, so it is
         /// still loading. Extra false calls never push the count below zero.
         /// </summary>
-        public virtual void SetLoading(bool loading, bool showBackground = false)
+        public virtual void SetLoading(bool loading = false, bool showBackground = false)
         {
             if (loading)
             {

@@ -1,0 +1,51 @@
+using System.Windows.Input;
+using MvvmCross.Plugin.Messenger;
+using Fentenex.Quavodor.Core.Messages;
+using Fentenex.Quavodor.Core.Model;
+using Fentenex.Quavodor.Core.Repositories.Interface;
+
+namespace Fentenex.Quavodor.Core.ViewModels
+{
+    /// <summary>
+    /// The "My decks" tab: the deck search list, where picking a deck selects it and opens its
+    /// pages. The list reloads when it appears and when decks are added, changed, renamed or
+    /// deleted.
+    /// </summary>
+    public class DecksListViewModel : SearchViewModel
+    {
+        private readonly MvxSubscriptionToken[] _deckChangedTokens;
+
+        public ICommand DeckSelectCommand => SelectDeckCommand;
+
+        public DecksListViewModel(
+            IMvxMessenger messenger,
+            ISnapshotRepository snapshotRepository,
+            IDeckRepository deckRepository,
+            ISettingsService settings)
+            : base(messenger, snapshotRepository, deckRepository, settings)
+        {
+            _deckChangedTokens = new[]
+            {
+                messenger.SubscribeOnMainThread<DeckAddedMessage>(msg => GetOrReloadDecks().Forget()),
+                messenger.SubscribeOnMainThread<DeckUpdatedMessage>(msg => GetOrReloadDecks().Forget()),
+                messenger.SubscribeOnMainThread<DeckRenameMessage>(msg => GetOrReloadDecks().Forget()),
+                messenger.SubscribeOnMainThread<DeckDeletedMessage>(msg => GetOrReloadDecks().Forget()),
+            };
+        }
+
+        public override void DidAppear(bool didAppear)
+        {
+            base.DidAppear(didAppear);
+            if (didAppear)
+            {
+                GetOrReloadDecks().Forget();
+            }
+        }
+
+        protected override void OnSelectDeck(Deck deckToSelect)
+        {
+            base.OnSelectDeck(deckToSelect);
+            Navigation.Navigate<DecksDetailsViewModel>();
+        }
+    }
+}
