@@ -37,6 +37,13 @@ namespace Android.App
 		Ok = -1,
 	}
 
+	[Flags]
+	public enum PopBackStackFlags
+	{
+		None = 0,
+		Inclusive = 1,
+	}
+
 	public enum DialogFragmentStyle
 	{
 		Normal = 0,

@@ -100,6 +100,8 @@ namespace Android.Views
 		public virtual float Alpha { get; set; } = 1;
 		public virtual float TranslationX { get; set; }
 		public virtual float TranslationY { get; set; }
+		public virtual float ScaleX { get; set; } = 1;
+		public virtual float ScaleY { get; set; } = 1;
 		public virtual Drawable Background { get; set; }
 		public virtual ViewGroup.LayoutParams LayoutParameters { get; set; } = new ViewGroup.LayoutParams (ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 		public IViewParent Parent { get; internal set; }
@@ -153,7 +155,7 @@ namespace Android.Views
 		public virtual void Draw (Canvas canvas) => OnDraw (canvas);
 		protected virtual void OnDraw (Canvas canvas) { }
 		public virtual bool OnTouchEvent (MotionEvent e) => false;
-		public void Invalidate () { }
+		public virtual void Invalidate () { }
 		public void RequestLayout () { }
 
 		public bool Post (Action action)
@@ -517,6 +519,31 @@ namespace Android.Views
 			public virtual bool OnDoubleTap (MotionEvent e) => false;
 			public virtual bool OnDoubleTapEvent (MotionEvent e) => false;
 			public virtual bool OnSingleTapConfirmed (MotionEvent e) => false;
+		}
+	}
+
+	// Events carry one pointer, so no pinch is ever seen.
+	public class ScaleGestureDetector : Java.Lang.Object
+	{
+		public ScaleGestureDetector (Context context, IOnScaleGestureListener listener) { }
+
+		public float ScaleFactor => 1;
+		public bool IsInProgress => false;
+
+		public virtual bool OnTouchEvent (MotionEvent ev) => false;
+
+		public interface IOnScaleGestureListener : IJavaObject
+		{
+			bool OnScale (ScaleGestureDetector detector);
+			bool OnScaleBegin (ScaleGestureDetector detector);
+			void OnScaleEnd (ScaleGestureDetector detector);
+		}
+
+		public class SimpleOnScaleGestureListener : Java.Lang.Object, IOnScaleGestureListener
+		{
+			public virtual bool OnScale (ScaleGestureDetector detector) => false;
+			public virtual bool OnScaleBegin (ScaleGestureDetector detector) => true;
+			public virtual void OnScaleEnd (ScaleGestureDetector detector) { }
 		}
 	}
 
