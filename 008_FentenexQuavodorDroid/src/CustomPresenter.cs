@@ -102,9 +102,9 @@ namespace Fentenex.Quavodor.Droid
             {
                 // Unavailable is kept, so hiding never makes a missing stream appear hidden by the
                 // user.
-                if (GlobalState.Instance.PlayerVisibility != PlayerVisiblityState.Unavailable)
+                if (GlobalState.Instance.PlayerVisibility != PlayerVisiblityState.Closed)
                 {
-                    GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.HiddenByUser;
+                    GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.Hidden;
                 }
                 _streamPresenter?.ChangeState(EPlayerState.Hidden);
                 return await base.ChangePresentation(hint);
@@ -115,7 +115,7 @@ namespace Fentenex.Quavodor.Droid
                 // unchanged.
                 if (_streamPresenter?.State == EPlayerState.Hidden)
                 {
-                    GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.Available;
+                    GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.Showing;
                     // Restore player state
                     _streamPresenter?.ChangeState(_shouldGoBackToLiveStream ? EPlayerState.FullScreen : EPlayerState.Small);
                     return await base.ChangePresentation(hint);

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Fentenex.Quavodor.Core;
 using Fentenex.Quavodor.Core.Model;
 using Fentenex.Quavodor.Core.Services.Interfaces;
 using System.IO;
@@ -50,7 +51,7 @@ namespace Fentenex.Quavodor.Droid
             _context = context;
         }
 
-        public GStreamerStatus Status => _pipelineState;
+        public GStreamerStatus Status => (GStreamerStatus)_pipelineState;
 
         /// <summary>
         /// Attaching a new view tears down any running pipeline, so LoadPipeline must be called
@@ -260,7 +261,7 @@ namespace Fentenex.Quavodor.Droid
         private void OnStateChanged(EState newState)
         {
             _pipelineState = newState;
-            Delegate?.OnStatusChanged(newState);
+            Delegate?.OnStatusChanged((GStreamerStatus)newState);
             Log($@"State: {newState}");
             // Any state other than PLAYING or READY while playback is wanted re-arms the 10-second
             // check.

@@ -58,6 +58,9 @@ namespace Fentenex.Quavodor.Droid {
             // The Skia view reports its desired size through this callback, and the layout
             // parameters follow it.
             _skiaView.UpdateDesiredSize = UpdateSkiaSize;
+            var set = this.CreateBindingSet<EditSnapshotView, EditSnapshotViewModel>();
+            set.Bind(_skiaView).For(v => v.Controller).To(vm => vm.SkiaView);
+            set.Apply();
             _grpSkia = view.FindViewById<Com.Zalderen.Gestures.Views.GestureFrameLayout > (Resource.Id.grpSkia);
             _grpSkia.Controller.Settings.SetOverscrollDistance (44, 44);
             _grpSkia.Controller.Settings.SetMaxZoom (4);

@@ -16,6 +16,7 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using Fentenex.Quavodor.Core;
 using Fentenex.Quavodor.Core.ViewModels;
 using Fentenex.Quavodor.Droid.Fragments.Popups;
+using PopupMenu = Android.Widget.PopupMenu;
 
 namespace Fentenex.Quavodor.Droid
 {
@@ -70,7 +71,7 @@ namespace Fentenex.Quavodor.Droid
 
             // The adapter gets callbacks rather than the view model so item holders can report
             // selection changes and clicks back through this fragment.
-            _snapshotAdapter = new SearchAdapter(BindingContext, UpdateSelectionCount, ItemClickAction); 
+            _snapshotAdapter = new SearchAdapter((MvvmCross.Platforms.Android.Binding.BindingContext.IMvxAndroidBindingContext)BindingContext, UpdateSelectionCount, ItemClickAction); 
             _snapshotsList = view.FindViewById<MvvmCross.Droid.Support.V7.RecyclerView.MvxRecyclerView>(Resource.Id.snapshotLeftList);
             _snapshotsList.Adapter = _snapshotAdapter; 
             var set = this.CreateBindingSet<GeneralSearchView, GeneralSearchViewModel>();

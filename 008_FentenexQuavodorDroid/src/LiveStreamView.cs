@@ -47,7 +47,7 @@ namespace Fentenex.Quavodor.Droid {
 			surfaceView = view.FindViewById <SurfaceView> (Resource.Id.surfView);
 
 			//Player is visible
-			GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.VISIBLE;
+			GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.Showing;
 
 			toolbarTop = view.FindViewById <View> (Resource.Id.viewToolbarTop);
 			toolbarBottom = view.FindViewById <View> (Resource.Id.viewToolbarBottom);
@@ -87,7 +87,7 @@ namespace Fentenex.Quavodor.Droid {
 			base.OnDestroyView ();
 
 			//Player is no longer visible
-			GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.HIDDEN;
+			GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.Closed;
         }
 		
         public override void OnResume () {
@@ -168,7 +168,7 @@ namespace Fentenex.Quavodor.Droid {
 		void UpdateViewForScreenState (LiveStreamScreenStateEnum state) {
             CurrentViewState = state;
 			switch (state) {
-				case LiveStreamScreenStateEnum.FullScreen:
+				case LiveStreamScreenStateEnum.Maximized:
 					// The full-screen states hide the gallery at once, so it is not visible while
 					// the toolbars are gone.
 					if (isGalleryShown) {
@@ -178,7 +178,7 @@ namespace Fentenex.Quavodor.Droid {
 					toolbarBottom.Visibility = ViewStates.Gone;
 					btnMaximize.Visibility = ViewStates.Gone;
 					break;
-				case LiveStreamScreenStateEnum.FullScreenWithMaximizeButton:
+				case LiveStreamScreenStateEnum.Minimized:
 					if (isGalleryShown) {
 						HideGallery (0);
 					}
@@ -186,8 +186,8 @@ namespace Fentenex.Quavodor.Droid {
 					toolbarBottom.Visibility = ViewStates.Gone;
 					btnMaximize.Visibility = ViewStates.Visible;
 					break;
-				case LiveStreamScreenStateEnum.FullScreenWithMinimizeButton:
-				case LiveStreamScreenStateEnum.Normal:
+				case LiveStreamScreenStateEnum.MaximizedWithButtons:
+				case LiveStreamScreenStateEnum.MinimizedWithButtons:
 					toolbarTop.Visibility = ViewStates.Visible;
 					toolbarBottom.Visibility = ViewStates.Visible;
 					btnMaximize.Visibility = ViewStates.Gone;

@@ -126,7 +126,7 @@ namespace Fentenex.Quavodor.Droid {
             // Reselecting the first tab brings the player back, but only when a deck is selected
             // and the player is visible.
             if (tab.Position == 0 && GlobalState.Instance.SelectedDeck != null
-                && GlobalState.Instance.PlayerVisibility == PlayerVisiblityState.VISIBLE)
+                && GlobalState.Instance.PlayerVisibility == PlayerVisiblityState.Showing)
             {
                 ViewModel.ShowVideoPlayerCommand.Execute ();
             }
@@ -180,7 +180,7 @@ namespace Fentenex.Quavodor.Droid {
 			if (_viewPager.CurrentItem == (int) TabPageEnum.Connect) {
 				var connected = await _networkService.IsConnectedToCBNetwork ();
 				if (connected) {
-					SwitchToTab (TabPageEnum.Decks);
+					SwitchToTab (TabPageEnum.MyDecks);
 				}
 			}
 		}

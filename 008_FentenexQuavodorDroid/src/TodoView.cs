@@ -35,11 +35,11 @@ namespace Fentenex.Quavodor.Droid
             // the next button is never wired.
             if (DroidConstants.IsTablet)
             {
-                _todoAdapter = new TodoAdapter(BindingContext, null, ItemCheckAction);
+                _todoAdapter = new TodoAdapter((MvvmCross.Platforms.Android.Binding.BindingContext.IMvxAndroidBindingContext)BindingContext, null, ItemCheckAction);
             }
             else
             {
-                _todoAdapter = new TodoAdapter(BindingContext, ItemClickAction, ItemCheckAction);
+                _todoAdapter = new TodoAdapter((MvvmCross.Platforms.Android.Binding.BindingContext.IMvxAndroidBindingContext)BindingContext, ItemClickAction, ItemCheckAction);
             }
 
             recyclerView.Adapter = _todoAdapter;

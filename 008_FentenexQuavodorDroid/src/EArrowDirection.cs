@@ -1,0 +1,10 @@
+namespace Fentenex.Quavodor.Droid
+{
+    public enum EArrowDirection
+    {
+        Top,
+        Bottom,
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,8 @@
+namespace Fentenex.Quavodor.Droid
+{
+    public enum ELayoutManager
+    {
+        Linear,
+        Grid
+    }
+}
