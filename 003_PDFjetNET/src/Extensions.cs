@@ -107,9 +107,8 @@ namespace PDFjet.NET
             {
                 var character = (int)str[i];
 
-                // CJK is checked before Cyrillic, and this test covers different ranges than
-                // DetectCJKFont: Hangul falls through to the requested font, while full-width
-                // forms and CJK punctuation go to the CJK font.
+                // CJK is checked before Cyrillic: the ranges of DetectCJKFont, Hangul included,
+                // plus full-width forms and CJK punctuation go to the CJK font.
                 if (CharIsCJK(character)) // CJK character detected;
                 {
                     if (fontInUse != 1) // Not currently CJK! Time to switch.
@@ -205,7 +204,7 @@ namespace PDFjet.NET
 
         private static bool CharIsCJK(int @char)
         {
-            return (@char >= 0x3000 && @char <= 0x30FF) || (@char >= 0xFF00 && @char <= 0xFFEF) || (@char >= 0x4E00 && @char <= 0x9FAF);
+            return (@char >= 0x3000 && @char <= 0x30FF) || (@char >= 0xFF00 && @char <= 0xFFEF) || (@char >= 0x4E00 && @char <= 0x9FAF) || _ranges.Any(x => x.Matches(@char));
         }
 
         private static bool CharIsCyrillic(int @char)

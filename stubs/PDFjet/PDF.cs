@@ -1,5 +1,6 @@
 // Stand-in for PDFjet (not served here): a PDF document written through SkiaSharp's PDF backend.
 using System.IO;
+using System.Linq;
 using SkiaSharp;
 
 namespace PDFjet.NET
@@ -49,7 +50,7 @@ namespace PDFjet.NET
 
         public void DrawString(Font font, string str, float x, float y)
         {
-            Canvas.DrawText(str, x, y, font.Paint);
+            Canvas.DrawText(str, x, y, font.PaintFor(str));
         }
     }
 
@@ -61,10 +62,24 @@ namespace PDFjet.NET
     public partial class Font
     {
         internal readonly SKPaint Paint;
+        readonly bool _byCharacter;
 
         public Font(PDF pdf, string fontName, int codePage)
         {
-            Paint = new SKPaint { Typeface = SKTypeface.FromFamilyName(fontName), TextSize = 12, IsAntialias = true };
+            // A font this machine lacks (such as PDFjet's Adobe CJK fonts) is replaced, text by
+            // text, by an installed font that has the characters (PaintFor).
+            Paint = new SKPaint { Typeface = SKFontManager.Default.MatchFamily(fontName), TextSize = 12, IsAntialias = true };
+            _byCharacter = Paint.Typeface == null;
+        }
+
+        internal SKPaint PaintFor(string str)
+        {
+            if (_byCharacter && !Paint.ContainsGlyphs(str))
+            {
+                var missing = str.FirstOrDefault(c => !Paint.ContainsGlyphs(c.ToString()));
+                Paint.Typeface = SKFontManager.Default.MatchCharacter(missing) ?? Paint.Typeface;
+            }
+            return Paint;
         }
 
         public Font(PDF pdf, Stream inputStream)
@@ -84,7 +99,7 @@ namespace PDFjet.NET
 
         public float StringWidth(string str)
         {
-            return Paint.MeasureText(str);
+            return PaintFor(str).MeasureText(str);
         }
     }
 }
