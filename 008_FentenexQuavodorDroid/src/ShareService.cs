@@ -156,7 +156,7 @@ namespace Fentenex.Quavodor.Droid
                                         break;
                                     }
                                     // Errormessage
-                                    string annotationNumber = "-Annotation-" + snapshotIndex + ".jpg";
+                                    string annotationNumber = "-Annotation-" + snapshotIndex;
                                     errorOccured = await SaveToPhotoAlbum(imageAsBitmap, $"{snapshot.Name}{annotationNumber}");
                                 }
                             }
@@ -168,7 +168,7 @@ namespace Fentenex.Quavodor.Droid
                     // The loading indicator is hidden only on the error path; a successful save
                     // leaves that to the caller.
                     UserDialogs.Instance.HideLoading();
-                    await _exceptionService.ShowExceptionAlertAsync("Decks-SaveToGallery-ErrorMessage","Error","Ok");
+                    await _exceptionService.ShowExceptionAlertAsync("Error","Decks-SaveToGallery-ErrorMessage","Ok");
                 }
                 else
                 {

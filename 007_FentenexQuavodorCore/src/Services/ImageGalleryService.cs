@@ -97,7 +97,8 @@ namespace Fentenex.Quavodor.Core.Services
               if (result.Length == 0 && word.Length > FullLineMaxChar && !linebreak)
               {
                 result = word.Substring(0, FullLineMaxChar);
-                textToDraw = word.Substring(FullLineMaxChar);
+                split[charCount] = word.Substring(FullLineMaxChar);
+                textToDraw = string.Join(" ", split, charCount, split.Length - charCount);
                 linebreak = true;
               }
               else if (result.Length + word.Length > FullLineMaxChar && !linebreak)
