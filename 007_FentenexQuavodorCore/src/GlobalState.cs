@@ -23,7 +23,10 @@ namespace Fentenex.Quavodor.Core
 
     public Deck SelectedDeck { get; set; }
 
-    public System.Drawing.Color SelectedColor { get; set; }
+    /// <summary>
+    /// Starts at the first colour of the palette (black) until one is picked.
+    /// </summary>
+    public System.Drawing.Color SelectedColor { get; set; } = System.Drawing.Color.FromArgb(255, 0, 0, 0);
 
     /// <summary>
     /// Derived on each read from SelectedColor, so it never holds a value of its own.

@@ -78,25 +78,18 @@ namespace Fentenex.Quavodor.Droid
         public void Redraw() => Invalidate();
 
         /// <summary>
-        /// The snapshot drawn at its own resolution, with or without its notes.
+        /// The snapshot at its own resolution, with or without its notes: what the view shows,
+        /// scaled up, as shapes are kept in the view's units.
         /// </summary>
         public SKImage TakeSnapshot(bool includeAnnotations)
         {
             var size = new SKSize(Controller.Snapshot.Width, Controller.Snapshot.Height);
-            var screenResolution = GlobalState.Instance.CurrentResolution;
-            GlobalState.Instance.CurrentResolution = size;
-            try
+            using (var surface = SKSurface.Create(new SKImageInfo((int)size.Width, (int)size.Height)))
             {
-                using (var surface = SKSurface.Create(new SKImageInfo((int)size.Width, (int)size.Height)))
-                {
-                    surface.Canvas.Clear(SKColors.White);
-                    Controller.DrawBeforeSnapshot(this, surface.Canvas, includeAnnotations, size.Width, size.Height);
-                    return surface.Snapshot();
-                }
-            }
-            finally
-            {
-                GlobalState.Instance.CurrentResolution = screenResolution;
+                surface.Canvas.Clear(SKColors.White);
+                surface.Canvas.Scale(size.Width / _canvasSize.Width, size.Height / _canvasSize.Height);
+                Controller.DrawBeforeSnapshot(this, surface.Canvas, includeAnnotations);
+                return surface.Snapshot();
             }
         }
 

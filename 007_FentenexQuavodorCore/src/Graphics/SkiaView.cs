@@ -44,6 +44,10 @@ namespace Fentenex.Quavodor.Core.Graphics
         private float _pressDownX;
         private float _pressDownY;
         private SKBitmap _bitmap;
+        /// <summary>
+        /// Whether the loaded image already holds scribbles from an earlier save.
+        /// </summary>
+        private bool _hadScribles;
 
         public SkiaView(IFileService fileService, IMvxMessenger messenger, IAnnotationRepository annotationRepository, ISnapshotHelperService snapshotHelperService, ISnapshotRepository snapshotRepository, IDevice device)
         {
@@ -133,7 +137,7 @@ namespace Fentenex.Quavodor.Core.Graphics
             // Notes flagged IsDeleted are removed from the repository only here and in
             // DiscardChanges, not when they are deleted on the canvas.
             await DeleteAllDeletedAnnotationsFromDatabase();
-            foreach (var drawAction in _drawActions)
+            foreach (var drawAction in _drawActions.Take(_drawActionIndex + 1))
             {
                 if (drawAction.Drawable is AnnotationDrawable)
                 {
@@ -150,13 +154,9 @@ namespace Fentenex.Quavodor.Core.Graphics
                 }
             }
 
-            // Counts only non-note steps across the whole history. HasScribles is set only when
-            // creates outnumber deletes and is never cleared here. For example, 3 creates and 1
-            // delete sets it, while 2 and 2 leave it unchanged.
-            if (createdScribles > deletedScribles)
-            {
-                Snapshot.HasScribles = true;
-            }
+            // Counts only the applied non-note steps (undone ones are skipped). The snapshot has
+            // scribbles when creates outnumber deletes, or when its loaded image had them.
+            Snapshot.HasScribles = _hadScribles || createdScribles > deletedScribles;
 
             var hasNotes = Drawables.Any(x => x is AnnotationDrawable);
             Snapshot.HasNotes = hasNotes;
@@ -274,6 +274,7 @@ namespace Fentenex.Quavodor.Core.Graphics
             }
 
             Snapshot = snapshot;
+            _hadScribles = snapshot.HasScribles;
 
             UpdateScaling?.Invoke();
 
@@ -671,17 +672,17 @@ namespace Fentenex.Quavodor.Core.Graphics
         }
 
         /// <summary>
-        /// Also drops the note's first history entry so undo cannot recreate it. Redraw failures
-        /// here are swallowed.
+        /// Also drops the note's history entries so neither undo nor redo can recreate it; the
+        /// index moves back by the entries dropped up to it. Redraw failures here are swallowed.
         /// </summary>
         public void DeleteAnnotation(AnnotationDrawable annotationDrawable)
         {
             Drawables.Remove(annotationDrawable);
-            var drawAction = _drawActions.FirstOrDefault(x => x.Drawable == annotationDrawable);
-            if (drawAction != null)
+            var drawActions = _drawActions.Where(x => x.Drawable == annotationDrawable).ToList();
+            if (drawActions.Any())
             {
-                _drawActions.Remove(drawAction);
-                _drawActionIndex--;
+                _drawActionIndex -= drawActions.Count(x => _drawActions.IndexOf(x) <= _drawActionIndex);
+                _drawActions.RemoveAll(drawActions.Contains);
                 OnRedoUndoChanged(new UndoRedoChangedArgs(_drawActions, _drawActionIndex));
             }
             try
@@ -702,6 +703,7 @@ namespace Fentenex.Quavodor.Core.Graphics
             Drawables.Clear();
             _drawActions.Clear();
             _drawActionIndex = -1;
+            _hadScribles = false;
             OnRedoUndoChanged(new UndoRedoChangedArgs(_drawActions, _drawActionIndex));
             Deselect();
             await FetchBitMap(false);

@@ -242,11 +242,12 @@ namespace Fentenex.Quavodor.Core.ViewModels
         }
 
         /// <summary>
-        /// UndoEnabled being true means strokes exist that were drawn since the last load.
-        /// AnnotationChanged covers note edits that do not go through the undo stack, such as
-        /// moves, deletes and edits made elsewhere. Either one means closing must save.
+        /// UndoEnabled being true means strokes exist that were drawn since the last load, and
+        /// RedoEnabled that steps were undone, maybe after a save. AnnotationChanged covers note
+        /// edits that do not go through the undo stack, such as moves, deletes and edits made
+        /// elsewhere. Any one means closing must save.
         /// </summary>
-        private bool ShouldSave => UndoEnabled || AnnotationChanged;
+        private bool ShouldSave => UndoEnabled || RedoEnabled || AnnotationChanged;
 
         /// <summary>
         /// Null when there is no selection or no due date, so the label can hide. The date is

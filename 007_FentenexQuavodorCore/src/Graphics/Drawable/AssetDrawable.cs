@@ -46,15 +46,14 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
                         // image takes on that colour.
                         paint.ColorFilter = SKColorFilter.CreateLighting(PaintColor, PaintColor);
 
-                        // The sign of BrPoint.X picks the direction: a positive X extends to the
-                        // right, otherwise to the left. The corner is then rewritten in the same
-                        // call, so drawing changes BrPoint.
-                        var x = BrPoint.X > 0 ? TlPoint.X + Width : TlPoint.X - Width;
+                        // The drag direction picks the side: a corner right of the press point
+                        // extends to the right, otherwise to the left. The corner is then
+                        // rewritten in the same call, so drawing changes BrPoint.
+                        var x = BrPoint.X > TlPoint.X ? TlPoint.X + Width : TlPoint.X - Width;
                         BrPoint.X = x;
 
-                        // The Y direction is also chosen from BrPoint.X, and it uses the X already
-                        // rewritten just above.
-                        var y = BrPoint.X > 0 ? TlPoint.Y + Height : TlPoint.Y - Height;
+                        // The same for Y, so the shape stays square.
+                        var y = BrPoint.Y > TlPoint.Y ? TlPoint.Y + Height : TlPoint.Y - Height;
                         BrPoint.Y = y;
 
 
@@ -63,7 +62,7 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
                             TlPoint.Y,
                             x,
                             y);
-                        canvas.DrawBitmap(bitmap, heartRec, paint);
+                        canvas.DrawBitmap(bitmap, heartRec.Standardized, paint);
                     }
                 }
             }
