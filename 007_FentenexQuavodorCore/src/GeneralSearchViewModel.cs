@@ -170,7 +170,7 @@ namespace Fentenex.Quavodor.Core
             IPdfService pdfService, IFileService fileService, IExceptionService exceptionService, IMvxMessenger messenger)
             :base(snapshotRepository, shareService, pdfService, fileService, exceptionService, messenger)
         {
-            this.SelectededCategory = Device.IsPhone ? SearchCategory.SearchTags : SearchCategory.SearchAll;
+            this.SelectededCategory = Device.IsPhone ? SearchCategory.SearchAnnotations : SearchCategory.SearchAll;
         }
 
         /// <inheritdoc />

@@ -91,7 +91,7 @@ namespace Fentenex.Quavodor.Droid
 
         public override void OnResume()
         {
-            base.OnStart();
+            base.OnResume();
             // Handlers are attached here and detached in OnPause so each is attached exactly once
             // per resume; adding elsewhere would fire them twice.
             _txtSearchView.TextChanged += OnTxtSearchViewTextChanged;

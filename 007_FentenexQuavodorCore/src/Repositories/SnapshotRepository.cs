@@ -142,9 +142,7 @@ namespace Fentenex.Quavodor.Core.Repositories
                         }
                     default:
                         {
-                            // Unlike the other branches, this compares against the name as stored,
-                            // so it is case-sensitive against the lowercased term.
-                            return await GetAsync<Snapshot>(x => x.Name.Contains(searchString));
+                            return await GetAsync<Snapshot>(x => x.Name.ToLower().Contains(searchString));
                         }
                 }
             }
