@@ -29,10 +29,10 @@ namespace Fentenex.Quavodor.Core
       // A null task means setup has already finished, or the application is not App.
       if (currentApp?.MobileServiceAwaiter != null)
       {
-        if (this._device.IsWindows)
+        if (this._device.IsWindows || this._device.IsDroid)
         {
-          // On Windows the first view model is shown only after storage and the default deck are
-          // ready.
+          // On Windows and Android the first view model is shown only after storage and the
+          // default deck are ready.
           await currentApp.MobileServiceAwaiter;
         }
         else

@@ -105,12 +105,13 @@ namespace Fentenex.Quavodor.Core.ViewModels
         }
 
         /// <summary>
-        /// Async void to fit the override; only Windows reloads decks each time the view appears.
+        /// Async void to fit the override; Windows and Android reload decks each time the view
+        /// appears.
         /// </summary>
         public override async void DidAppear(bool didAppear)
         {
             base.DidAppear(didAppear);
-            if (didAppear && Device.IsWindows)
+            if (didAppear && (Device.IsWindows || Device.IsDroid))
                 await GetOrReloadDecks();
         }
 
