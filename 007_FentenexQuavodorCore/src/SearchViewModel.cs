@@ -199,9 +199,9 @@ namespace Fentenex.Quavodor.Core
             {
                 this.SetLoading(true);
 
-                // Selection is taken from GlobalState before the list loads, so SelectedDeckIndex
-                // is -1 until Decks is set.
-                this.SelectedDeck = GlobalState.Instance.SelectedDeck;
+                // Selection is taken from GlobalState before the list loads, without announcing it
+                // again; Decks raises it and SelectedDeckIndex when it is set.
+                _selectedDeck = GlobalState.Instance.SelectedDeck;
                 this.AllDecks = await _deckRepository.GetByUserIdAsync(_settings.UserId);
                 this.Decks = new ObservableCollection<Deck>(AllDecks);
                 // Counts and first snapshots are loaded one deck at a time, so loading time grows
@@ -264,9 +264,9 @@ namespace Fentenex.Quavodor.Core
                         try
                         {
                             await _deckRepository.InsertAsync(newDeck);
-                            // Appended to the shown list only, not to AllDecks, so a later filter
-                            // drops it until decks are reloaded.
+                            // Appended to the shown list and to AllDecks, so a later filter keeps it.
                             Decks.Insert(Decks.Count(), newDeck);
+                            AllDecks = AllDecks?.Append(newDeck).ToList();
                             if (setAsGlobalDeck)
                             {
                                 GlobalState.Instance.SelectedDeck = newDeck;

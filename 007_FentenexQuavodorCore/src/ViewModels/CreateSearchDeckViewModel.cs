@@ -88,8 +88,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
         private void SetSelected(Deck newDeck)
         {
+            // The SelectedDeck setter announces the selection.
             SelectedDeck = newDeck;
-            _messenger.Publish(new DeckSelectionChangedMessage(this, newDeck));
             // Every selection closes the picker; the close is not awaited.
             Navigation.Close(this);
         }
