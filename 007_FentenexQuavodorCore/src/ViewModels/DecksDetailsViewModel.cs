@@ -301,8 +301,9 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 {
                     ReloadDataAsync().Forget();
 
-                    // The ?? keeps a repeated appear from subscribing twice. Each token is
-                    // disposed and nulled on disappear, so the next appear subscribes afresh.
+                    // The ?? keeps a repeated appear from subscribing twice. Each token but the
+                    // rename one is disposed and nulled on disappear, so the next appear subscribes
+                    // afresh; renames come from the deck info screen, which hides this one.
                     _deckSelectionChangedToken = _deckSelectionChangedToken ?? _messenger.SubscribeOnMainThread<DeckSelectionChangedMessage>(DeckSelectionChanged);
                     _deckRenameToken = _deckRenameToken ?? _messenger.SubscribeOnMainThread<DeckRenameMessage>(OnDeckRenameMessageRecieved);
                     _playerMinimizeToken = _playerMinimizeToken ?? _messenger.SubscribeOnMainThread<PlayerMinimizeMessage>(OnMinimizePlayer);
@@ -316,9 +317,6 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
                     _deckSelectionChangedToken?.Dispose();
                     _deckSelectionChangedToken = null;
-
-                    _deckRenameToken?.Dispose();
-                    _deckRenameToken = null;
 
                     _playerMinimizeToken?.Dispose();
                     _playerMinimizeToken = null;
@@ -781,10 +779,11 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
                 if (result)
                 {
-                    // The delete is stored first, then other screens are told and this screen
-                    // closes. DeckDeleted here then clears the selection.
+                    // The delete is stored first, then other screens are told, a default deck is
+                    // selected in place of the one DeckDeleted here clears, and this screen closes.
                     await _deckRepository.DeleteByIdAsync(SelectedDeck.Id);
                     _messenger.Publish(new DeckDeletedMessage(this, SelectedDeck));
+                    await _deckRepository.SelectDefaultDeck();
                     await Navigation.Close(this);
                 }
             }
