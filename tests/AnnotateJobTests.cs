@@ -7,6 +7,7 @@ using Android.Views;
 using Fentenex.Quavodor.Core.Graphics.Drawable;
 using Fentenex.Quavodor.Core.Model;
 using Fentenex.Quavodor.Core.Repositories.Interface;
+using Fentenex.Quavodor.Core;
 using Fentenex.Quavodor.Core.Services.Interfaces;
 using Fentenex.Quavodor.Core.ViewModels;
 using Fentenex.Quavodor.Core.ViewModels.EditSnapshot;
@@ -222,7 +223,7 @@ namespace Quavodor.Tests
 
 		Snapshot NewPage()
 		{
-			var deck = new Deck { Name = "Annotate " + Guid.NewGuid() };
+			var deck = new Deck { Name = "Annotate " + Guid.NewGuid(), UserId = app.Resolve<ISettingsService>().UserId };
 			app.Run(() => app.Resolve<IDeckRepository>().InsertAsync(deck));
 			return app.Run(() => app.Resolve<ISnapshotHelperService>().AddBlankSnapshot(deck.Id, 0));
 		}

@@ -38,7 +38,7 @@ namespace Quavodor.Tests
 		{
 			return _app.Run(async () =>
 			{
-				var deck = new Deck { Name = "Deck " + _word };
+				var deck = new Deck { Name = "Deck " + _word, UserId = _app.Resolve<ISettingsService>().UserId };
 				await _app.Resolve<IDeckRepository>().InsertAsync(deck);
 				var snapshot = await _app.Resolve<ISnapshotHelperService>().AddBlankSnapshot(deck.Id, 0);
 				snapshot.Name = name;
