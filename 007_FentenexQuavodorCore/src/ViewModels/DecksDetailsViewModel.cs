@@ -364,9 +364,12 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
         public override void OnCancelSnapshotMultiSelection()
         {
+            // The tile comes back only if a start removed it; a reload has already added it.
+            var wasSelecting = IsInSnapshotMultiSelectionMode;
             base.OnCancelSnapshotMultiSelection();
 
-            InsertNewsSnapshotsOptions();
+            if (wasSelecting)
+                InsertNewsSnapshotsOptions();
         }
         #endregion Override
 
@@ -552,9 +555,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
             {
                 var folder = await _fileService.GetOrCreateFolder(GlobalState.Instance.SelectedDeck.Id);
 
-                // The count includes the placeholder on platforms that have one, and this count
-                // becomes the new page's index.
-                var count = Snapshots.Count;
+                // The number of pages, without the placeholder, becomes the new page's index.
+                var count = Snapshots.Count(x => !(x is NewSnapshot));
                 // The snapshot record is created first so that its Id can name the image file. It
                 // is stored only if the picker reports success. Cancelling leaves nothing in the
                 // repository.
@@ -668,8 +670,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
         }
 
         /// <summary>
-        /// This mirrors RemoveNewsSnapshotsOptions. Each call adds one placeholder, so cancelling
-        /// without a matching start would leave two.
+        /// This mirrors RemoveNewsSnapshotsOptions. Each call adds one placeholder, so it runs
+        /// only on a cancel that follows a start.
         /// </summary>
         void InsertNewsSnapshotsOptions()
         {

@@ -395,9 +395,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
         {
             try
             {
-                // The second argument is the current count minus one. For example, with 4
-                // snapshots it is 3; with an empty deck it is -1.
-                var snapshot = await _snapshotHelperService.AddBlankSnapshot(SelectedDeck.Id, SnapShots.Count - 1);
+                // The new page goes after the others: with 4 snapshots its index is 4.
+                var snapshot = await _snapshotHelperService.AddBlankSnapshot(SelectedDeck.Id, SnapShots.Count);
                 LastTakenSnapshot = snapshot;
                 snapshot.EditSnapshotCommand = EditSnapshotCommand;
                 snapshot.ShowGalleryCommand = ShowGalleryCommand;
@@ -437,7 +436,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 // The deck comes from GlobalState rather than SelectedDeck. The two are the same
                 // only after RefreshSnapshots has copied the global value.
                 var folder = await _fileService.GetOrCreateFolder(GlobalState.Instance.SelectedDeck.Id);
-                var snapshot = _snapshotHelperService.CreateSnapshot(GlobalState.Instance.SelectedDeck.Id, SnapShots.Count - 1);
+                var snapshot = _snapshotHelperService.CreateSnapshot(GlobalState.Instance.SelectedDeck.Id, SnapShots.Count);
                 // The file name is built from the snapshot id, so every capture writes to its own
                 // file in the deck folder.
                 var desiredPath = Path.Combine(folder.Path, $"{snapshot.Id}-Image.jpg");

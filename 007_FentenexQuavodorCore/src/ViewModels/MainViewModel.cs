@@ -348,9 +348,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
             var isConnected = await _networkService.IsConnectedToCBNetwork();
             if (isConnected)
             {
-                // The player is reopened only if it was visible before; a user-hidden or
-                // phone-closed player stays closed.
-                if (GlobalState.Instance.PlayerVisibility != PlayerVisiblityState.Hidden &&
+                // The player is reopened only when the network comes back, and only if it was
+                // visible before; a user-hidden or phone-closed player stays closed.
+                if (!GlobalState.Instance.IsConnectedToCBNetwork &&
+                    GlobalState.Instance.PlayerVisibility != PlayerVisiblityState.Hidden &&
                     GlobalState.Instance.PlayerVisibility != PlayerVisiblityState.TemporarilyClosedOnPhone)
                 {
                     // The network came back while the reconnect dialog was open, so it is
