@@ -48,7 +48,10 @@ namespace Quavodor.Tests
 		{
 			var name = "Deck " + Guid.NewGuid().ToString("N");
 			AndroidUserDialogs.Answers.Enqueue(DialogAnswer.Text(name));
-			Do(() => app.Shown<ConnectViewModel>().CreateDeckCommand.Execute(null), () => GlobalState.Instance.SelectedDeck?.Name == name);
+			// The tap comes once the tab has loaded its list, as a user's does.
+			var connect = app.Shown<ConnectViewModel>();
+			Assert.True(app.PumpUntil(() => !connect.IsLoading));
+			Do(() => connect.CreateDeckCommand.Execute(null), () => GlobalState.Instance.SelectedDeck?.Name == name);
 			return GlobalState.Instance.SelectedDeck;
 		}
 
