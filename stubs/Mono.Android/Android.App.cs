@@ -23,11 +23,8 @@ namespace Android.App
 		public bool MainLauncher { get; set; }
 		public bool NoHistory { get; set; }
 		public string Theme { get; set; }
-		public string Label { get; set; }
 		public string Icon { get; set; }
 		public ScreenOrientation ScreenOrientation { get; set; }
-		public ConfigChanges ConfigurationChanges { get; set; }
-		public SoftInput WindowSoftInputMode { get; set; }
 	}
 
 	public enum Result
@@ -71,7 +68,6 @@ namespace Android.App
 		public virtual void OnCreate () { }
 
 		public void RegisterActivityLifecycleCallbacks (IActivityLifecycleCallbacks callback) => callbacks.Add (callback);
-		public void UnregisterActivityLifecycleCallbacks (IActivityLifecycleCallbacks callback) => callbacks.Remove (callback);
 
 		internal void Notify (Action<IActivityLifecycleCallbacks> call)
 		{
@@ -304,7 +300,6 @@ namespace Android.App
 		public T FindViewById<T> (int id) where T : View => Window.DecorView.FindViewById<T> (id);
 
 		public void SetCancelable (bool flag) => Cancelable = flag;
-		public void SetCanceledOnTouchOutside (bool cancel) { }
 
 		public virtual void Show () => IsShowing = true;
 

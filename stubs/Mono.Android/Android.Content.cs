@@ -42,10 +42,7 @@ namespace Android.Content
 		public virtual ContentResolver ContentResolver { get; } = new ContentResolver ();
 
 		public virtual Java.IO.File FilesDir => Android.OS.Environment.Folder ("files", true);
-		public virtual Java.IO.File CacheDir => Android.OS.Environment.Folder ("cache", true);
 
-		public virtual Java.IO.File GetExternalFilesDir (string type)
-			=> Android.OS.Environment.Folder (Path.Combine ("sdcard", "Android", "data", PackageName, "files", type ?? ""), true);
 
 		public virtual Java.Lang.Object GetSystemService (string name)
 		{
@@ -98,20 +95,15 @@ namespace Android.Content
 		public ActivityFlags Flags { get; set; }
 		// The activity class an explicit intent names.
 		public Type ComponentType { get; set; }
-		public Bundle Extras => extras;
 
-		public Intent SetAction (string action) { Action = action; return this; }
 		public Intent SetData (Android.Net.Uri data) { Data = data; return this; }
 		public Intent SetType (string type) { Type = type; return this; }
 		public Intent SetDataAndType (Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
 		public Intent AddFlags (ActivityFlags flags) { Flags |= flags; return this; }
-		public Intent SetFlags (ActivityFlags flags) { Flags = flags; return this; }
 		public Intent PutExtra (string name, string value) { extras.PutString (name, value); return this; }
 		public Intent PutExtra (string name, int value) { extras.PutInt (name, value); return this; }
 		public Intent PutExtra (string name, bool value) { extras.PutBoolean (name, value); return this; }
-		public string GetStringExtra (string name) => extras.GetString (name);
 		public int GetIntExtra (string name, int defaultValue) => extras.ContainsKey (name) ? extras.GetInt (name) : defaultValue;
-		public bool GetBooleanExtra (string name, bool defaultValue) => extras.ContainsKey (name) ? extras.GetBoolean (name) : defaultValue;
 
 		// The stand-in has no chooser screen: the target intent itself is started.
 		public static Intent CreateChooser (Intent target, string title) => target;
@@ -219,8 +211,6 @@ namespace Android.Content.Res
 		Java.Util.Locale locale;
 
 		public int SmallestScreenWidthDp { get; set; } = 360;
-		public int ScreenWidthDp { get; set; } = 360;
-		public int ScreenHeightDp { get; set; } = 640;
 		public Orientation Orientation { get; set; } = Orientation.Portrait;
 		// The host's UI culture unless a run sets one.
 		public Java.Util.Locale Locale { get => locale ?? Java.Util.Locale.Default; set => locale = value; }
@@ -271,16 +261,7 @@ namespace Android.Content.Res
 			this.colors = colors;
 		}
 
-		// The first state spec whose states all hold (a negative id must not hold) wins.
-		public int GetColorForState (int[] stateSet, int defaultColor)
-		{
-			for (int i = 0; i < states.Length; i++)
-				if (states [i].All (s => s < 0 ? !stateSet.Contains (-s) : stateSet.Contains (s)))
-					return colors [i];
-			return defaultColor;
-		}
 
-		public int DefaultColor => GetColorForState (new int [0], colors.Length > 0 ? colors [0] : 0);
 	}
 
 	public class TypedArray : Java.Lang.Object
@@ -290,7 +271,6 @@ namespace Android.Content.Res
 		public int GetInt (int index, int defValue) => defValue;
 		public bool GetBoolean (int index, bool defValue) => defValue;
 		public int GetColor (int index, int defValue) => defValue;
-		public int GetResourceId (int index, int defValue) => defValue;
 		public void Recycle () { }
 	}
 }

@@ -38,7 +38,6 @@ namespace Android.Graphics
 
 		public static int Argb (int alpha, int red, int green, int blue) => (alpha & 0xFF) << 24 | (red & 0xFF) << 16 | (green & 0xFF) << 8 | (blue & 0xFF);
 
-		public static Color ParseColor (string colorString) => new Color (unchecked ((int) (uint) SKColor.Parse (colorString)));
 
 		public static Color Black => new Color (unchecked ((int) 0xFF000000));
 		public static Color White => new Color (unchecked ((int) 0xFFFFFFFF));
@@ -196,7 +195,6 @@ namespace Android.Graphics.Drawables
 		public void SetBounds (int left, int top, int right, int bottom) => Bounds.Set (left, top, right, bottom);
 		public virtual void Draw (Canvas canvas) { }
 		public virtual void SetTintList (ColorStateList tint) => TintList = tint;
-		public virtual Drawable Mutate () => this;
 	}
 
 	public class ColorDrawable : Drawable
@@ -241,7 +239,6 @@ namespace Android.Graphics.Drawables
 
 		public LayerDrawable (Drawable[] layers) { this.layers = layers; }
 
-		public int NumberOfLayers => layers.Length;
 		public Drawable GetDrawable (int index) => layers [index];
 
 		public override void Draw (Canvas canvas)
@@ -263,7 +260,6 @@ namespace Android.Graphics.Drawables
 			StrokeColor = color;
 		}
 
-		public void SetColor (Color color) => Color = color;
 	}
 }
 

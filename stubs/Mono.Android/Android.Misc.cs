@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android (not served here): the smaller namespaces (Android.Util, Android.Text,
 // Android.Media, Android.Provider, Android.Locations, Android.Renderscripts) and the framework's
-// Android.Resource ids. The media store is the Pictures folder of the stand-in's external storage.
+// Android.Resource ids.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -67,7 +67,6 @@ namespace Android.Util
 		public int HeightPixels { get; set; } = 1920;
 		public DisplayMetricsDensity DensityDpi { get; set; } = DisplayMetricsDensity.Xxhigh;
 		public float Density { get; set; } = 3f;
-		public float ScaledDensity { get; set; } = 3f;
 	}
 }
 
@@ -164,29 +163,6 @@ namespace Android.Media
 		public interface IOnScanCompletedListener : IJavaObject
 		{
 			void OnScanCompleted (string path, Android.Net.Uri uri);
-		}
-	}
-}
-
-namespace Android.Provider
-{
-	public static class MediaStore
-	{
-		public static class Images
-		{
-			public static class Media
-			{
-				// Saves the picture as a JPEG in the Pictures folder; returns its Uri as text.
-				public static string InsertImage (ContentResolver cr, Bitmap source, string title, string description)
-				{
-					var folder = Android.OS.Environment.GetExternalStoragePublicDirectory (Android.OS.Environment.DirectoryPictures);
-					folder.Mkdirs ();
-					var file = new Java.IO.File (folder, (string.IsNullOrEmpty (title) ? DateTime.Now.Ticks.ToString () : title) + ".jpg");
-					using (var stream = File.Create (file.Path))
-						source.Compress (Bitmap.CompressFormat.Jpeg, 100, stream);
-					return Android.Net.Uri.FromFile (file).ToString ();
-				}
-			}
 		}
 	}
 }

@@ -38,7 +38,6 @@ namespace Android.Net
 			}
 		}
 
-		public string LastPathSegment => System.IO.Path.GetFileName (Path);
 
 		public override string ToString () => text;
 		public override bool Equals (object obj) => obj is Uri u && u.text == text;
@@ -82,7 +81,6 @@ namespace Android.Net
 				Looper.MainLooper.Enqueue (() => networkCallback.OnAvailable (new Network ()), 0);
 		}
 
-		public void UnregisterNetworkCallback (NetworkCallback networkCallback) { }
 
 		public bool BindProcessToNetwork (Network network) => true;
 
@@ -91,8 +89,6 @@ namespace Android.Net
 		public class NetworkCallback : Java.Lang.Object
 		{
 			public virtual void OnAvailable (Network network) { }
-			public virtual void OnLost (Network network) { }
-			public virtual void OnUnavailable () { }
 		}
 	}
 }

@@ -22,10 +22,7 @@ namespace Android.OS
 
 		public static Looper MainLooper => main;
 
-		public static Looper MyLooper () => main.IsCurrentThread ? main : null;
 
-		// Makes the calling thread the main thread (pumping does the same).
-		public static void PrepareMainLooper () => main.thread = System.Threading.Thread.CurrentThread;
 
 		public bool IsCurrentThread => thread == System.Threading.Thread.CurrentThread;
 
@@ -137,7 +134,6 @@ namespace Android.OS
 			return true;
 		}
 
-		public void RemoveCallbacks (Action action) => Looper.Remove (action);
 	}
 
 	public interface IBinder : IJavaObject { }
@@ -209,7 +205,6 @@ namespace Android.OS
 			return file;
 		}
 
-		public static Java.IO.File ExternalStorageDirectory => Folder ("sdcard", true);
 
 		public static Java.IO.File GetExternalStoragePublicDirectory (string type) => Folder (System.IO.Path.Combine ("sdcard", type), false);
 	}

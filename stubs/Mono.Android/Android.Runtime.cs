@@ -35,7 +35,6 @@ namespace Android.Runtime
 		public string Signature { get; set; }
 		public string Connector { get; set; }
 		public bool DoNotGenerateAcw { get; set; }
-		public int ApiSince { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
@@ -69,8 +68,6 @@ namespace Android.Runtime
 
 	public static class Extensions
 	{
-		public static T JavaCast<T> (this IJavaObject instance) where T : class, IJavaObject
-			=> instance == null ? null : instance as T ?? Java.Lang.Object.GetObject<T> (instance.Handle, JniHandleOwnership.DoNotTransfer);
 	}
 
 	[StructLayout (LayoutKind.Explicit)]

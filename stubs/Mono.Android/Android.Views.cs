@@ -71,7 +71,6 @@ namespace Android.Views
 	public static class MeasureSpec
 	{
 		public static int GetSize (int measureSpec) => measureSpec & 0x3FFFFFFF;
-		public static int MakeMeasureSpec (int size, int mode) => (size & 0x3FFFFFFF) | (mode & unchecked ((int) 0xC0000000));
 	}
 
 	public interface IViewParent : IJavaObject { }
@@ -125,9 +124,7 @@ namespace Android.Views
 		}
 
 		public virtual void SetBackgroundResource (int resid) => Background = Context.Resources.GetDrawable (resid);
-		public virtual void SetBackgroundColor (Color color) => Background = new ColorDrawable (color);
 
-		public void Measure (int widthMeasureSpec, int heightMeasureSpec) => OnMeasure (widthMeasureSpec, heightMeasureSpec);
 
 		protected virtual void OnMeasure (int widthMeasureSpec, int heightMeasureSpec)
 			=> SetMeasuredDimension (MeasureSpec.GetSize (widthMeasureSpec), MeasureSpec.GetSize (heightMeasureSpec));
@@ -183,7 +180,6 @@ namespace Android.Views
 			location [1] = y;
 		}
 
-		public void GetLocationOnScreen (int[] location) => GetLocationInWindow (location);
 
 		public ViewTreeObserver ViewTreeObserver {
 			get {
@@ -245,7 +241,6 @@ namespace Android.Views
 
 		public virtual int ChildCount => children.Count;
 		public virtual View GetChildAt (int index) => index >= 0 && index < children.Count ? children [index] : null;
-		public int IndexOfChild (View child) => children.IndexOf (child);
 
 		public virtual void AddView (View child) => AddView (child, -1);
 
@@ -316,13 +311,6 @@ namespace Android.Views
 			public int RightMargin { get; set; }
 			public int BottomMargin { get; set; }
 
-			public void SetMargins (int left, int top, int right, int bottom)
-			{
-				LeftMargin = left;
-				TopMargin = top;
-				RightMargin = right;
-				BottomMargin = bottom;
-			}
 		}
 	}
 
@@ -351,7 +339,6 @@ namespace Android.Views
 
 		public static LayoutInflater From (Context context) => new LayoutInflater (context);
 
-		public virtual LayoutInflater CloneInContext (Context newContext) => new LayoutInflater (this, newContext);
 
 		public View Inflate (int resource, ViewGroup root) => Inflate (resource, root, root != null);
 
@@ -395,7 +382,6 @@ namespace Android.Views
 	{
 		readonly List<IOnGlobalLayoutListener> listeners = new List<IOnGlobalLayoutListener> ();
 
-		public bool IsAlive => true;
 
 		public void AddOnGlobalLayoutListener (IOnGlobalLayoutListener listener) => listeners.Add (listener);
 		public void RemoveOnGlobalLayoutListener (IOnGlobalLayoutListener victim) => listeners.Remove (victim);
@@ -418,7 +404,6 @@ namespace Android.Views
 		public WindowManagerLayoutParams () : base (MatchParent, MatchParent) { }
 
 		public WindowManagerFlags Flags { get; set; }
-		public SoftInput SoftInputMode { get; set; }
 	}
 
 	public class Window : Java.Lang.Object
@@ -436,8 +421,6 @@ namespace Android.Views
 		public View DecorView => decor ?? (decor = new FrameLayout (Context) { Id = Android.Resource.Id.Content });
 
 		public void AddFlags (WindowManagerFlags flags) => Attributes.Flags |= flags;
-		public void ClearFlags (WindowManagerFlags flags) => Attributes.Flags &= ~flags;
-		public void SetSoftInputMode (SoftInput mode) => Attributes.SoftInputMode = mode;
 		public void SetBackgroundDrawable (Drawable drawable) => BackgroundDrawable = drawable;
 
 		public bool RequestFeature (WindowFeatures featureId)
@@ -465,10 +448,8 @@ namespace Android.Views
 		public long DownTime { get; private set; }
 		public long EventTime { get; private set; }
 		public MotionEventActions Action { get; private set; }
-		public MotionEventActions ActionMasked => Action;
 		public float X { get; private set; }
 		public float Y { get; private set; }
-		public int PointerCount => 1;
 		public float GetX () => X;
 		public float GetY () => Y;
 		public void Recycle () { }

@@ -96,8 +96,6 @@ namespace Android.Widget
 		public event EventHandler<TextChangedEventArgs> TextChanged;
 		public event EventHandler<EditorActionEventArgs> EditorAction;
 
-		// The keyboard's action key (e.g. Search) on this field.
-		public virtual void OnEditorAction (ImeAction actionCode) => EditorAction?.Invoke (this, new EditorActionEventArgs (false, actionCode, null));
 
 		public class EditorActionEventArgs : EventArgs
 		{
@@ -205,7 +203,6 @@ namespace Android.Widget
 			CheckedChange?.Invoke (this, new CheckedChangeEventArgs (id));
 		}
 
-		public void ClearCheck () => Check (-1);
 
 		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
@@ -280,13 +277,6 @@ namespace Android.Widget
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
 
-		// A tap on the item at position.
-		public virtual bool PerformItemClick (View view, int position, long id)
-		{
-			OnItemClickListener?.OnItemClick (this, view, position, id);
-			ItemClick?.Invoke (this, new ItemClickEventArgs (this, view, position, id));
-			return OnItemClickListener != null || ItemClick != null;
-		}
 
 		public interface IOnItemClickListener : IJavaObject
 		{
@@ -334,7 +324,6 @@ namespace Android.Widget
 			CheckedItemPosition = value ? position : CheckedItemPosition == position ? -1 : CheckedItemPosition;
 		}
 
-		public bool IsItemChecked (int position) => checkedItems.Contains (position);
 	}
 
 	public class ListView : AbsListView
@@ -431,7 +420,6 @@ namespace Android.Widget
 			IsShowing = true;
 		}
 
-		public virtual void ShowAsDropDown (View anchor) => IsShowing = true;
 
 		public virtual void Dismiss ()
 		{

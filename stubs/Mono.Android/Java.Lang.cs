@@ -94,7 +94,6 @@ namespace Java.Lang
 	{
 		readonly int value;
 		public Integer (int value) { this.value = value; }
-		public int IntValue () => value;
 		public override string ToString () => value.ToString ();
 		public override bool Equals (object obj) => obj is Integer i && i.value == value;
 		public override int GetHashCode () => value;

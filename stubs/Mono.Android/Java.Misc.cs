@@ -25,7 +25,6 @@ namespace Java.IO
 		public string AbsolutePath => System.IO.Path.GetFullPath (Path);
 		public string Name => System.IO.Path.GetFileName (Path);
 		public string Parent => System.IO.Path.GetDirectoryName (Path);
-		public File ParentFile => Parent == null ? null : new File (Parent);
 		public bool IsDirectory => System.IO.Directory.Exists (Path);
 		public bool IsFile => System.IO.File.Exists (Path);
 
@@ -77,8 +76,6 @@ namespace Java.Net
 			return new InetAddress (address);
 		}
 
-		public string HostAddress => address.ToString ();
-		public bool IsLoopbackAddress => System.Net.IPAddress.IsLoopback (address);
 	}
 
 	public abstract class SocketAddress : Java.Lang.Object { }

@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross 6 data binding (not served here), its platform-neutral part: target
-// bindings and their factory registry, source-to-target bindings with converters and modes, the
-// binding context, fluent binding sets, and the binder that applies MvxBind text.
+// bindings and their factory registry, source-to-target bindings with modes, the binding context
+// and fluent binding sets.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -41,16 +41,6 @@ namespace MvvmCross.Binding
     {
         public static IMvxTargetBindingFactoryRegistry TargetFactories
             => Mvx.IoCProvider.TryResolve(out IMvxTargetBindingFactoryRegistry registry) ? registry : new MvxTargetBindingFactoryRegistry();
-
-        public static IMvxValueConverter FindConverter(string name)
-        {
-            var converter = Mvx.IoCProvider.TryResolve(out IMvxValueConverterRegistry registry) ? registry.Find(name) : null;
-            if (converter == null)
-            {
-                MvxLog.Instance.Warn($"Binding: no value converter named {name}");
-            }
-            return converter;
-        }
 
         /// <summary>The public instance property of this name declared nearest to the type.</summary>
         public static PropertyInfo FindProperty(Type type, string name)
@@ -110,133 +100,14 @@ namespace MvvmCross.Binding.Bindings
     }
 
     /// <summary>
-    /// One "Target Source" binding as MvxBind text or a fluent set describes it. An empty or "."
-    /// source path means the data context itself; a literal is a constant source.
+    /// One "Target Source" binding as a fluent set describes it. An empty or "."
+    /// source path means the data context itself.
     /// </summary>
     public class MvxBindingDescription
     {
         public string TargetName { get; set; }
         public string SourcePath { get; set; }
-        public bool HasLiteral { get; set; }
-        public object Literal { get; set; }
-        public IMvxValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
         public MvxBindingMode Mode { get; set; }
-
-        /// <summary>
-        /// MvxBind text: clauses split by ';', each "TargetName Source[, Key=Value]...", where
-        /// Source is a dotted property path, a quoted literal, or Converter(path[, parameter]); keys
-        /// are Mode, Converter and ConverterParameter.
-        /// </summary>
-        public static List<MvxBindingDescription> Parse(string bindingText)
-        {
-            var descriptions = new List<MvxBindingDescription>();
-            foreach (var clause in SplitTopLevel(bindingText, ';').Select(c => c.Trim()).Where(c => c.Length > 0))
-            {
-                var space = clause.IndexOfAny(new[] { ' ', '\t', '\r', '\n' });
-                var description = new MvxBindingDescription { TargetName = space < 0 ? clause : clause.Substring(0, space) };
-                var parts = SplitTopLevel(space < 0 ? string.Empty : clause.Substring(space + 1), ',');
-                description.ParseSource(parts[0].Trim());
-                foreach (var part in parts.Skip(1))
-                {
-                    var pair = part.Split(new[] { '=' }, 2);
-                    var value = pair.Length > 1 ? pair[1].Trim() : string.Empty;
-                    switch (pair[0].Trim())
-                    {
-                        case "Mode":
-                            description.Mode = (MvxBindingMode)Enum.Parse(typeof(MvxBindingMode), value, true);
-                            break;
-                        case "Converter":
-                            description.Converter = MvxBindingServices.FindConverter(value);
-                            break;
-                        case "ConverterParameter":
-                            description.ConverterParameter = ParseLiteral(value);
-                            break;
-                    }
-                }
-                descriptions.Add(description);
-            }
-            return descriptions;
-        }
-
-        private void ParseSource(string source)
-        {
-            var open = source.IndexOf('(');
-            if (IsQuoted(source))
-            {
-                HasLiteral = true;
-                Literal = source.Substring(1, source.Length - 2);
-            }
-            else if (open > 0 && source.EndsWith(")", StringComparison.Ordinal))
-            {
-                Converter = MvxBindingServices.FindConverter(source.Substring(0, open).Trim());
-                var arguments = SplitTopLevel(source.Substring(open + 1, source.Length - open - 2), ',');
-                ParseSource(arguments[0].Trim());
-                if (arguments.Count > 1)
-                {
-                    ConverterParameter = ParseLiteral(arguments[1].Trim());
-                }
-            }
-            else
-            {
-                SourcePath = source;
-            }
-        }
-
-        private static bool IsQuoted(string text)
-            => text.Length >= 2 && (text[0] == '\'' || text[0] == '"') && text[text.Length - 1] == text[0];
-
-        private static object ParseLiteral(string text)
-        {
-            if (IsQuoted(text))
-            {
-                return text.Substring(1, text.Length - 2);
-            }
-            if (bool.TryParse(text, out var flag))
-            {
-                return flag;
-            }
-            if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var number))
-            {
-                return number;
-            }
-            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var real) ? real : (object)text;
-        }
-
-        private static List<string> SplitTopLevel(string text, char separator)
-        {
-            var parts = new List<string>();
-            var depth = 0;
-            var quote = '\0';
-            var start = 0;
-            for (var i = 0; i < text.Length; i++)
-            {
-                var c = text[i];
-                if (quote != '\0')
-                {
-                    quote = c == quote ? '\0' : quote;
-                }
-                else if (c == '\'' || c == '"')
-                {
-                    quote = c;
-                }
-                else if (c == '(')
-                {
-                    depth++;
-                }
-                else if (c == ')')
-                {
-                    depth--;
-                }
-                else if (c == separator && depth == 0)
-                {
-                    parts.Add(text.Substring(start, i - start));
-                    start = i + 1;
-                }
-            }
-            parts.Add(text.Substring(start));
-            return parts;
-        }
     }
 
     /// <summary>
@@ -281,7 +152,7 @@ namespace MvvmCross.Binding.Bindings
         private void SubscribeToSource()
         {
             Unsubscribe();
-            if (_mode == MvxBindingMode.OneTime || _mode == MvxBindingMode.OneWayToSource || _description.HasLiteral)
+            if (_mode == MvxBindingMode.OneTime || _mode == MvxBindingMode.OneWayToSource)
             {
                 return;
             }
@@ -317,11 +188,7 @@ namespace MvvmCross.Binding.Bindings
             }
             try
             {
-                var value = _description.HasLiteral ? _description.Literal : ReadSource();
-                if (_description.Converter != null)
-                {
-                    value = _description.Converter.Convert(value, _target.TargetType, _description.ConverterParameter, CultureInfo.CurrentUICulture);
-                }
+                var value = ReadSource();
                 _target.SetValue(value == MvxBindingConstant.UnsetValue ? null : value);
             }
             catch (Exception e)
@@ -356,8 +223,7 @@ namespace MvvmCross.Binding.Bindings
             {
                 return;
             }
-            var value = _description.Converter == null ? args.Value
-                : _description.Converter.ConvertBack(args.Value, property.PropertyType, _description.ConverterParameter, CultureInfo.CurrentUICulture);
+            var value = args.Value;
             if (value != MvxBindingConstant.UnsetValue)
             {
                 property.SetValue(owner, property.PropertyType.MakeSafeValue(value));
@@ -644,35 +510,6 @@ namespace MvvmCross.Binding.Bindings.Target.Construction
         public static void RegisterCustomBindingFactory<TTarget>(this IMvxTargetBindingFactoryRegistry registry,
             string customName, Func<TTarget, IMvxTargetBinding> creator) where TTarget : class
             => registry.RegisterFactory(new MvxCustomBindingFactory<TTarget>(customName, creator));
-    }
-}
-
-namespace MvvmCross.Binding.Binders
-{
-    public interface IMvxBinder
-    {
-        IEnumerable<IMvxUpdateableBinding> Bind(object source, object target, string bindingText);
-    }
-
-    /// <summary>Makes the bindings that MvxBind text describes (see MvxBindingDescription.Parse).</summary>
-    public class MvxFromTextBinder : IMvxBinder
-    {
-        public IEnumerable<IMvxUpdateableBinding> Bind(object source, object target, string bindingText)
-        {
-            var bindings = new List<IMvxUpdateableBinding>();
-            foreach (var description in MvxBindingDescription.Parse(bindingText))
-            {
-                var targetBinding = MvxBindingServices.TargetFactories.CreateBinding(target, description.TargetName);
-                if (targetBinding == null)
-                {
-                    MvxLog.Instance.Warn($"Binding: {target.GetType().Name} has no target {description.TargetName}");
-                    continue;
-                }
-                var binding = new MvxFullBinding(targetBinding, description) { DataContext = source };
-                bindings.Add(binding);
-            }
-            return bindings;
-        }
     }
 }
 

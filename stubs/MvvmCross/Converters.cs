@@ -1,5 +1,5 @@
-// Stand-in for MvvmCross 6 and MvvmCross.Plugin.Visibility (not served here): value converters,
-// the converter registry that bindings look names up in, and the visibility converters.
+// Stand-in for MvvmCross 6 and MvvmCross.Plugin.Visibility (not served here): value converters
+// and the visibility converters.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -60,42 +60,6 @@ namespace MvvmCross.Converters
             => throw new NotImplementedException();
     }
 
-    public interface IMvxValueConverterRegistry
-    {
-        void AddOrOverwrite(string name, IMvxValueConverter converter);
-        IMvxValueConverter Find(string name);
-        void Fill(Assembly assembly);
-    }
-
-    /// <summary>
-    /// Converters by name. Fill adds every concrete converter with a public parameterless
-    /// constructor in an assembly, named like MvvmCross does: "Mvx" prefix and "ValueConverter" or
-    /// "Converter" suffix removed (InverseBoolValueConverter -> InverseBool).
-    /// </summary>
-    public class MvxValueConverterRegistry : IMvxValueConverterRegistry
-    {
-        private readonly Dictionary<string, IMvxValueConverter> _converters = new Dictionary<string, IMvxValueConverter>();
-
-        public void AddOrOverwrite(string name, IMvxValueConverter converter) => _converters[name] = converter;
-
-        public IMvxValueConverter Find(string name) => _converters.TryGetValue(name, out var converter) ? converter : null;
-
-        public void Fill(Assembly assembly)
-        {
-            foreach (var type in assembly.GetTypes())
-            {
-                if (type.IsAbstract || type.IsGenericTypeDefinition || !typeof(IMvxValueConverter).IsAssignableFrom(type)
-                    || type.GetConstructor(Type.EmptyTypes) == null)
-                {
-                    continue;
-                }
-                var name = type.Name.StartsWith("Mvx", StringComparison.Ordinal) ? type.Name.Substring(3) : type.Name;
-                name = name.EndsWith("ValueConverter", StringComparison.Ordinal) ? name.Substring(0, name.Length - 14)
-                    : name.EndsWith("Converter", StringComparison.Ordinal) ? name.Substring(0, name.Length - 9) : name;
-                AddOrOverwrite(name, (IMvxValueConverter)Activator.CreateInstance(type));
-            }
-        }
-    }
 }
 
 namespace MvvmCross.UI

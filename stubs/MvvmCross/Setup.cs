@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using MvvmCross.Base;
-using MvvmCross.Binding.Binders;
 using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Converters;
 using MvvmCross.IoC;
@@ -21,8 +20,8 @@ namespace MvvmCross.Core
     /// InitializePlatformServices. InitializeSecondary: plugins (messenger), the application
     /// (CreateApp, registered as IMvxApplication), the navigation service, App.Initialize, the
     /// views container, the view dispatcher (CreateViewDispatcher, also registered as the main
-    /// thread dispatchers), the view lookup, the binding registries (FillValueConverters,
-    /// FillTargetFactories), InitializeLastChance. Then StartApp resolves IMvxAppStart and starts
+    /// thread dispatchers), the view lookup, the binding registry
+    /// (FillTargetFactories), InitializeLastChance. Then StartApp resolves IMvxAppStart and starts
     /// it. Every step is virtual; a platform setup overrides what it needs.
     /// </summary>
     public abstract class MvxSetup
@@ -105,26 +104,11 @@ namespace MvvmCross.Core
         protected virtual void InitializeViewLookup(MvxViewsContainer container)
             => container.AddAll(GetViewAssemblies().Distinct(), GetViewModelAssemblies().Distinct());
 
-        protected virtual IEnumerable<Assembly> ValueConverterAssemblies
-            => new[] { typeof(MvxSetup).Assembly }.Concat(GetViewModelAssemblies()).Concat(GetViewAssemblies()).Distinct();
-
         protected virtual void InitializeBindingBuilder()
         {
-            var converters = new MvxValueConverterRegistry();
-            FillValueConverters(converters);
-            Mvx.IoCProvider.RegisterSingleton<IMvxValueConverterRegistry>(converters);
             var targetFactories = new MvxTargetBindingFactoryRegistry();
             FillTargetFactories(targetFactories);
             Mvx.IoCProvider.RegisterSingleton<IMvxTargetBindingFactoryRegistry>(targetFactories);
-            Mvx.IoCProvider.RegisterSingleton<IMvxBinder>(new MvxFromTextBinder());
-        }
-
-        protected virtual void FillValueConverters(IMvxValueConverterRegistry registry)
-        {
-            foreach (var assembly in ValueConverterAssemblies)
-            {
-                registry.Fill(assembly);
-            }
         }
 
         protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry)

@@ -18,7 +18,6 @@ namespace SkiaSharp.Views.Android
 
 		public event EventHandler<SKPaintSurfaceEventArgs> PaintSurface;
 
-		public bool IgnorePixelScaling { get; set; }
 		public SKSize CanvasSize { get; private set; }
 		// What the last paint drew.
 		public SKImage Snapshot { get; private set; }

@@ -27,18 +27,9 @@ namespace Android.Support.Design.Widget
 		public int SelectedTabPosition => selected?.Position ?? -1;
 
 		public Tab GetTabAt (int index) => index >= 0 && index < tabs.Count ? tabs [index] : null;
-		public Tab NewTab () => new Tab (this);
 		public void SetSelectedTabIndicatorColor (int color) => indicatorColor = color;
 		public void AddOnTabSelectedListener (IOnTabSelectedListener listener) => listeners.Add (listener);
-		public void RemoveOnTabSelectedListener (IOnTabSelectedListener listener) => listeners.Remove (listener);
 
-		public void AddTab (Tab tab)
-		{
-			tab.Position = tabs.Count;
-			tabs.Add (tab);
-			if (tabs.Count == 1)
-				SelectTab (tab);
-		}
 
 		public void RemoveAllTabs ()
 		{

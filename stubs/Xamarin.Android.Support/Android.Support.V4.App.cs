@@ -36,7 +36,6 @@ namespace Android.Support.V4.App
 		// The id of the container the fragment was added to (0 for none).
 		public int Id { get; internal set; }
 		public FragmentManager FragmentManager { get; internal set; }
-		public Fragment ParentFragment => FragmentManager?.Parent;
 		public FragmentManager ChildFragmentManager => childManager ?? (childManager = new FragmentManager (this));
 		public bool IsAdded => FragmentManager != null && FragmentManager.IsAdded (this);
 		public bool IsResumed => State == Resumed;
@@ -274,7 +273,6 @@ namespace Android.Support.V4.App
 		public FragmentTransaction BeginTransaction () => new FragmentTransaction (this);
 		public Fragment FindFragmentById (int id) => added.LastOrDefault (f => f.Id == id);
 		public Fragment FindFragmentByTag (string tag) => added.LastOrDefault (f => f.Tag == tag);
-		public bool ExecutePendingTransactions () => false;
 
 		public void PopBackStack () => Run (() => Pop (null, 0));
 		public bool PopBackStackImmediate () => PopBackStackImmediate (null, 0);
@@ -446,8 +444,6 @@ namespace Android.Support.V4.App
 			return manager.BackStackEntryCount - 1;
 		}
 
-		public int CommitAllowingStateLoss () => Commit ();
-		public void CommitNow () => Commit ();
 		public void CommitNowAllowingStateLoss () => Commit ();
 	}
 }

@@ -96,11 +96,6 @@ namespace Android.Support.V7.Widget
 
 		public int GetChildAdapterPosition (View child) => holders.FirstOrDefault (h => h.ItemView == child)?.AdapterPosition ?? NoPosition;
 
-		public ViewHolder FindViewHolderForAdapterPosition (int position)
-		{
-			LayOut ();
-			return holders.FirstOrDefault (h => h.AdapterPosition == position);
-		}
 
 		internal void MarkStale () => stale = true;
 
@@ -161,12 +156,8 @@ namespace Android.Support.V7.Widget
 			// Each change has the views lay out again when next asked.
 			public void NotifyDataSetChanged () => Changed ();
 			public void NotifyItemChanged (int position) => Changed ();
-			public void NotifyItemInserted (int position) => Changed ();
 			public void NotifyItemRemoved (int position) => Changed ();
 			public void NotifyItemMoved (int fromPosition, int toPosition) => Changed ();
-			public void NotifyItemRangeChanged (int positionStart, int itemCount) => Changed ();
-			public void NotifyItemRangeInserted (int positionStart, int itemCount) => Changed ();
-			public void NotifyItemRangeRemoved (int positionStart, int itemCount) => Changed ();
 
 			void Changed ()
 			{
@@ -182,7 +173,6 @@ namespace Android.Support.V7.Widget
 
 			public View ItemView { get; }
 			public int AdapterPosition { get; internal set; } = NoPosition;
-			public int LayoutPosition => AdapterPosition;
 			public int ItemViewType { get; internal set; }
 		}
 
