@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android (not served here): the smaller namespaces (Android.Util, Android.Text,
-// Android.Media, Android.Provider, Android.Locations, Android.Renderscripts) and the framework's
+// Android.Media, Android.Locations, Android.Renderscripts) and the framework's
 // Android.Resource ids.
 using System;
 using System.Collections.Generic;
