@@ -134,6 +134,26 @@ namespace Quavodor.Tests
 			Assert.Equal(full.Id, Assert.Single(selections).Id);
 		}
 
+		[Fact]
+		public void TheConnectTabFollowsDecksMadeFilledAndDeletedElsewhere()
+		{
+			var name = Unique("Field Trip");
+			_app.Run(() => _app.Resolve<IMvxNavigationService>().Navigate<CreateSearchDeckViewModel>());
+			AndroidUserDialogs.Answers.Enqueue(DialogAnswer.Text(name));
+			_app.Run(() => _app.Shown<CreateSearchDeckViewModel>().CreateDeckCommand.Execute(null));
+			var connect = _app.Shown<ConnectViewModel>();
+			Assert.True(_app.PumpUntil(() => connect.Decks.Any(x => x.Name == name)));
+			var deck = connect.Decks.Single(x => x.Name == name);
+
+			var details = OpenDeck(deck);
+			_app.Run(() => details.AddBlankSnapshotCommand.Execute(null));
+			Assert.True(_app.PumpUntil(() => connect.Decks.Any(x => x.Id == deck.Id && x.Count == 1)));
+			AndroidUserDialogs.Answers.Enqueue(DialogAnswer.Ok);
+			_app.Run(() => details.DeleteFolderCommand.Execute(null));
+			Assert.True(_app.PumpUntil(() => StoredDeck(deck.Id) == null && !connect.IsLoading));
+			Assert.True(_app.PumpUntil(() => connect.Decks.All(x => x.Id != deck.Id)));
+		}
+
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]

@@ -229,6 +229,30 @@ namespace Quavodor.Tests
 		}
 
 		[Fact]
+		public void SwipingTheViewerMovesTitleEditAndShareToThePageShown()
+		{
+			var deck = NewDeck();
+			var stream = Stream(deck);
+			AddBlankPages(stream, 2);
+			var rows = Rows(deck);
+			Do(() => stream.ShowSnapshots.Execute(null), () => app.Shown<LiveStreamGalleryViewModel>()?.SnapShots?.Count == 2);
+			var gallery = app.Shown<LiveStreamGalleryViewModel>();
+			Do(() => gallery.ShowSnapshotGalleryCommand.Execute(gallery.SnapShots.Single(x => x.Id == rows[0].Id)), () => app.Shown<SnapshotViewModel>()?.SelectedSnapshot?.Id == rows[0].Id);
+			var viewer = app.Shown<SnapshotViewModel>();
+			var view = Main.SupportFragmentManager.Fragments.OfType<SnapshotView>().Single().View;
+			var pager = view.FindViewById<ZoomViewPager>(Resource.Id.snapshots_zoomviewpager);
+			// The pages that the layout's MvxBind gives the pager on a device; the stand-in reads no MvxBind.
+			app.Run(() => pager.ItemsSource = viewer.Snapshots);
+
+			app.Run(() => pager.CurrentItem = 1);
+			Assert.Equal((rows[1].Id, 1), (viewer.SelectedSnapshot.Id, viewer.VisibleSnapshotIndex));
+			Do(() => view.FindViewById<Android.Widget.ImageButton>(Resource.Id.btn_edit).PerformClick(), () => app.Shown<EditSnapshotViewModel>()?.Snapshot?.Id == rows[1].Id);
+			Do(() => app.Shown<EditSnapshotViewModel>().CloseCommand.Execute(null), () => app.Shown<EditSnapshotViewModel>() == null);
+			Do(() => viewer.CloseCommand.Execute(null), () => app.Shown<SnapshotViewModel>() == null);
+			Do(() => gallery.CloseCommand.Execute(null), () => app.Shown<LiveStreamGalleryViewModel>() == null);
+		}
+
+		[Fact]
 		public void PagesAreRenamedReorderedAndDeletedFromTheListAndTheEditor()
 		{
 			var deck = NewDeck();

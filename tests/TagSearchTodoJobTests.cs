@@ -6,6 +6,8 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Android.App;
+using Android.Support.V4.App;
+using Android.Support.V7.Widget;
 using Fentenex.Quavodor.Core;
 using Fentenex.Quavodor.Core.Model;
 using Fentenex.Quavodor.Core.Relations.Model;
@@ -13,6 +15,7 @@ using Fentenex.Quavodor.Core.Repositories;
 using Fentenex.Quavodor.Core.Repositories.Interface;
 using Fentenex.Quavodor.Core.Services.Interfaces;
 using Fentenex.Quavodor.Core.ViewModels;
+using Fentenex.Quavodor.Droid;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.Platforms.Android;
@@ -158,6 +161,28 @@ namespace Quavodor.Tests
 			Assert.Single(Regex.Matches(File.ReadAllText(pdf, Encoding.Latin1), @"/Type\s*/Page\b"));
 		}
 
+		[Fact]
+		public void ASearchResultOpensTheSnapshotOfTheRowTapped()
+		{
+			var search = _app.Shown<GeneralSearchViewModel>();
+			_app.Run(() => search.SelectedCategoryIndex = 0);
+			var activity = (FragmentActivity)_app.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
+			var results = activity.SupportFragmentManager.Fragments.SelectMany(f => f.ChildFragmentManager.Fragments).OfType<GeneralSearchView>().Single().View.FindViewById<RecyclerView>(Resource.Id.snapshotLeftList);
+			foreach (var (name, word) in new[] { ("Revenue chart", "finance"), ("Roadmap", "road") })
+			{
+				var snapshot = NewSnapshot(name);
+				_app.Run(() => NewNote(snapshot, word + _word));
+				_app.Run(() => search.SearchCommand.Execute(word + _word));
+				// The tap comes once the list shows the one result.
+				Assert.True(_app.PumpUntil(() => search.Snapshots?.Count == 1 && search.Snapshots[0].Id == snapshot.Id && ((SearchAdapter)results.GetAdapter()).ItemsSource == search.Snapshots));
+				_app.Run(() => results.GetChildAt(0).FindViewById<Android.Views.View>(Resource.Id.snapshotClickContent).PerformClick());
+				var viewer = WaitShown<SnapshotViewModel>(vm => vm.SelectedSnapshot != null);
+				Assert.Equal(snapshot.Id, viewer.SelectedSnapshot.Id);
+				_app.Run(() => viewer.CloseCommand.Execute(null));
+				Assert.True(_app.PumpUntil(() => _app.Shown<SnapshotViewModel>() == null));
+			}
+		}
+
 		[Theory]
 		[InlineData(SearchCategory.SearchAll, "", "both note tag title")]
 		[InlineData(SearchCategory.SearchAnnotations, "", "both note")]
@@ -214,7 +239,7 @@ namespace Quavodor.Tests
 					updated = null;
 					_app.Run(() => todo.CheckboxCheckedCommand.Execute(todo.Items.IndexOf(todo.Items.Single(a => a.Id == note.Id))));
 					Assert.True(_app.PumpUntil(() => updated?.Id == snapshot.Id));
-					Assert.DoesNotContain(todo.Items, a => a.Id == note.Id);
+					Assert.True(_app.PumpUntil(() => todo.Items.All(a => a.Id != note.Id)));
 					Assert.True(Stored(note).Checked);
 					Assert.Equal(stillHasTodos, Stored(snapshot).HasTodos);
 				}
@@ -228,7 +253,10 @@ namespace Quavodor.Tests
 		{
 			var snapshot = NewSnapshot("Detail " + _word, hasTodos: true);
 			var note = _app.Run(() => NewNote(snapshot, "call back", 1));
-			_app.Run(() => _app.Shown<TodoViewModel>().ShowTodoDetailCommand.Execute(note));
+			var todo = _app.Shown<TodoViewModel>();
+			_app.Run(() => todo.DidAppear(true));
+			Assert.True(_app.PumpUntil(() => todo.Items?.Any(a => a.Id == note.Id) == true));
+			_app.Run(() => todo.ShowTodoDetailCommand.Execute(note));
 			var detail = WaitShown<TodoDetailViewModel>(vm => vm.Snapshot != null);
 
 			AndroidUserDialogs.Answers.Enqueue(confirmed ? DialogAnswer.Ok : DialogAnswer.Cancel);
@@ -238,6 +266,8 @@ namespace Quavodor.Tests
 				Back();
 			Assert.Equal(confirmed, Stored(note).Checked);
 			Assert.Equal(!confirmed, Stored(snapshot).HasTodos);
+			// The To-do tab drops a resolved to-do without appearing again.
+			Assert.True(_app.PumpUntil(() => todo.Items.Any(a => a.Id == note.Id) != confirmed));
 		}
 	}
 }

@@ -23,6 +23,7 @@ namespace Fentenex.Quavodor.Core
         protected readonly IDeckRepository _deckRepository;
         protected readonly ISettingsService _settings;
         private readonly ISnapshotRepository _snapshotRepository;
+        private readonly MvxSubscriptionToken[] _deckChangedTokens;
         
         private Deck _selectedDeck;
         private ObservableCollection<Deck> _decks;
@@ -176,6 +177,14 @@ namespace Fentenex.Quavodor.Core
             _deckRepository = deckRepository;
             _snapshotRepository = snapshotRepository;
             _settings = settings;
+            // Every deck list follows decks that are added, changed, renamed or deleted elsewhere.
+            _deckChangedTokens = new[]
+            {
+                messenger.SubscribeOnMainThread<DeckAddedMessage>(msg => GetOrReloadDecks().Forget()),
+                messenger.SubscribeOnMainThread<DeckUpdatedMessage>(msg => GetOrReloadDecks().Forget()),
+                messenger.SubscribeOnMainThread<DeckRenameMessage>(msg => GetOrReloadDecks().Forget()),
+                messenger.SubscribeOnMainThread<DeckDeletedMessage>(msg => GetOrReloadDecks().Forget()),
+            };
             // Setting this triggers a repository search before Decks is assigned; FilterDeckList
             // does nothing while AllDecks is null.
             this.DeckSearchString = string.Empty;

@@ -266,8 +266,7 @@ namespace Fentenex.Quavodor.Droid
         {
             DroidUtils.HideKeyboard(Activity);
 
-            // Index is the holder's adapter position, looked up in the adapter's cached copy of
-            // the items.
+            // Index is the holder's adapter position, looked up in the adapter's current items.
             CurrentViewModel.SelectSnapshotCommand.Execute(_snapshotAdapter.SnapshotsTemp[index]);
         }
 

@@ -19,21 +19,15 @@ namespace Fentenex.Quavodor.Droid
         public bool IsEditMode { get; set; }
 
         /// <summary>
-        /// Cached copy of ItemsSource as snapshots, rebuilt only when its count differs from
-        /// ItemCount; a same-count change of items keeps the old copy.
+        /// Copy of ItemsSource as snapshots, taken anew on each read so it follows every search.
         /// </summary>
         public ObservableCollection<Snapshot> SnapshotsTemp 
         {
             get 
             {
-                if (snapshotsList == null || snapshotsList.Count != ItemCount)
-                    snapshotsList = new ObservableCollection<Snapshot>(ItemsSource.Cast<Snapshot>());
-               
-                return snapshotsList;
+                return new ObservableCollection<Snapshot>(ItemsSource.Cast<Snapshot>());
             }
         }
-
-        ObservableCollection<Snapshot> snapshotsList;
 
 
         public ELayoutManager LayoutManagerType { get; set; } = ELayoutManager.Linear;

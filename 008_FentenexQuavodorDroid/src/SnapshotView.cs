@@ -78,6 +78,7 @@ namespace Fentenex.Quavodor.Droid
             editBtn.Click += this.OnEditBtnClick;
             shareDeckBtn.Click += this.OnshareDeckBtnClick;
             sharePopup.MenuItemClick += this.MenuItemClick;
+            zoomViewPager.PageSelected += this.OnZoomViewPagerPageSelected;
         }
 
         public override void OnStop()
@@ -89,6 +90,7 @@ namespace Fentenex.Quavodor.Droid
             editBtn.Click -= this.OnEditBtnClick;
             shareDeckBtn.Click -= this.OnshareDeckBtnClick;
             sharePopup.MenuItemClick -= this.MenuItemClick;
+            zoomViewPager.PageSelected -= this.OnZoomViewPagerPageSelected;
         }
 
         private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -130,6 +132,12 @@ namespace Fentenex.Quavodor.Droid
         void OnEditBtnClick(object sender, EventArgs e)
         {
             ViewModel.EditSnapshotCommand.Execute(ViewModel.SelectedSnapshot);
+        }
+
+        // A swipe makes the page shown the one that Edit and Share act on.
+        void OnZoomViewPagerPageSelected(object sender, ViewPager.PageSelectedEventArgs e)
+        {
+            ViewModel.PageChangedCommand.Execute(e.Position);
         }
 
         void OnZoomViewPagerSingleClickAction()

@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using MvvmCross.Plugin.Messenger;
-using Fentenex.Quavodor.Core.Messages;
 using Fentenex.Quavodor.Core.Model;
 using Fentenex.Quavodor.Core.Repositories.Interface;
 
@@ -8,13 +7,11 @@ namespace Fentenex.Quavodor.Core.ViewModels
 {
     /// <summary>
     /// The "My decks" tab: the deck search list, where picking a deck selects it and opens its
-    /// pages. The list reloads when it appears and when decks are added, changed, renamed or
-    /// deleted.
+    /// pages. The list reloads when it appears, and, as every deck list does, when decks are
+    /// added, changed, renamed or deleted.
     /// </summary>
     public class DecksListViewModel : SearchViewModel
     {
-        private readonly MvxSubscriptionToken[] _deckChangedTokens;
-
         public ICommand DeckSelectCommand => SelectDeckCommand;
 
         public DecksListViewModel(
@@ -24,13 +21,6 @@ namespace Fentenex.Quavodor.Core.ViewModels
             ISettingsService settings)
             : base(messenger, snapshotRepository, deckRepository, settings)
         {
-            _deckChangedTokens = new[]
-            {
-                messenger.SubscribeOnMainThread<DeckAddedMessage>(msg => GetOrReloadDecks().Forget()),
-                messenger.SubscribeOnMainThread<DeckUpdatedMessage>(msg => GetOrReloadDecks().Forget()),
-                messenger.SubscribeOnMainThread<DeckRenameMessage>(msg => GetOrReloadDecks().Forget()),
-                messenger.SubscribeOnMainThread<DeckDeletedMessage>(msg => GetOrReloadDecks().Forget()),
-            };
         }
 
         public override void DidAppear(bool didAppear)

@@ -20,11 +20,14 @@ namespace Fentenex.Quavodor.Core.ViewModels
     {
         private readonly IAnnotationRepository _annotationRepo;
         private readonly ISnapshotRepository _snapshotRepo;
+        private readonly MvvmCross.Plugin.Messenger.MvxSubscriptionToken _snapshotUpdatedToken;
 
         public TodoViewModel(IAnnotationRepository annotationRepository, ISnapshotRepository snapshotRespository)
         {
             _annotationRepo = annotationRepository;
             _snapshotRepo = snapshotRespository;
+            // To-dos resolved on other screens, such as the to-do detail, leave the list.
+            _snapshotUpdatedToken = MvvmCross.Mvx.IoCProvider.Resolve<MvvmCross.Plugin.Messenger.IMvxMessenger>().SubscribeOnMainThread<SnapshotUpdatedMessage>(msg => GetOrReload().Forget());
         }
 
         private ObservableCollection<Annotation> _items;
