@@ -191,6 +191,21 @@ namespace Quavodor.Tests
 			Assert.All(new[] { (200f, 100f), (600f, 200f) }, p => Assert.Equal(White, Pixel(File(page, "Thumbnail"), p), Near));
 		}
 
+		[Fact]
+		public void CancellingANewNotesDialogDoesWhatItsCancelDoes()
+		{
+			var page = NewPage();
+			var (vm, canvas) = Open(page);
+			app.Run(() => vm.AnnotationCommand.Execute(null));
+			Form(() => Drag(canvas, (400, 300)));
+			var activity = (FragmentActivity)app.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
+			// Back, or a tap outside the form.
+			app.Run(() => activity.SupportFragmentManager.Fragments.OfType<EditAnnotationView>().Single().Dialog.Cancel());
+			Assert.True(app.PumpUntil(() => app.Shown<EditAnnotationViewModel>() == null && !vm.SkiaView.Drawables.Any()), "the pin stays");
+			Tap(vm, vm.SaveCommand);
+			Assert.False(app.Run(() => app.Resolve<ISnapshotRepository>().GetByIdAsync(page.Id)).HasNotes);
+		}
+
 		// A stored note deleted on the canvas, brought back by undo, then deleted in its form:
 		// its history goes with it, and drawing goes on.
 		[Fact]

@@ -143,6 +143,20 @@ namespace Quavodor.Tests
 			_app.Run(() => viewer.CloseCommand.Execute(null));
 		}
 
+		[Fact]
+		public void ALongJapaneseNoteIsWrappedWhollyOntoThePage()
+		{
+			const string note = "会議の議事録を来週の月曜日までに全員へ送付し、次回の議題について各部署の意見をまとめて必ず報告してください。";
+			var details = OpenDeckWithTwoPages(out _);
+			var page = Pages(details)[1];
+			_app.Run(() => _app.Resolve<IAnnotationRepository>().UpdateOrInsertAsync(new Annotation { SnapshotId = page.Id, Number = 1, Content = note }));
+			page.IsSelected = true;
+			Share(details.ShareSnapshotMultiSelectionWithRemarksAsPdfCommand);
+
+			var text = Run("pdftotext", $"\"{ExportPdf}\" -");
+			Assert.Contains(note, string.Concat(text.Split('\n')));
+		}
+
 		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]

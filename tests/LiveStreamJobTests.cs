@@ -192,6 +192,28 @@ namespace Quavodor.Tests
 		}
 
 		[Fact]
+		public void AnImportedPicturesTransparentPartsAreStoredWhite()
+		{
+			var deck = NewDeck();
+			var details = Details(deck, 0);
+			var picture = Path.Combine(app.DataFolder, "half-transparent.png");
+			using (var bitmap = new SKBitmap(200, 100))
+			using (var file = File.Create(picture))
+			{
+				bitmap.Erase(SKColors.Transparent);
+				bitmap.Erase(SKColors.Blue, new SKRectI(0, 0, 100, 100));
+				bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
+			}
+			Android.App.ExternalApps.QueueResult(new Android.Content.Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(picture))));
+			Do(() => details.ChoosePictureFromLibraryCommand.Execute(null), () => details.Snapshots.Count == 2);
+
+			using var stored = SKBitmap.Decode(Assert.Single(Rows(deck)).ImagePath);
+			var (left, right) = (stored.GetPixel(50, 50), stored.GetPixel(150, 50));
+			Assert.True(left.Blue > 200 && left.Red < 50, $"left {left}");
+			Assert.True(right.Red > 240 && right.Green > 240 && right.Blue > 240, $"right {right}");
+		}
+
+		[Fact]
 		public void ACancelledPickAddsNoPage()
 		{
 			var deck = NewDeck();

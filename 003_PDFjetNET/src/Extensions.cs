@@ -72,6 +72,15 @@ namespace PDFjet.NET
 
         public static void DrawStringWithUnicodeSupport(this Page page, PDF pdf, Font requestedFont, string str, float x, float y)
         {
+            DrawStringWithUnicodeSupport(page, pdf, requestedFont, pdf.CJKFontFor(requestedFont, str), str, x, y);
+        }
+
+        /// <summary>
+        /// The font for the CJK script that most of str is in, at the requested font's size, or the
+        /// requested font when str has none.
+        /// </summary>
+        public static Font CJKFontFor(this PDF pdf, Font requestedFont, string str)
+        {
             Font cjkFont = null;
             var detectedCjkFont = DetectCJKFont(str);
             // ChineseTraditional is never returned by detection, because no range maps to it.
@@ -87,8 +96,18 @@ namespace PDFjet.NET
             // The CJK font takes the requested size so that mixed runs line up; when no CJK script
             // is found this just resets the requested font to its own size.
             cjkFont.SetSize(requestedFont.GetSize());
+            return cjkFont;
+        }
 
-            DrawStringWithUnicodeSupport(page, pdf, requestedFont, cjkFont, str, x, y);
+        /// <summary>
+        /// The width that DrawStringWithUnicodeSupport with these fonts gives str: each character
+        /// measured in the font that draws it.
+        /// </summary>
+        public static float StringWidthWithUnicodeSupport(this Font requestedFont, PDF pdf, Font cjkFont, string str)
+        {
+            var cyrillicFont = GetCyrillicFont(pdf);
+            cyrillicFont.SetSize(requestedFont.GetSize());
+            return str.Sum(c => (CharIsCJK(c) ? cjkFont : CharIsCyrillic(c) ? cyrillicFont : requestedFont).StringWidth(c.ToString()));
         }
 
         public static void DrawStringWithUnicodeSupport(this Page page, PDF pdf, Font requestedFont, Font cjkFont, string str, float x, float y)

@@ -1,4 +1,5 @@
 using System;
+using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
@@ -40,6 +41,13 @@ namespace Fentenex.Quavodor.Droid
         {
             base.OnPause();
             _dueDate.Click -= OnDueDateClick;
+        }
+
+        // Back or a tap outside the dialog does what the form's Cancel does.
+        public override void OnCancel(IDialogInterface dialog)
+        {
+            base.OnCancel(dialog);
+            ViewModel.CancelCommand.Execute(null);
         }
 
         private void OnDueDateClick(object sender, EventArgs e)

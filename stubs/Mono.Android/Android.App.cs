@@ -270,7 +270,7 @@ namespace Android.App
 		}
 	}
 
-	public class Dialog : Java.Lang.Object
+	public class Dialog : Java.Lang.Object, IDialogInterface
 	{
 		Window window;
 

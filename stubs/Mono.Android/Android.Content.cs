@@ -144,6 +144,12 @@ namespace Android.Content
 			return path;
 		}
 	}
+
+	public interface IDialogInterface
+	{
+		void Cancel ();
+		void Dismiss ();
+	}
 }
 
 namespace Android.Content.PM

@@ -169,11 +169,19 @@ namespace Android.Graphics
 		public static Bitmap DecodeFile (string pathName) => File.Exists (pathName) ? Bitmap.From (SKBitmap.Decode (pathName)) : null;
 	}
 
+	public class Paint : Java.Lang.Object
+	{
+	}
+
 	public class Canvas : Java.Lang.Object
 	{
 		internal readonly SKCanvas Sk;
 
 		public Canvas (Bitmap bitmap) { Sk = new SKCanvas (bitmap.Sk); }
+
+		public void DrawColor (Color color) => Sk.DrawColor (color.Sk, SKBlendMode.SrcOver);
+
+		public void DrawBitmap (Bitmap bitmap, float left, float top, Paint paint) => Sk.DrawBitmap (bitmap.Sk, left, top);
 
 		protected override void Dispose (bool disposing)
 		{

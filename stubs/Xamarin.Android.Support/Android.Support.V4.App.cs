@@ -158,8 +158,12 @@ namespace Android.Support.V4.App
 			if (!ShowsDialog)
 				return;
 			Dialog = OnCreateDialog (null);
+			Dialog.CancelEvent += OnDialogCancelled;
 			Dialog.DismissEvent += OnDialogDismissed;
 		}
+
+		// The user cancelled the dialog (Back, or a tap outside it); it is dismissed next.
+		public virtual void OnCancel (IDialogInterface dialog) { }
 
 		public override void OnActivityCreated (Bundle savedInstanceState)
 		{
@@ -182,6 +186,7 @@ namespace Android.Support.V4.App
 			base.OnDestroyView ();
 			if (Dialog == null)
 				return;
+			Dialog.CancelEvent -= OnDialogCancelled;
 			Dialog.DismissEvent -= OnDialogDismissed;
 			Dialog.Dismiss ();
 			Dialog = null;
@@ -189,6 +194,8 @@ namespace Android.Support.V4.App
 
 		// The user closed the dialog (or code dismissed it): the fragment goes with it.
 		void OnDialogDismissed (object sender, EventArgs e) => Dismiss ();
+
+		void OnDialogCancelled (object sender, EventArgs e) => OnCancel ((IDialogInterface) sender);
 	}
 
 	public class FragmentActivity : Activity

@@ -80,14 +80,17 @@ namespace Fentenex.Quavodor.Core.Services
                         note += $" ({annotation.DueDate.Value:g})";
                     }
 
-                    foreach (var line in WrapText(textFont, note, width))
+                    // Lines are measured and drawn in the same fonts: the note's CJK font, Cyrillic
+                    // and the text font.
+                    var cjkFont = pdf.CJKFontFor(textFont, note);
+                    foreach (var line in WrapText(s => textFont.StringWidthWithUnicodeSupport(pdf, cjkFont, s), note, width))
                     {
                         if (y > A4.PORTRAIT[1] - Margin)
                         {
                             page = new Page(pdf, A4.PORTRAIT);
                             y = Margin + TextSize;
                         }
-                        page.DrawStringWithUnicodeSupport(pdf, textFont, line, Margin, y);
+                        page.DrawStringWithUnicodeSupport(pdf, textFont, cjkFont, line, Margin, y);
                         y += LineHeight;
                     }
                 }
@@ -100,7 +103,7 @@ namespace Fentenex.Quavodor.Core.Services
         /// Splits the text into lines no wider than width, breaking between words; a word wider
         /// than a line is broken between characters.
         /// </summary>
-        private static IEnumerable<string> WrapText(Font font, string text, float width)
+        private static IEnumerable<string> WrapText(Func<string, float> stringWidth, string text, float width)
         {
             foreach (var paragraph in text.Split('\n'))
             {
@@ -108,7 +111,7 @@ namespace Fentenex.Quavodor.Core.Services
                 foreach (var word in paragraph.TrimEnd('\r').Split(' '))
                 {
                     var candidate = line.Length == 0 ? word : line + " " + word;
-                    if (font.StringWidth(candidate) <= width)
+                    if (stringWidth(candidate) <= width)
                     {
                         line = candidate;
                         continue;
@@ -120,10 +123,10 @@ namespace Fentenex.Quavodor.Core.Services
                     }
 
                     line = word;
-                    while (line.Length > 1 && font.StringWidth(line) > width)
+                    while (line.Length > 1 && stringWidth(line) > width)
                     {
                         var fit = 1;
-                        while (fit < line.Length && font.StringWidth(line.Substring(0, fit + 1)) <= width)
+                        while (fit < line.Length && stringWidth(line.Substring(0, fit + 1)) <= width)
                         {
                             fit++;
                         }

@@ -12,7 +12,7 @@ namespace Fentenex.Quavodor.Droid.Services
 {
     /// <summary>
     /// Lets the user pick a picture in the gallery app, scales it down to the configured size and
-    /// saves it as JPEG at the desired path. The top activity hands the pick's result back through
+    /// saves it as JPEG, on the configured background colour, at the desired path. The top activity hands the pick's result back through
     /// OnActivityResult (DroidMainView does).
     /// </summary>
     public class PictureChooserTask : IPictureChooserTask
@@ -48,10 +48,17 @@ namespace Fentenex.Quavodor.Droid.Services
             // Only larger pictures are scaled, keeping their aspect ratio.
             var scale = Math.Min(1f, (float)config.MaxPixelDimension / Math.Max(picture.Width, picture.Height));
             using (var scaled = Bitmap.CreateScaledBitmap(picture, (int)(picture.Width * scale), (int)(picture.Height * scale), true))
+            using (var page = Bitmap.CreateBitmap(scaled.Width, scaled.Height, Bitmap.Config.Argb8888))
             using (var output = System.IO.File.Create(desiredPath))
             {
-                await scaled.CompressAsync(Bitmap.CompressFormat.Jpeg, config.PercentQuality, output);
-                return new PictureResponse(true, scaled.Width, scaled.Height);
+                // Transparent parts land on the background colour that the caller asks for.
+                using (var canvas = new Canvas(page))
+                {
+                    canvas.DrawColor(new Color(config.BackgroundColor.ToArgb()));
+                    canvas.DrawBitmap(scaled, 0, 0, null);
+                }
+                await page.CompressAsync(Bitmap.CompressFormat.Jpeg, config.PercentQuality, output);
+                return new PictureResponse(true, page.Width, page.Height);
             }
         }
 
