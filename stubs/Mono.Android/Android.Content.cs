@@ -145,10 +145,9 @@ namespace Android.Content
 		}
 	}
 
+	// What a dialog fragment's OnCancel is handed: the dialog that was cancelled.
 	public interface IDialogInterface
 	{
-		void Cancel ();
-		void Dismiss ();
 	}
 }
 

@@ -12,8 +12,8 @@ namespace Fentenex.Quavodor.Droid.Services
 {
     /// <summary>
     /// Lets the user pick a picture in the gallery app, scales it down to the configured size and
-    /// saves it as JPEG, on the configured background colour, at the desired path. The top activity hands the pick's result back through
-    /// OnActivityResult (DroidMainView does).
+    /// saves it as JPEG, on the configured background colour, at the desired path. The top
+    /// activity hands the pick's result back through OnActivityResult (DroidMainView does).
     /// </summary>
     public class PictureChooserTask : IPictureChooserTask
     {
