@@ -241,9 +241,10 @@ namespace PDFjet.NET
             }
 
             var assembly = typeof(Extensions).GetTypeInfo().Assembly;
-            var stream = assembly.GetManifestResourceStream("DejaVuLGCSerif.ttf");
-
-            _cyrillicFont = new Font(pdf, stream);
+            using (var stream = assembly.GetManifestResourceStream("DejaVuLGCSerif.ttf"))
+            {
+                _cyrillicFont = new Font(pdf, stream);
+            }
             _pdf = pdf;
 
             return _cyrillicFont;
