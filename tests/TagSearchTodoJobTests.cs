@@ -231,19 +231,29 @@ namespace Quavodor.Tests
 			Assert.Equal((later.Id, snapshot.Id), (detail.Annotation.Id, detail.Snapshot.Id));
 			Back();
 
+			// Ticked off with the rows' check buttons; no other test's to-do is due as late, so "later" is the last row.
+			var activity = (FragmentActivity)_app.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
+			var list = activity.SupportFragmentManager.Fragments.SelectMany(f => f.ChildFragmentManager.Fragments).OfType<TodoView>().Single().View.FindViewById<RecyclerView>(Resource.Id.recyclerView);
+			Android.Views.View check = null;
 			Snapshot updated = null;
 			using (_app.Resolve<IMvxMessenger>().Subscribe<SnapshotUpdatedMessage>(m => updated = m.Snapshot, MvxReference.Strong))
 			{
 				foreach (var (note, stillHasTodos) in new[] { (sooner, true), (later, false) })
 				{
 					updated = null;
-					_app.Run(() => todo.CheckboxCheckedCommand.Execute(todo.Items.IndexOf(todo.Items.Single(a => a.Id == note.Id))));
+					var rows = list.ChildCount;
+					check = list.GetChildAt(todo.Items.IndexOf(todo.Items.Single(a => a.Id == note.Id))).FindViewById<Android.Views.View>(Resource.Id.check_button);
+					_app.Run(() => check.PerformClick());
 					Assert.True(_app.PumpUntil(() => updated?.Id == snapshot.Id));
-					Assert.True(_app.PumpUntil(() => todo.Items.All(a => a.Id != note.Id)));
+					Assert.True(_app.PumpUntil(() => todo.Items.All(a => a.Id != note.Id) && list.ChildCount == rows - 1));
 					Assert.True(Stored(note).Checked);
 					Assert.Equal(stillHasTodos, Stored(snapshot).HasTodos);
 				}
 			}
+			// A second tap on the row that left the list ticks nothing.
+			var left = todo.Items.Count;
+			_app.Run(() => check.PerformClick());
+			Assert.Equal(left, todo.Items.Count);
 		}
 
 		[Theory]

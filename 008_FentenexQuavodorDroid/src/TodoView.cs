@@ -61,12 +61,14 @@ namespace Fentenex.Quavodor.Droid
         private void ItemCheckAction(int index)
         {
             // The command receives the row index, so it is executed before the row leaves the
-            // copy; reversing the order would shift indices.
+            // bound source; reversing the order would shift indices.
+            var annotation = _todoAdapter.AnnotationTemp[index];
             this.CurrentViewModel.CheckboxCheckedCommand.Execute(index);
-            // The copy is edited by hand and the adapter notified, giving an animated removal
-            // without waiting for the bound source to change.
-            _todoAdapter.AnnotationTemp.RemoveAt(index);
-            _todoAdapter.NotifyItemRemoved(index);
+            // The to-do leaves the copy and the bound source by element, so the binding notifies
+            // the list once without waiting for the save, and the command's own removal finds
+            // nothing left.
+            _todoAdapter.AnnotationTemp.Remove(annotation);
+            ((System.Collections.IList)_todoAdapter.ItemsSource).Remove(annotation);
         }
     }
 
@@ -132,8 +134,11 @@ namespace Fentenex.Quavodor.Droid
 
         public void OnItemDismiss(int position)
         {
-            AnnotationTemp.Remove(AnnotationTemp.ElementAt(position));
-            NotifyItemRemoved(position);
+            // The bound source loses the to-do too, so ItemCount follows the copy and the binding
+            // notifies the list.
+            var annotation = AnnotationTemp.ElementAt(position);
+            AnnotationTemp.Remove(annotation);
+            ((System.Collections.IList)ItemsSource).Remove(annotation);
         }
     }
 
@@ -161,7 +166,8 @@ namespace Fentenex.Quavodor.Droid
 
                 NextButton.Click += (sender, args) =>
                 {
-                    if (ItemClickAction != null)
+                    // A row that is leaving the list has no position any more.
+                    if (ItemClickAction != null && AdapterPosition != RecyclerView.NoPosition)
                     {
                         ItemClickAction(AdapterPosition);
                     }
@@ -169,7 +175,7 @@ namespace Fentenex.Quavodor.Droid
             }
             CheckButton.Click += (sender, args) =>
             {
-                if (CheckClickAction != null)
+                if (CheckClickAction != null && AdapterPosition != RecyclerView.NoPosition)
                 {
                     CheckClickAction(AdapterPosition);
                 }
