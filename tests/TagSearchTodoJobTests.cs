@@ -167,7 +167,14 @@ namespace Quavodor.Tests
 			var search = _app.Shown<GeneralSearchViewModel>();
 			_app.Run(() => search.SelectedCategoryIndex = 0);
 			var activity = (FragmentActivity)_app.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
-			var results = activity.SupportFragmentManager.Fragments.SelectMany(f => f.ChildFragmentManager.Fragments).OfType<GeneralSearchView>().Single().View.FindViewById<RecyclerView>(Resource.Id.snapshotLeftList);
+			var view = activity.SupportFragmentManager.Fragments.SelectMany(f => f.ChildFragmentManager.Fragments).OfType<GeneralSearchView>().Single();
+			var results = view.View.FindViewById<RecyclerView>(Resource.Id.snapshotLeftList);
+			// Paused and resumed (the app in the background and back), the list keeps its dividers.
+			var decorations = results.ItemDecorationCount;
+			_app.Run(() => { view.OnPause(); view.OnResume(); });
+			Assert.Equal(decorations, results.ItemDecorationCount);
+			// The search that the resume repeats ends before the next one.
+			_app.PumpUntil(() => false, 1);
 			foreach (var (name, word) in new[] { ("Revenue chart", "finance"), ("Roadmap", "road") })
 			{
 				var snapshot = NewSnapshot(name);

@@ -60,7 +60,9 @@ namespace Fentenex.Quavodor.Droid
         {
             base.OnPause();
 
-            // Cleared so the next span-count change after resuming builds a fresh decoration.
+            // Removed and cleared so the next span-count change after resuming builds a fresh
+            // decoration in its place.
+            _snapshotsList.RemoveItemDecoration( _snapshotItemDecorationColumns );
             _snapshotItemDecorationColumns = null; 
 
             _txtSearchView.TextChanged -= OnTxtSearchViewTextChanged;
@@ -109,8 +111,8 @@ namespace Fentenex.Quavodor.Droid
             {
                 int spacing = (int)Resources.GetDimension( Resource.Dimension.snapshoteListView_margin );
                 _snapshotItemDecorationColumns = new SnapshotItemDecorationColumns( spacing, obj, false );
-                // The remove runs on the brand-new instance, so it never removes an earlier
-                // decoration.
+                // The remove runs on the brand-new instance; an earlier decoration was removed on
+                // pause.
                 _snapshotsList.RemoveItemDecoration( _snapshotItemDecorationColumns );
 
                 _snapshotsList.AddItemDecoration(_snapshotItemDecorationColumns);

@@ -282,7 +282,8 @@ namespace Fentenex.Quavodor.Droid
             GridLayoutManager layoutManager = new GridLayoutManager(Context, 2);
             _snapshotsList.SetLayoutManager(layoutManager);
             _snapshotsList.HasFixedSize = true;
-            // Adding the decoration again on each call is paired with removal in the list setup.
+            // Removed before it is added, so a repeated call (each resume) does not add it twice.
+            _snapshotsList.RemoveItemDecoration(_snapshotItemDecorationColumns);
             _snapshotsList.AddItemDecoration(_snapshotItemDecorationColumns);
             _snapshotsList.RemoveItemDecoration(_lineDividerDecoration);
 
@@ -297,6 +298,7 @@ namespace Fentenex.Quavodor.Droid
             LinearLayoutManager layoutManager = new LinearLayoutManager(Context, LinearLayoutManager.Vertical, false);
             _snapshotsList.SetLayoutManager(layoutManager);
             _snapshotsList.RemoveItemDecoration(_snapshotItemDecorationColumns);
+            _snapshotsList.RemoveItemDecoration(_lineDividerDecoration);
             _snapshotsList.AddItemDecoration(_lineDividerDecoration);
 
             _snapshotAdapter.LayoutManagerType = ELayoutManager.Linear;

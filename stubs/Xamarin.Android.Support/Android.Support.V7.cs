@@ -81,6 +81,8 @@ namespace Android.Support.V7.Widget
 
 		public void InvalidateItemDecorations () => stale = true;
 
+		public int ItemDecorationCount => decorations.Count;
+
 		public override int ChildCount {
 			get {
 				LayOut ();
