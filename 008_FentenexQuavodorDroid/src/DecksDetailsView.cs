@@ -165,9 +165,9 @@ namespace Fentenex.Quavodor.Droid
 
         private void ItemRenameAction(int index)
         {
-            // Unlike a click, rename indexes the view model list directly, so it relies on that
-            // list matching the adapter order.
-            CurrentViewModel.StartChangeSnapshotNameCommand.Execute(CurrentViewModel.Snapshots[index]);
+            // Like a click, rename uses the adapter's SnapshotsTemp, so the index matches the
+            // order the user sees after dragging.
+            CurrentViewModel.StartChangeSnapshotNameCommand.Execute(snapshotAdapter.SnapshotsTemp[index]);
         }
 
         private void OnOptionsDeckBtnClick(object sender, EventArgs e)

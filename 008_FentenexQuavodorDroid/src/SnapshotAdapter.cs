@@ -12,8 +12,8 @@ using XamarinItemTouchHelper;
 namespace Fentenex.Quavodor.Droid
 {
     /// <summary>
-    /// Reorder and swipe gestures act on a local copy of the items, not on the bound source, and
-    /// the owner is told through the callbacks.
+    /// Reorder and swipe gestures act on a local copy of the items, and the owner is told through
+    /// the callbacks; a swipe also removes the item from the bound source.
     /// </summary>
     public class SnapshotAdapter : MvxRecyclerAdapter, IItemTouchHelperAdapter
     {
@@ -97,9 +97,12 @@ namespace Fentenex.Quavodor.Droid
         public void OnItemDismiss(int position)
         {
             // Removes by element, so if the same snapshot object appears twice the first
-            // occurrence goes, not necessarily the one at this position.
-            SnapshotsTemp.Remove(SnapshotsTemp.ElementAt(position));
-            this.NotifyItemRemoved(position);
+            // occurrence goes, not necessarily the one at this position. The bound source loses it
+            // too, so ItemCount follows the copy, which keeps its moves, and the binding notifies
+            // the list.
+            var snapshot = SnapshotsTemp.ElementAt(position);
+            SnapshotsTemp.Remove(snapshot);
+            ((System.Collections.IList)ItemsSource).Remove(snapshot);
         }
     }
 }
