@@ -32,6 +32,7 @@ namespace Fentenex.Quavodor.Droid
             _columnWidth = (int)a.GetDimension(
                     Resource.Styleable.RecyclerViewAutoFit_columnWidth,
             DroidUtils.DpToPx(context, 8));
+            a.Recycle();
         }
 
         public RecyclerViewAutoFit(Context context, IAttributeSet attrs, int defStyleAttr)
@@ -42,6 +43,7 @@ namespace Fentenex.Quavodor.Droid
             _columnWidth = (int)a.GetDimension(
                     Resource.Styleable.RecyclerViewAutoFit_columnWidth,
             DroidUtils.DpToPx(context, 8));
+            a.Recycle();
         }
 
         protected override void OnMeasure(int widthSpec, int heightSpec)

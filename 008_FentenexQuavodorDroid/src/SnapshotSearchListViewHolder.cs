@@ -69,10 +69,9 @@ namespace Fentenex.Quavodor.Droid
             {
                 if (UpdateAction != null)
                 {
-                    // Selection styling applies to list rows only; MultiSelectListViewItemContent
-                    // is null there, so the background calls are skipped through the
-                    // null-conditional.
-                    if (layoutManagerType == ELayoutManager.Linear)
+                    // Selection styling applies to grid tiles only, the rows that have
+                    // MultiSelectListViewItemContent; there a tap on the tile toggles the box.
+                    if (layoutManagerType != ELayoutManager.Linear)
                     {
                     if (args.IsChecked)
                     {
