@@ -103,7 +103,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
         /// <summary>
         /// The index is the row's position in Items. The annotation is saved as checked before it
-        /// leaves the list, so a failed save leaves it visible.
+        /// leaves Items; the Android list takes the row off as it is tapped.
         /// </summary>
         private async void OnCheckboxChecked(int index)
         {
