@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Acr.UserDialogs;
+using Android.Support.V4.App;
 using Fentenex.Quavodor.Core;
 using Fentenex.Quavodor.Core.InfoItems;
 using Fentenex.Quavodor.Core.Messages;
@@ -12,7 +13,9 @@ using Fentenex.Quavodor.Core.Repositories;
 using Fentenex.Quavodor.Core.Repositories.Interface;
 using Fentenex.Quavodor.Core.Services.Interfaces;
 using Fentenex.Quavodor.Core.ViewModels;
+using Fentenex.Quavodor.Droid;
 using MvvmCross.Navigation;
+using MvvmCross.Platforms.Android;
 using MvvmCross.Plugin.Messenger;
 using Xunit;
 
@@ -254,6 +257,11 @@ namespace Quavodor.Tests
 			Assert.Equal(new[] { "Ann", "Ben" }, StoredTags(deck, type));
 
 			var second = Edit();
+			// The app is left and resumed: the entries are not listed again.
+			var view = ((FragmentActivity)_app.Resolve<IMvxAndroidCurrentTopActivity>().Activity).SupportFragmentManager.Fragments.OfType<EditDeckInfoView>().Last();
+			_app.Run(() => { view.OnPause(); view.OnResume(); });
+			Assert.True(_app.PumpUntil(() => !second.IsLoading));
+			Assert.Equal(3, second.Items.Count);
 			Prompt(second, "Anna", () => second.Items.OfType<TextInputInfoItem>().Single(x => x.Value == "Ann").CommandEditValue.Execute());
 			_app.Run(() => second.Items.OfType<TextInputInfoItem>().Single(x => x.Value == "Ben").CommandRemove.Execute());
 			Save(second, () => second.SaveCommand.Execute(null));

@@ -237,6 +237,7 @@ namespace Quavodor.Tests
 		[InlineData("ja", null, ELanguage.Japanese)]
 		[InlineData("ja", ELanguage.German, ELanguage.German)]
 		[InlineData("iv", null, ELanguage.English)]
+		[InlineData("fr-BE", null, ELanguage.French)]
 		public void TextsComeInTheDeviceOrStoredLanguageWithEnglishWhereItHasNone(string device, ELanguage? stored, ELanguage expected)
 		{
 			Assert.Equal("Share as PDF with remarks", _app.Shown<ConnectViewModel>().TxtSharePdfWithRemarks);

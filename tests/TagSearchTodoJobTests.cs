@@ -138,9 +138,11 @@ namespace Quavodor.Tests
 
 			// Comments (shown selected at the start, else tapped); the results follow notes made away from the tab.
 			_app.Run(() => search.SelectedCategoryIndex = 0);
+			Assert.Equal("Comments", search.SelectedCategoryValue);
 			Assert.Equal(new[] { noted.Name }, Results(() => _app.Run(() => search.SearchCommand.Execute(" " + _word + " "))));
 			Assert.Equal(new[] { later.Name, noted.Name }, Results(() => AwayInTheEditor(later, () => NewNote(later, _word + " follow-up"))));
 			Assert.Equal(new[] { noted.Name, titled.Name }, Results(() => _app.Run(() => search.SelectedCategoryIndex = 1)));
+			Assert.Equal("Titles", search.SelectedCategoryValue);
 
 			_app.Run(() =>
 			{

@@ -127,13 +127,6 @@ namespace Fentenex.Quavodor.Core
             get
             {
                 var searchCategoryIndex = SelectedCategoryIndex;
-                if (Device.IsPhone)
-                {
-                    // Undoes a phone offset, turning the index back into a position in the
-                    // two-entry phone list.
-                    searchCategoryIndex--;
-                }
-
                 return SearchCategories[searchCategoryIndex];
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using MvvmCross.Converters;
 
 namespace Fentenex.Quavodor.Core.Converters
@@ -9,7 +10,7 @@ namespace Fentenex.Quavodor.Core.Converters
         /// Any non-null parameter inverts the mapping, whatever its value, so true gives 0 and
         /// false gives 1.
         /// </summary>
-        public object Convert(object value, Type targetType, object parameter, string language)
+        protected override double Convert(bool? value, Type targetType, object parameter, CultureInfo culture)
         {
             bool result;
             if (value is bool? && (bool?) value == true)
@@ -22,8 +23,7 @@ namespace Fentenex.Quavodor.Core.Converters
                 return parameter == null ? 0d : 1d;
             }
 
-            // Text such as "True" or "false" also parses; null or unparseable input gives 0 even
-            // when inverted.
+            // Null gives 0 even when inverted.
             if (value != null && bool.TryParse(value.ToString(), out result))
             {
                 if (result)

@@ -43,10 +43,10 @@ namespace Fentenex.Quavodor.Core.Services
 
 				_current = _device?.Language;
 				// Contains matches a device value such as "fr-BE" against "fr"; the first match in
-				// _available order wins, but the full device string is kept.
+				// _available order wins and is kept in place of the full device string.
 				if (!String.IsNullOrEmpty(_current) &&
 					_available.Any(_current.Contains))
-					return _current;
+					return _current = _available.First(_current.Contains);
 
 				_current = _available[0];
 				return _current;

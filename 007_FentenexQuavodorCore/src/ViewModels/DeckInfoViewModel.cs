@@ -334,17 +334,18 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
         private void OnEditMacGroup(TextInputInfoItem InputItem)
         {
-            ShowAddEditPrompt(_tagType, _textInputInfoItem);
+            ShowAddEditPrompt(InputItem.Tag.Type, InputItem);
         }
 
         private void ShowAddEditPrompt(TagType tagType = TagType.Tag, TextInputInfoItem item = null)
         {
             var text = item != null ? item.Value : string.Empty;
 
-            // The tag type and item are stored in fields so OnEditMacGroup, which ignores its
-            // argument, can reopen the prompt for the same tag later.
+            // The tag type and item are stored in fields for the prompt's answer; the section
+            // follows the type, so an edit is looked up among the items of that type.
             _tagType = tagType;
             _textInputInfoItem = item;
+            _section = tagType == TagType.Presenter ? PRESENTER : LOCATION;
             var config =
                     new PromptConfig
                     {
@@ -373,9 +374,9 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
                     if (item != null)
                     {
-                        // Edits are located by reference in the section chosen by the last
-                        // OnAddClicked. If the item is not found there, the edit is dropped
-                        // without feedback.
+                        // Edits are located by reference in the section of the prompt's tag
+                        // type. If the item is not found there, the edit is dropped without
+                        // feedback.
                         int index = Items[_section].Items.IndexOf(item);
                         if (index >= 0)
                         {
@@ -385,7 +386,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                             // The entry is replaced with a new item rather than updated in place,
                             // and it is inserted at the same index so the item keeps its position
                             // in the list.
-                            Items[_section].Items.Insert(index, new TextInputInfoItem(item.Tag.ToString(), OnRemove, OnEditMacGroup, maxLength: int.MaxValue));
+                            Items[_section].Items.Insert(index, new TextInputInfoItem(item.Tag, OnRemove, OnEditMacGroup, maxLength: int.MaxValue));
                         }
                     }
                     else
@@ -419,7 +420,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 return;
             }
 
-            // This uses the section from the last add call, not the section the item belongs to.
+            // This uses the section from the last add or prompt, not the section the item belongs to.
             // Items are only removed where that section holds them.
             Items[_section].Items.Remove(item);
 

@@ -397,9 +397,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
         async void OnAddBlankSnapshot()
         {
-            // The index passed is Snapshots.Count - 1. On phones the trailing placeholder is
-            // counted, so with 3 pages plus the placeholder the new page gets index 3.
-            var snapshot = await _snapshotHelperService.AddBlankSnapshot(SelectedDeck.Id, Snapshots.Count - 1);
+            // The number of pages, without the placeholder, becomes the new page's index.
+            var snapshot = await _snapshotHelperService.AddBlankSnapshot(SelectedDeck.Id, Snapshots.Count(x => !(x is NewSnapshot)));
             // On phones and other touch devices the placeholder stays last, so the new page goes
             // just before it. Mac keeps the placeholder first and Windows has none, so there the
             // page is appended.

@@ -145,14 +145,14 @@ namespace Fentenex.Quavodor.Core.ViewModels
         }
 
         /// <summary>
-        /// Each appearance appends the stored tags to Items again without clearing it first, so
-        /// appearing twice lists every tag twice.
+        /// The stored tags are loaded on the first appearance only; later ones keep the entries as
+        /// staged, unsaved edits included.
         /// </summary>
         public async override void DidAppear(bool didAppear)
         {
             base.DidAppear(didAppear);
 
-            if (didAppear)
+            if (didAppear && Items.Count == 0)
             {
                 try
                 {

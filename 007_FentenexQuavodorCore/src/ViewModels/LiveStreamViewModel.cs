@@ -324,15 +324,14 @@ namespace Fentenex.Quavodor.Core.ViewModels
         }
 
         /// <summary>
-        /// When no deck is selected, the loading state set below is never cleared and the current
-        /// snapshot list stays as it is.
+        /// When no deck is selected, nothing loads and the current snapshot list stays as it is.
         /// </summary>
         public async Task RefreshSnapshots()
         {
-            SetLoading(true);
             SelectedDeck = GlobalState.Instance.SelectedDeck;
             if (SelectedDeck != null)
             {
+                SetLoading(true);
                 try
                 {
                     var snapshots = await _snapshotRepository.GetSmallSnapshotsAsync(SelectedDeck.Id);
