@@ -276,6 +276,7 @@ namespace Fentenex.Quavodor.Core
                             // Appended to the shown list and to AllDecks, so a later filter keeps it.
                             Decks.Insert(Decks.Count(), newDeck);
                             AllDecks = AllDecks?.Append(newDeck).ToList();
+                            NoDecks = false;
                             if (setAsGlobalDeck)
                             {
                                 GlobalState.Instance.SelectedDeck = newDeck;

@@ -142,7 +142,9 @@ namespace Fentenex.Quavodor.Core.Services
 
         // The last page, even if only partly filled, is encoded as JPEG at quality 90 and added
         // after all earlier full pages.
-        var arrayToReturn = this._sksurface.Snapshot().Encode(SKEncodedImageFormat.Jpeg, 90).AsStream().ConvertToByteArray();
+        using var image = this._sksurface.Snapshot();
+        using var data = image.Encode(SKEncodedImageFormat.Jpeg, 90);
+        var arrayToReturn = data.AsStream().ConvertToByteArray();
         this._returnList.Add(arrayToReturn);
         return this._returnList;
       }
@@ -167,7 +169,9 @@ namespace Fentenex.Quavodor.Core.Services
       // starting at line 0.
       if (lineCount >= PageLineCount)
       {
-        var arrayToReturn = this._sksurface.Snapshot().Encode(SKEncodedImageFormat.Jpeg, 90).AsStream().ConvertToByteArray();
+        using var image = this._sksurface.Snapshot();
+        using var data = image.Encode(SKEncodedImageFormat.Jpeg, 90);
+        var arrayToReturn = data.AsStream().ConvertToByteArray();
         this._returnList.Add(arrayToReturn);
         this.CreateNewPage();
         lineCount = 0;
@@ -188,6 +192,7 @@ namespace Fentenex.Quavodor.Core.Services
           height,
           SKImageInfo.PlatformColorType,
           SKAlphaType.Premul);
+      this._sksurface?.Dispose();
       this._sksurface = SKSurface.Create(info);
       this._skcanvas = this._sksurface.Canvas;
       // The Src blend mode fills the new surface with opaque white, replacing whatever pixels it

@@ -287,8 +287,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
         #region Override
         /// <summary>
-        /// Loading is switched on and then off within this call. ReloadDataAsync is not awaited and
-        /// manages its own loading state.
+        /// Loading is switched on in this call. ReloadDataAsync is not awaited and switches it off
+        /// when done; without a reload, this call switches it off.
         /// </summary>
         public override void DidAppear(bool didAppear)
         {
@@ -328,7 +328,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
             }
             finally
             {
-                SetLoading(false);
+                if (!didAppear || SelectedDeck == null)
+                    SetLoading(false);
             }
         }
 
