@@ -287,8 +287,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
         #region Override
         /// <summary>
-        /// Loading is switched on and then off within this call. ReloadDataAsync is not awaited and
-        /// manages its own loading state.
+        /// Loading is switched on in this call. ReloadDataAsync is not awaited and switches it off
+        /// when done; without a reload, this call switches it off.
         /// </summary>
         public override void DidAppear(bool didAppear)
         {
@@ -328,7 +328,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
             }
             finally
             {
-                SetLoading(false);
+                if (!didAppear || SelectedDeck == null)
+                    SetLoading(false);
             }
         }
 
@@ -397,9 +398,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
         async void OnAddBlankSnapshot()
         {
-            // The index passed is Snapshots.Count - 1. On phones the trailing placeholder is
-            // counted, so with 3 pages plus the placeholder the new page gets index 3.
-            var snapshot = await _snapshotHelperService.AddBlankSnapshot(SelectedDeck.Id, Snapshots.Count - 1);
+            // The number of pages, without the placeholder, becomes the new page's index.
+            var snapshot = await _snapshotHelperService.AddBlankSnapshot(SelectedDeck.Id, Snapshots.Count(x => !(x is NewSnapshot)));
             // On phones and other touch devices the placeholder stays last, so the new page goes
             // just before it. Mac keeps the placeholder first and Windows has none, so there the
             // page is appended.
