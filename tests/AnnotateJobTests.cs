@@ -166,6 +166,12 @@ namespace Quavodor.Tests
 			Assert.NotEqual(White, Pixel(File(page, "Annotation"), (370, 400)), Near);
 			Assert.Equal(White, Pixel(File(page, "Annotation"), (570, 200)), Near);
 			Assert.Equal(White, Pixel(File(page, "WithoutAnnotation"), (370, 400)), Near);
+
+			// Numbers go on past 99, and a three-digit pin is drawn and saved.
+			app.Run(() => notes.InsertAsync(new Annotation { Id = Guid.NewGuid().ToString(), SnapshotId = page.Id, Number = 99 }));
+			Assert.Equal(100, app.Run(() => notes.GetByIdAsync(AddNote(canvas, (800, 400), "hundredth", null))).Number);
+			Tap(vm, vm.SaveCommand);
+			Assert.NotEqual(White, Pixel(File(page, "Annotation"), (800, 385)), Near);
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using SkiaSharp;
 
 namespace Fentenex.Quavodor.Core.Graphics.Drawable
@@ -127,9 +128,10 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
                 }
                 else
                 {
-                    // Two positions place one glyph each, so this lays out exactly the first two
-                    // digits. A third digit would get no position.
-                    canvas.DrawPositionedText(AnnotationNumber.ToString(), new SKPoint[] { new SKPoint(TopLeftPoint.X + 14 * GlobalState.Instance.Scale, TopLeftPoint.Y + yAxis), new SKPoint(TopLeftPoint.X + 24 * GlobalState.Instance.Scale, TopLeftPoint.Y + yAxis) }, textPaint);
+                    // One position per digit, 10 * Scale apart and centred on 19 * Scale, so two
+                    // digits sit at 14 and 24 * Scale.
+                    var digits = AnnotationNumber.ToString();
+                    canvas.DrawPositionedText(digits, digits.Select((_, i) => new SKPoint(TopLeftPoint.X + (19 + 10 * (i - (digits.Length - 1) / 2f)) * GlobalState.Instance.Scale, TopLeftPoint.Y + yAxis)).ToArray(), textPaint);
                 }
             }
 
