@@ -157,8 +157,8 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
                         {
                             using (var paint = new SKPaint())
                             {
-                                notePaint.IsAntialias = true;
-                                notePaint.Color = SKColors.White;
+                                paint.IsAntialias = true;
+                                paint.Color = SKColors.White;
 
                                 var noteRec = new SKRect(
                                     TopLeftPoint.X + 29 * GlobalState.Instance.Scale,
