@@ -93,12 +93,12 @@ namespace Fentenex.Quavodor.Core.Graphics
         public Func<SKSize> UpdateScaling { get; set; }
 
         /// <summary>
-        /// Reverts each recorded step in list order, then removes from the repository the notes
+        /// Reverts each applied step, the last first, then removes from the repository the notes
         /// that end up flagged deleted.
         /// </summary>
         public async Task DiscardChanges()
         {
-            foreach (var drawAction in _drawActions)
+            foreach (var drawAction in _drawActions.Take(_drawActionIndex + 1).Reverse())
             {
                 switch (drawAction.Action)
                 {
