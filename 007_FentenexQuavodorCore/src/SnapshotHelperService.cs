@@ -55,7 +55,8 @@ namespace Fentenex.Quavodor.Core
             IFile imageFile = await folder.GetFileAsync(fileName);
             // The image must already exist in the folder under fileName; the whole file is loaded
             // into memory before resizing.
-            var imageByteArray = (await imageFile.OpenAsync(FileAccess.Read)).ConvertToByteArray();
+            using var imageStream = await imageFile.OpenAsync(FileAccess.Read);
+            var imageByteArray = imageStream.ConvertToByteArray();
             snapshot.FileName = fileName;
 
             // create a file
@@ -94,12 +95,12 @@ namespace Fentenex.Quavodor.Core
 
                 // Width and height come from the rendered image, so they follow the SKImageInfo
                 // size above.
-                SKImage image = surface.Snapshot();
+                using SKImage image = surface.Snapshot();
                 snapshot.Width = image.Width;
                 snapshot.Height = image.Height;
 
                 // encode the image as JPEG
-                SKData dataWithoutAnnotations = image.Encode(SKEncodedImageFormat.Jpeg, 90);
+                using SKData dataWithoutAnnotations = image.Encode(SKEncodedImageFormat.Jpeg, 90);
 
                 // The same encoded JPEG is stored twice; the returned file name is what the
                 // thumbnail step reads back.

@@ -175,8 +175,8 @@ namespace Fentenex.Quavodor.Core.Graphics
             /*
              * ********* BACKGROUND IMAGE **********
              */
-            var image = _delegate.TakeSnapshot(false);
-            var dataWithoutAnnotations = image.Encode(SKEncodedImageFormat.Jpeg, 90);
+            using var image = _delegate.TakeSnapshot(false);
+            using var dataWithoutAnnotations = image.Encode(SKEncodedImageFormat.Jpeg, 90);
             await _fileService.SaveSnapshotWithoutAnnotations(dataWithoutAnnotations, Snapshot.Id, Snapshot.DeckId);
             // *************************************
 
@@ -188,7 +188,7 @@ namespace Fentenex.Quavodor.Core.Graphics
             // back to the plain image.
             if (Snapshot.HasAnnotations)
             {
-                var snapshot = _delegate.TakeSnapshot(true);
+                using var snapshot = _delegate.TakeSnapshot(true);
                 var dataWithAnnotations = snapshot.Encode(SKEncodedImageFormat.Jpeg, 90);
                 await _fileService.SaveSnapshotWithAnnotations(dataWithAnnotations, Snapshot.Id, Snapshot.DeckId);
                 thumbnailData = dataWithAnnotations;
@@ -203,6 +203,9 @@ namespace Fentenex.Quavodor.Core.Graphics
             var deckFolder = await _fileService.GetOrCreateFolder(Snapshot.DeckId);
             await _snapshotHelperService.CreateThumbnail(Snapshot, deckFolder, Snapshot.Id + "-Image.jpg");
             await _fileService.SaveThumbnailWithAnnotations(thumbnailData, Snapshot.Id, Snapshot.DeckId);
+            // Releases the annotated data, or the plain data ahead of its using (a second Dispose
+            // does nothing).
+            thumbnailData.Dispose();
             // Publishes only after every image and the thumbnail have been written.
             var messenger = Mvx.IoCProvider.Resolve<IMvxMessenger>();
             messenger.Publish(new SnapshotUpdatedMessage(this, Snapshot));
@@ -722,8 +725,10 @@ namespace Fentenex.Quavodor.Core.Graphics
                 return;
             }
 
-            // Add snapshot
-            _bitmap = await _fileService.GetImageFromSnapshotId(Snapshot.Id, Snapshot.DeckId, showAllAnnotations);
+            // Add snapshot; the bitmap it replaces is released.
+            var bitmap = await _fileService.GetImageFromSnapshotId(Snapshot.Id, Snapshot.DeckId, showAllAnnotations);
+            _bitmap?.Dispose();
+            _bitmap = bitmap;
         }
 
         /// <summary>
