@@ -1341,25 +1341,27 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 {
                     SetLoading(true);
 
-                    // The flags are cleared before UpdateAsync so the stored snapshot no longer
-                    // reports markings. The order that follows is: snapshot record, notes, marking
-                    // files, then the view.
-                    Snapshot.HasScribles = false;
-                    Snapshot.HasNotes = false;
-                    Snapshot.HasTodos = false;
-
                     try
                     {
-                        await _snapshotRepository.UpdateAsync(Snapshot);
+                        // The flags are cleared before UpdateAsync so the stored snapshot no longer
+                        // reports markings. The order that follows is: notes, marking files, the
+                        // snapshot record, then the view, so the record changes only once the
+                        // markings are gone.
+                        Snapshot.HasScribles = false;
+                        Snapshot.HasNotes = false;
+                        Snapshot.HasTodos = false;
+
                         await _annotationRepository.DeleteBySnapshotIdAsync(Snapshot.Id);
                         await _fileService.DeleteRemarksSnapshotById(Snapshot.Id, Snapshot.DeckId);
-                        // If any earlier step throws, the remaining steps are skipped and the
-                        // error is only tracked.
+                        await _snapshotRepository.UpdateAsync(Snapshot);
+                        // If any earlier step throws, the remaining steps are skipped, the error
+                        // is tracked and the user is told.
                         await SkiaView.DeleteAllRemarks();
                     }
                     catch (Exception e)
                     {
                         TrackException(e);
+                        await _exceptionService.ShowUnhandledExceptionAlertAsync();
                     }
                 }
             }
