@@ -101,7 +101,7 @@ namespace Quavodor.Tests
 			Assert.Equal(White, Pixel(File(page, "Annotation"), (200, 300)), Near);
 		}
 
-		// A step undone before saving leaves no scribble behind; a new step drops the redo tail.
+		// A step undone before saving leaves no scribble or note behind; a new step drops the redo tail.
 		[Fact]
 		public void UndoneStepsAreNotSavedAndANewStepDropsTheRedoTail()
 		{
@@ -109,6 +109,9 @@ namespace Quavodor.Tests
 			var (vm, canvas) = Open(page);
 			Drag(canvas, (100, 100), (300, 100));
 			Tap(vm, vm.SaveCommand);
+			app.Run(() => vm.UndoCommand.Execute(null));
+			app.Run(() => vm.AnnotationCommand.Execute(null));
+			var note = AddNote(canvas, (800, 400), "note", DateTime.Today);
 			app.Run(() => vm.UndoCommand.Execute(null));
 			app.Run(() => vm.RectangleCommand.Execute(null));
 			Drag(canvas, (500, 300), (600, 400));
@@ -123,7 +126,8 @@ namespace Quavodor.Tests
 			Tap(vm, vm.SaveCommand);
 
 			var row = app.Run(() => app.Resolve<ISnapshotRepository>().GetByIdAsync(page.Id));
-			Assert.False(row.HasScribles);
+			Assert.False(row.HasScribles || row.HasTodos);
+			Assert.Null(app.Run(() => app.Resolve<IAnnotationRepository>().GetByIdAsync(note)));
 			Assert.False(System.IO.File.Exists(Path(page, "Annotation")) || System.IO.File.Exists(Path(page, "WithoutAnnotation")));
 			Assert.All(new[] { (200f, 100f), (550f, 350f), (200f, 300f) }, p => Assert.Equal(White, Pixel(File(page, "Thumbnail"), p), Near));
 		}

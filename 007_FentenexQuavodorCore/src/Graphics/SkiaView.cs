@@ -73,6 +73,11 @@ namespace Fentenex.Quavodor.Core.Graphics
 
         private readonly List<DrawAction> _drawActions = new List<DrawAction>();
         private int _drawActionIndex = -1;
+        /// <summary>
+        /// Notes of the redo steps that a new step dropped, so a note undone there still leaves
+        /// the repository on the next Save or DiscardChanges.
+        /// </summary>
+        private readonly List<AnnotationDrawable> _droppedAnnotations = new List<AnnotationDrawable>();
 
         public EDrawingTool Tool
         {
@@ -767,6 +772,7 @@ namespace Fentenex.Quavodor.Core.Graphics
         {
             if (_drawActionIndex != _drawActions.Count - 1)
             {
+                _droppedAnnotations.AddRange(_drawActions.Skip(_drawActionIndex + 1).Select(x => x.Drawable).OfType<AnnotationDrawable>());
                 _drawActions.RemoveRange(_drawActionIndex + 1, _drawActions.Count - _drawActionIndex - 1);
             }
 
@@ -786,11 +792,12 @@ namespace Fentenex.Quavodor.Core.Graphics
         }
 
         /// <summary>
-        /// Looks at every drawable in the history, including steps beyond the current index.
+        /// Looks at every drawable in the history, including steps beyond the current index, and
+        /// at the notes of dropped steps.
         /// </summary>
         private async Task DeleteAllDeletedAnnotationsFromDatabase()
         {
-            var drawables = _drawActions.Select(x => x.Drawable);
+            var drawables = _drawActions.Select(x => x.Drawable).Concat(_droppedAnnotations);
             foreach (var drawable in drawables)
             {
                 if (drawable is AnnotationDrawable annotationDrawable && annotationDrawable.IsDeleted)
