@@ -73,6 +73,11 @@ namespace Fentenex.Quavodor.Core.Graphics
 
         private readonly List<DrawAction> _drawActions = new List<DrawAction>();
         private int _drawActionIndex = -1;
+        /// <summary>
+        /// Notes of the redo steps that a new step dropped, so a note undone there still leaves
+        /// the repository on the next Save or DiscardChanges.
+        /// </summary>
+        private readonly List<AnnotationDrawable> _droppedAnnotations = new List<AnnotationDrawable>();
 
         public EDrawingTool Tool
         {
@@ -93,12 +98,12 @@ namespace Fentenex.Quavodor.Core.Graphics
         public Func<SKSize> UpdateScaling { get; set; }
 
         /// <summary>
-        /// Reverts each recorded step in list order, then removes from the repository the notes
+        /// Reverts each applied step, the last first, then removes from the repository the notes
         /// that end up flagged deleted.
         /// </summary>
         public async Task DiscardChanges()
         {
-            foreach (var drawAction in _drawActions)
+            foreach (var drawAction in _drawActions.Take(_drawActionIndex + 1).Reverse())
             {
                 switch (drawAction.Action)
                 {
@@ -175,8 +180,8 @@ namespace Fentenex.Quavodor.Core.Graphics
             /*
              * ********* BACKGROUND IMAGE **********
              */
-            var image = _delegate.TakeSnapshot(false);
-            var dataWithoutAnnotations = image.Encode(SKEncodedImageFormat.Jpeg, 90);
+            using var image = _delegate.TakeSnapshot(false);
+            using var dataWithoutAnnotations = image.Encode(SKEncodedImageFormat.Jpeg, 90);
             await _fileService.SaveSnapshotWithoutAnnotations(dataWithoutAnnotations, Snapshot.Id, Snapshot.DeckId);
             // *************************************
 
@@ -188,7 +193,7 @@ namespace Fentenex.Quavodor.Core.Graphics
             // back to the plain image.
             if (Snapshot.HasAnnotations)
             {
-                var snapshot = _delegate.TakeSnapshot(true);
+                using var snapshot = _delegate.TakeSnapshot(true);
                 var dataWithAnnotations = snapshot.Encode(SKEncodedImageFormat.Jpeg, 90);
                 await _fileService.SaveSnapshotWithAnnotations(dataWithAnnotations, Snapshot.Id, Snapshot.DeckId);
                 thumbnailData = dataWithAnnotations;
@@ -203,6 +208,9 @@ namespace Fentenex.Quavodor.Core.Graphics
             var deckFolder = await _fileService.GetOrCreateFolder(Snapshot.DeckId);
             await _snapshotHelperService.CreateThumbnail(Snapshot, deckFolder, Snapshot.Id + "-Image.jpg");
             await _fileService.SaveThumbnailWithAnnotations(thumbnailData, Snapshot.Id, Snapshot.DeckId);
+            // Releases the annotated data, or the plain data ahead of its using (a second Dispose
+            // does nothing).
+            thumbnailData.Dispose();
             // Publishes only after every image and the thumbnail have been written.
             var messenger = Mvx.IoCProvider.Resolve<IMvxMessenger>();
             messenger.Publish(new SnapshotUpdatedMessage(this, Snapshot));
@@ -722,8 +730,10 @@ namespace Fentenex.Quavodor.Core.Graphics
                 return;
             }
 
-            // Add snapshot
-            _bitmap = await _fileService.GetImageFromSnapshotId(Snapshot.Id, Snapshot.DeckId, showAllAnnotations);
+            // Add snapshot; the bitmap it replaces is released.
+            var bitmap = await _fileService.GetImageFromSnapshotId(Snapshot.Id, Snapshot.DeckId, showAllAnnotations);
+            _bitmap?.Dispose();
+            _bitmap = bitmap;
         }
 
         /// <summary>
@@ -762,6 +772,7 @@ namespace Fentenex.Quavodor.Core.Graphics
         {
             if (_drawActionIndex != _drawActions.Count - 1)
             {
+                _droppedAnnotations.AddRange(_drawActions.Skip(_drawActionIndex + 1).Select(x => x.Drawable).OfType<AnnotationDrawable>());
                 _drawActions.RemoveRange(_drawActionIndex + 1, _drawActions.Count - _drawActionIndex - 1);
             }
 
@@ -781,11 +792,12 @@ namespace Fentenex.Quavodor.Core.Graphics
         }
 
         /// <summary>
-        /// Looks at every drawable in the history, including steps beyond the current index.
+        /// Looks at every drawable in the history, including steps beyond the current index, and
+        /// at the notes of dropped steps.
         /// </summary>
         private async Task DeleteAllDeletedAnnotationsFromDatabase()
         {
-            var drawables = _drawActions.Select(x => x.Drawable);
+            var drawables = _drawActions.Select(x => x.Drawable).Concat(_droppedAnnotations);
             foreach (var drawable in drawables)
             {
                 if (drawable is AnnotationDrawable annotationDrawable && annotationDrawable.IsDeleted)
