@@ -118,7 +118,7 @@ namespace Quavodor.Tests
 		{
 			var name = Unique("Connect");
 			var full = NewDeck(name + " full", 1, 0);
-			NewDeck(name + " empty");
+			var empty = NewDeck(name + " empty");
 			// Loaded when the tab first appeared, at the start, after the default deck was made.
 			Assert.NotEmpty(_app.Shown<ConnectViewModel>().AllDecks);
 			var connect = Connect();
@@ -132,6 +132,16 @@ namespace Quavodor.Tests
 			var selections = Selections(() => connect.SelectDeckCommand.Execute(shown));
 			Assert.Equal(full.Id, GlobalState.Instance.SelectedDeck.Id);
 			Assert.Equal(full.Id, Assert.Single(selections).Id);
+
+			// The repository's filter, run on the main loop, finds by tag or name only the user's decks.
+			_app.Run(async () =>
+			{
+				await Decks.InsertAsync(new Deck { Name = name + " full", UserId = Unique("Other"), DeckCreatedAt = DateTime.Now });
+				await _app.Resolve<ITagRepository>().InsertOrUpdateTagAsync(new Tag(full.Id, TagType.Tag, name));
+			});
+			var mine = UsersDecks().ToDictionary(x => x.Id);
+			var found = _app.Run(() => Decks.FilterDecks(mine, name, _app.Resolve<ISettingsService>().UserId));
+			Assert.Equal(new[] { full.Id, empty.Id }.OrderBy(x => x), found.Keys.OrderBy(x => x));
 		}
 
 		[Fact]

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using BelroNex.Plugin.Database.Droid;
 using Fentenex.Quavodor.Core.Model;
+using Fentenex.Quavodor.Core.Relations.Model;
 using Xunit;
 
 namespace Quavodor.Tests
@@ -50,6 +51,27 @@ namespace Quavodor.Tests
 			Assert.Equal(new[] { "Annotation", "Deck", "Snapshot", "Tag", "TagRelation" }, tables.OrderBy(x => x));
 			var deck = Assert.Single(await database.GetAll<Deck>());
 			Assert.Contains($"Selected deck: {deck.Name}", second);
+		}
+
+		[Fact]
+		public async Task AStartWhoseDatabaseCannotBeOpenedLeavesTheOldDatabaseForTheNext()
+		{
+			var dataFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+			var database = Path.Combine(dataFolder, "files", "QuavoDorDB.db3");
+			// A folder in the database file's place: the first start cannot open it.
+			Directory.CreateDirectory(database);
+			var old = new DroidDatabaseFactory().GetFromPath(Path.Combine(dataFolder, "files", "QuavoDor.db3"));
+			await old.RegisterType<Annotation>();
+			await old.RegisterType<Deck>();
+			await old.RegisterType<Snapshot>();
+			await old.RegisterType<Tag>();
+			await old.RegisterType<TagRelation>();
+			await old.Add(new Deck { Id = Guid.NewGuid().ToString(), Name = "Lecture" });
+			((IDisposable)old).Dispose();
+
+			Start(dataFolder);
+			Directory.Delete(database);
+			Assert.Contains("Selected deck: Lecture", Start(dataFolder));
 		}
 	}
 }

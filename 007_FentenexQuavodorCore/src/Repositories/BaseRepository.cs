@@ -19,15 +19,15 @@ namespace Fentenex.Quavodor.Core.Repositories
 	{
 		IDatabase _database;
 		IMvxLog _log;
+		readonly Task _init;
 
 		public BaseRepository()
 		{
-			// Init runs fire-and-forget, so _database can still be null when the first call
-			// arrives; that call then fails and returns an empty result.
-			Init(); //Can't wait for async inits inside constructors, so call it without awaiting it
+			// Every call awaits _init first, so none reaches the database before Init has set it.
+			_init = Init(); //Can't wait for async inits inside constructors, so call it without awaiting it
 		}
 
-		async void Init()
+		async Task Init()
 		{
 			_log = MvvmCross.Mvx.IoCProvider.Resolve<IMvxLog>();
 
@@ -45,6 +45,7 @@ namespace Fentenex.Quavodor.Core.Repositories
 		{
 			try
 			{
+				await _init;
 				return await _database.GetAll<T>();
 			}
 			catch (Exception e)
@@ -76,6 +77,7 @@ namespace Fentenex.Quavodor.Core.Repositories
 		{
 			try
 			{
+				await _init;
 				// The predicate goes to the database; select and orderBy then run in memory on the
 				// materialized list.
 				IEnumerable<T> retval = (await _database.GetAll(predicate)).ToList();
@@ -110,6 +112,7 @@ namespace Fentenex.Quavodor.Core.Repositories
 		{
 			try
 			{
+				await _init;
 				return (await _database.GetAll(predicate)).Count;
 			}
 			catch (Exception e)
@@ -130,6 +133,7 @@ namespace Fentenex.Quavodor.Core.Repositories
 		{
 			try
 			{
+				await _init;
 				//HACK for baseModel entities that don't have an ID value automatically generated automatically generate new ID
 				if (String.IsNullOrEmpty(entity.Id))
 					entity.Id = Guid.NewGuid().ToString();
@@ -145,6 +149,7 @@ namespace Fentenex.Quavodor.Core.Repositories
 		{
 			try
 			{
+				await _init;
 				await _database.Update(entity);
 			}
 			catch (Exception e)
@@ -157,6 +162,7 @@ namespace Fentenex.Quavodor.Core.Repositories
 		{
 			try
 			{
+				await _init;
 				await _database.Delete(entity);
 			}
 			catch (Exception e)

@@ -74,19 +74,18 @@ namespace Fentenex.Quavodor.Core.Repositories
         }
 
         /// <summary>
-        /// When tag matches produced deck ids, a deck qualifies by id or by name with no user
-        /// restriction. Otherwise only the user's own or shared decks whose name contains the
-        /// filter are returned.
+        /// Only the user's own or shared decks are returned: those whose lowercased name contains
+        /// the (lowercase) filter, and when tag matches produced deck ids, those with one of them.
         /// </summary>
         public async Task<Dictionary<string, Deck>> GetByFilterAsync(string filter, IList<string> allDecks, string userId)
         {
             // search in tags and decknames and save ids in list. get decks by ids
             if (allDecks.Count > 0)
-                return (await GetAsync<Deck>(x => allDecks.Contains(x.Id) || x.Name.ContainsIgnoreCase(filter)))
+                return (await GetAsync<Deck>(x => (x.UserId == userId || x.UserId == null) && (allDecks.Contains(x.Id) || x.Name.ToLower().Contains(filter))))
                     .ToDictionary(x => x.Id, x => x);
 
             // ToDictionary throws if two rows carry the same Id.
-            return (await GetAsync<Deck>(x => (x.UserId == userId || x.UserId == null) && x.Name.ContainsIgnoreCase(filter)))
+            return (await GetAsync<Deck>(x => (x.UserId == userId || x.UserId == null) && x.Name.ToLower().Contains(filter)))
                 .ToDictionary(x => x.Id, x => x);
         }
 
@@ -122,7 +121,7 @@ namespace Fentenex.Quavodor.Core.Repositories
                 var trimmedConstraint = constraint.ToLower().Trim();
                 var decksIdesByTags = await _deckTagRepository.GetByFilterAsync(trimmedConstraint, allDecks);
 
-                return GetByFilterAsync(trimmedConstraint, decksIdesByTags, userId).Result;
+                return await GetByFilterAsync(trimmedConstraint, decksIdesByTags, userId);
             }
             // An empty or null constraint returns the given dictionary unchanged.
             return allDecks;

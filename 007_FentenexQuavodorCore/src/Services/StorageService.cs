@@ -82,6 +82,8 @@ namespace Fentenex.Quavodor.Core.Services
             catch (Exception e)
             {
                 Mvx.IoCProvider.Resolve<IMvxLog>().Trace(e.Message);
+                // Without a database nothing is migrated or marked as done.
+                throw;
             }
         }
 
