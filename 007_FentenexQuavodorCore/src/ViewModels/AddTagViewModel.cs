@@ -146,6 +146,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 await GetSelectedTags();
                 await GetAllTags();
             }
+            catch (Exception ex)
+            {
+                TrackException(ex);
+            }
             finally
             {
                 SetLoading(false, false);
@@ -256,9 +260,11 @@ namespace Fentenex.Quavodor.Core.ViewModels
             }
             catch (Exception ex)
             {
-                // A failed write is only tracked; the view still closes, so partial saves can
-                // happen.
+                // A failed write is tracked and the user told; the view still closes, so partial
+                // saves can happen.
                 TrackException(ex);
+                SetLoading(false, false);
+                await Acr.UserDialogs.UserDialogs.Instance.AlertAsync(I18n.Translate("Exception-Unhandled-Message"), I18n.Translate("Error"), I18n.Translate("Ok"));
             }
             finally
             {

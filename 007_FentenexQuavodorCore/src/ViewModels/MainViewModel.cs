@@ -383,9 +383,13 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 }
             }
 
-            // Stored after handling so the next poll can detect the transition.
+            // Stored after handling so the next poll can detect the transition. A monitor stopped
+            // meanwhile, when the view model was disposed, stays stopped.
             GlobalState.Instance.IsConnectedToCBNetwork = isConnected;
-            StartNetworkMonitor();
+            if (!_networkMonitorTimer.IsCancellationRequested)
+            {
+                StartNetworkMonitor();
+            }
         }
 
         /// <summary>

@@ -175,7 +175,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         }
 
         /// <summary>
-        /// The subscription is made once per instance and removed when the view unloads. The null
+        /// The subscription is made when the view loads and removed when it unloads. The null
         /// check stops repeated loads from subscribing twice.
         /// </summary>
         public override void DidLoad(bool didLoad)
@@ -192,6 +192,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             else
             {
                 _messenger.RemoveMessage<ShowSnapshotMessage>(_showSnapshotToken);
+                _showSnapshotToken = null;
             }
         }
 
@@ -353,9 +354,16 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// </summary>
         private async void OnShowSnapshot(ShowSnapshotMessage msg)
         {
-            DeckId = msg.SelectedDeck;
-            SnapshotId = msg.SelectedSnapshotId;
-            await DidAppearAsync(true);
+            try
+            {
+                DeckId = msg.SelectedDeck;
+                SnapshotId = msg.SelectedSnapshotId;
+                await DidAppearAsync(true);
+            }
+            catch (System.Exception ex)
+            {
+                TrackException(ex);
+            }
         }
         #endregion
     }
