@@ -303,8 +303,8 @@ namespace Quavodor.Tests
 			Assert.Empty(_app.Run(() => _app.Resolve<IAnnotationRepository>().GetBySnapshotIdAsync(pages[0].Id)));
 			Assert.Empty(_app.Run(() => _app.Resolve<ITagRelationRepository>().GetAsync<TagRelation>(x => x.RelationID == deck.Id)));
 			Assert.False(Directory.Exists(folder));
-			Assert.True(_app.PumpUntil(() => GlobalState.Instance.SelectedDeck != null));
-			Assert.NotEqual(deck.Id, GlobalState.Instance.SelectedDeck.Id);
+			// The row goes before another deck is selected, so the test waits for that too.
+			Assert.True(_app.PumpUntil(() => GlobalState.Instance.SelectedDeck != null && GlobalState.Instance.SelectedDeck.Id != deck.Id));
 		}
 
 		[Theory]

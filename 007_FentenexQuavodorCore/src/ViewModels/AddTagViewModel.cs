@@ -264,7 +264,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 // saves can happen.
                 TrackException(ex);
                 SetLoading(false, false);
-                await Acr.UserDialogs.UserDialogs.Instance.AlertAsync(I18n.Translate("Exception-Unhandled-Message"), I18n.Translate("Error"), I18n.Translate("Ok"));
+                await MvvmCross.Mvx.IoCProvider.Resolve<Services.Interfaces.IExceptionService>().ShowUnhandledExceptionAlertAsync();
             }
             finally
             {
