@@ -150,8 +150,10 @@ namespace Quavodor.Tests
 			var stream = Stream(deck);
 			var player = app.Resolve<IGstreamerService>();
 			app.Run(() => player.UnloadPipeline());
+			var network = (Android.Net.ConnectivityManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.ConnectivityService);
 			try
 			{
+				Assert.Empty(network.Callbacks);
 				app.Run(() => stream.TakeSnapshotCommand.Execute(null));
 				app.Run(() => stream.TakeAndEditSnapshotCommand.Execute(null));
 				app.PumpUntil(() => false, 1);
@@ -164,6 +166,7 @@ namespace Quavodor.Tests
 			{
 				app.Run(() => player.LoadPipeline());
 			}
+			Assert.Single(network.Callbacks);
 		}
 
 		[Fact]

@@ -126,6 +126,7 @@ namespace Fentenex.Quavodor.Droid
 
             if (_wifiNetworkCallback != null)
             {
+                ((ConnectivityManager) _context.ApplicationContext.GetSystemService(Context.ConnectivityService)).UnregisterNetworkCallback(_wifiNetworkCallback);
                 _wifiNetworkCallback.StopKeepAlive();
                 _wifiNetworkCallback = null;
             }

@@ -74,13 +74,18 @@ namespace Android.Net
 
 	public class ConnectivityManager : Java.Lang.Object
 	{
+		// The callbacks registered and not unregistered since.
+		public List<NetworkCallback> Callbacks { get; } = new List<NetworkCallback> ();
+
 		// A Wi-Fi request is answered (on the main loop) when the device is on Wi-Fi at that time.
 		public void RegisterNetworkCallback (NetworkRequest request, NetworkCallback networkCallback)
 		{
+			Callbacks.Add (networkCallback);
 			if (request.Transports.Contains (TransportType.Wifi) && Android.Net.Wifi.WifiManager.Ssid () != null)
 				Looper.MainLooper.Enqueue (() => networkCallback.OnAvailable (new Network ()), 0);
 		}
 
+		public void UnregisterNetworkCallback (NetworkCallback networkCallback) => Callbacks.Remove (networkCallback);
 
 		public bool BindProcessToNetwork (Network network) => true;
 
