@@ -170,6 +170,16 @@ namespace Quavodor.Tests
 		}
 
 		[Fact]
+		public void TheScreenIsKeptOnWhileTheStreamIsOpenOnly()
+		{
+			var stream = Stream(NewDeck());
+			Assert.True(Main.Window.Attributes.Flags.HasFlag(Android.Views.WindowManagerFlags.KeepScreenOn));
+			app.Run(() => app.Resolve<MvvmCross.Navigation.IMvxNavigationService>().Close(stream));
+			Assert.Null(app.Shown<LiveStreamViewModel>());
+			Assert.False(Main.Window.Attributes.Flags.HasFlag(Android.Views.WindowManagerFlags.KeepScreenOn));
+		}
+
+		[Fact]
 		public void BlankPagesAndAnImportedPictureBecomeTheNextPages()
 		{
 			var deck = NewDeck();

@@ -85,6 +85,7 @@ namespace Fentenex.Quavodor.Droid {
 
 		public override void OnDestroyView () {
 			base.OnDestroyView ();
+			Activity.Window.ClearFlags (WindowManagerFlags.KeepScreenOn);
 
 			//Player is no longer visible
 			GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.Closed;

@@ -421,6 +421,7 @@ namespace Android.Views
 		public View DecorView => decor ?? (decor = new FrameLayout (Context) { Id = Android.Resource.Id.Content });
 
 		public void AddFlags (WindowManagerFlags flags) => Attributes.Flags |= flags;
+		public void ClearFlags (WindowManagerFlags flags) => Attributes.Flags &= ~flags;
 		public void SetBackgroundDrawable (Drawable drawable) => BackgroundDrawable = drawable;
 
 		public bool RequestFeature (WindowFeatures featureId)
