@@ -130,9 +130,11 @@ namespace Fentenex.Quavodor.Droid
                                 {
                                     // Errormessage
                                     errorOccured = await SaveToPhotoAlbum(bitmap, $"{snapshot.Name}");
+                                    bitmap?.Recycle();
                                 }
                                 else
                                 {
+                                    bitmap?.Recycle();
                                     // Returning from the lambda ends the whole loop, not just this
                                     // snapshot; the error alert below still appears.
                                     return;
@@ -153,11 +155,13 @@ namespace Fentenex.Quavodor.Droid
                                     var imageAsBitmap = BitmapFactory.DecodeByteArray(images[snapshotIndex], 0, images[snapshotIndex].Length);
                                     if (errorOccured)
                                     {
+                                        imageAsBitmap?.Recycle();
                                         break;
                                     }
                                     // Errormessage
                                     string annotationNumber = "-Annotation-" + snapshotIndex;
                                     errorOccured = await SaveToPhotoAlbum(imageAsBitmap, $"{snapshot.Name}{annotationNumber}");
+                                    imageAsBitmap?.Recycle();
                                 }
                             }
                         }
