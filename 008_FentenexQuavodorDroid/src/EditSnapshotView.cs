@@ -154,6 +154,12 @@ namespace Fentenex.Quavodor.Droid {
             _annotationToken = null;
         }
 
+        // The popover belongs to this view, so it goes with it.
+        public override void OnDestroyView () {
+            base.OnDestroyView ();
+            _annotationPopupWindow.Dismiss ();
+        }
+
         //Resize skia.
         void UpdateSkiaSize (SKSize size) {
             var parameters = _skiaView.LayoutParameters;
