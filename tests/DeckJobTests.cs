@@ -12,6 +12,8 @@ using Fentenex.Quavodor.Core.Repositories;
 using Fentenex.Quavodor.Core.Repositories.Interface;
 using Fentenex.Quavodor.Core.Services.Interfaces;
 using Fentenex.Quavodor.Core.ViewModels;
+using MvvmCross.Binding.Bindings;
+using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using Xunit;
@@ -219,7 +221,15 @@ namespace Quavodor.Tests
 			// An edited entry is updated, a cleared one removed.
 			info = ShowInfo(details);
 			Assert.Equal("Ada", Entry(info.Items[1].Items.Single()).Value);
-			Entry(info.Items[1].Items.Single()).Value = "";
+			// The entry's field as its layout binds it ("TextWithCursor Value"); the stand-in reads no MvxBind.
+			var field = new Android.Widget.EditText(Android.App.Application.Context);
+			var target = _app.Resolve<IMvxTargetBindingFactoryRegistry>().CreateBinding(field, "TextWithCursor");
+			using (new MvxFullBinding(target, new MvxBindingDescription { SourcePath = "Value" }) { DataContext = info.Items[1].Items.Single() })
+			{
+				Assert.Equal("Ada", field.Text);
+				Entry(info.Items[1].Items.Single()).Value = "";
+				Assert.Equal("", field.Text);
+			}
 			Entry(info.Items[2].Items.Single()).Value = "Aula";
 			Save(info, () => info.SaveCommand.Execute(null));
 			Assert.Empty(StoredTags(deck, TagType.Presenter));

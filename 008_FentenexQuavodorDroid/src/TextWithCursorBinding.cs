@@ -30,9 +30,7 @@ namespace Fentenex.Quavodor.Droid
             var editText = target as EditText;
             var text = value as string;
 
-            // A null or empty source value is ignored, so clearing from the view model leaves the
-            // field text as is.
-            if (editText == null || String.IsNullOrEmpty(text))
+            if (editText == null)
                 return;
             
             editText.Text = text;
