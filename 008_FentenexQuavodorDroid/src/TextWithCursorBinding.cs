@@ -44,6 +44,13 @@ namespace Fentenex.Quavodor.Droid
             get { return MvvmCross.Binding.MvxBindingMode.TwoWay; }
         }
 
+        protected override void Dispose(bool isDisposing)
+        {
+            if (isDisposing && Target is EditText editText)
+                editText.TextChanged -= OnTextChanged;
+            base.Dispose(isDisposing);
+        }
+
         void OnTextChanged(object sender, TextChangedEventArgs e)
         {
             FireValueChanged(e.Text);
