@@ -40,6 +40,10 @@ namespace Fentenex.Quavodor.Droid
             theIntrinsic.SetInput( tmpIn );
             theIntrinsic.ForEach( tmpOut );
             tmpOut.CopyTo( outputBitmap );
+            tmpIn.Destroy();
+            tmpOut.Destroy();
+            theIntrinsic.Destroy();
+            rs.Destroy();
 
             inputBitmap.Recycle();
             inputBitmap.Dispose();

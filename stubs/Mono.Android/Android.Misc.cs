@@ -184,6 +184,7 @@ namespace Android.Renderscripts
 	public class RenderScript : Java.Lang.Object
 	{
 		public static RenderScript Create (Context ctx) => new RenderScript ();
+		public void Destroy () { }
 	}
 
 	public class Element : Java.Lang.Object
@@ -196,6 +197,7 @@ namespace Android.Renderscripts
 		internal Bitmap Bitmap;
 
 		public static Allocation CreateFromBitmap (RenderScript rs, Bitmap b) => new Allocation { Bitmap = b };
+		public void Destroy () { }
 
 		public void CopyTo (Bitmap b)
 		{
@@ -211,6 +213,7 @@ namespace Android.Renderscripts
 		public static ScriptIntrinsicBlur Create (RenderScript rs, Element e) => new ScriptIntrinsicBlur ();
 
 		public void SetRadius (float radius) { }
+		public void Destroy () { }
 		public void SetInput (Allocation ain) => input = ain;
 		public void ForEach (Allocation aout) => aout.Bitmap = input?.Bitmap;
 	}
