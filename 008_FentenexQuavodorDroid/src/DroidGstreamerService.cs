@@ -457,6 +457,7 @@ namespace Fentenex.Quavodor.Droid
                     addressStr = Android.Text.Format.Formatter.FormatIpAddress(dhcpInfo.Gateway);
                 }
 
+                StopKeepAlive();
                 _keepAlive = new KeepAlive(InetAddress.GetByName(addressStr), _keepAlivePort, _keepAliveFreq);
                 _keepAlive.Start();
             }
