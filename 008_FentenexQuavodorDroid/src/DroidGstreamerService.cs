@@ -322,9 +322,15 @@ namespace Fentenex.Quavodor.Droid
             }
 
             // Unload and load run together on the main thread so they do not interleave with view
-            // and lifecycle calls.
+            // and lifecycle calls. A restart for a player that is gone by then is dropped, so the
+            // messages of one failure restart it once.
+            var player = _gstBackend;
             new Handler(_context.MainLooper).Post(() =>
             {
+                if (player != _gstBackend)
+                {
+                    return;
+                }
                 Log("Restarting Pipeline");
                 this.UnloadPipeline();
                 this.LoadPipeline();
