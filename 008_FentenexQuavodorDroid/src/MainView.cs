@@ -120,7 +120,9 @@ namespace Fentenex.Quavodor.Droid {
 
         #region TabLayout.IOnTabSelectedListener
 
-        public void OnTabReselected (TabLayout.Tab tab) {}
+        public void OnTabReselected (TabLayout.Tab tab) {
+            OnTabSelected (tab);
+        }
 
         public void OnTabSelected (TabLayout.Tab tab) {
             // Reselecting the first tab brings the player back, but only when a deck is selected
