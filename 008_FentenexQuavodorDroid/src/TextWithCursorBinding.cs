@@ -30,9 +30,7 @@ namespace Fentenex.Quavodor.Droid
             var editText = target as EditText;
             var text = value as string;
 
-            // A null or empty source value is ignored, so clearing from the view model leaves the
-            // field text as is.
-            if (editText == null || String.IsNullOrEmpty(text))
+            if (editText == null)
                 return;
             
             editText.Text = text;
@@ -44,6 +42,13 @@ namespace Fentenex.Quavodor.Droid
         public override MvvmCross.Binding.MvxBindingMode DefaultMode
         {
             get { return MvvmCross.Binding.MvxBindingMode.TwoWay; }
+        }
+
+        protected override void Dispose(bool isDisposing)
+        {
+            if (isDisposing && Target is EditText editText)
+                editText.TextChanged -= OnTextChanged;
+            base.Dispose(isDisposing);
         }
 
         void OnTextChanged(object sender, TextChangedEventArgs e)
