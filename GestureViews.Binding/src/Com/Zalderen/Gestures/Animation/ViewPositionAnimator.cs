@@ -1,5 +1,5 @@
 // Written for the build: the binding generator's output for this type is not in the repository.
-// Same generated pattern as StateController; only what 006 and 008 use.
+// Same generated pattern as StateController; only what this binding and the app use.
 using System;
 using Android.Runtime;
 

@@ -1,4 +1,5 @@
-using System;using System.Collections.Generic;using System.Linq;using System.Text;using Android.Runtime;
+using System;
+using Android.Runtime;
 
 namespace Com.Zalderen.Gestures.Internal.Detectors {
 	// Metadata.xml XPath class reference: path="/api/package[@name='com.zalderen.gestures.internal.detectors']/class[@name='RotationGestureDetector']"
