@@ -1,7 +1,6 @@
- using System;
+using System;
 using Android.Runtime;
 using Java.Interop;
-using Com.Belronex.Gstreamer;
 
 namespace Com.Belronex.Gstreamer
 {
@@ -146,17 +145,17 @@ namespace Com.Belronex.Gstreamer
 		/// Arguments arrive in Java signature order: context, pipeline text, surface holder, then
 		/// the zoom and fling flags.
 		/// </summary>
-		static bool n_Init_Landroid_content_Context_Ljava_lang_String_Landroid_view_SurfaceHolder_ZZ (IntPtr jnienv, IntPtr native__this, IntPtr native_context, IntPtr native_pipeline, IntPtr native_sh, bool enableZoom, bool enableFling)
+		static bool n_Init_Landroid_content_Context_Ljava_lang_String_Landroid_view_SurfaceHolder_ZZ (IntPtr jnienv, IntPtr native__this, IntPtr native_context, IntPtr native_pipeline, IntPtr native_holder, bool enableZoom, bool enableFling)
 		{
 			var __this = global::Java.Lang.Object.GetObject<GStreamerPlayer> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			var context = global::Java.Lang.Object.GetObject<global::Android.Content.Context> (native_context, JniHandleOwnership.DoNotTransfer);
 			var pipeline = JNIEnv.GetString (native_pipeline, JniHandleOwnership.DoNotTransfer);
-			var sh = global::Java.Lang.Object.GetObject<global::Android.Views.ISurfaceHolder> (native_sh, JniHandleOwnership.DoNotTransfer);
-			return __this.Init (context, pipeline, sh, enableZoom, enableFling);
+			var holder = global::Java.Lang.Object.GetObject<global::Android.Views.ISurfaceHolder> (native_holder, JniHandleOwnership.DoNotTransfer);
+			return __this.Init (context, pipeline, holder, enableZoom, enableFling);
 		}
 
 		[Register ("Init", "(Landroid/content/Context;Ljava/lang/String;Landroid/view/SurfaceHolder;ZZ)Z", "GetInit_Landroid_content_Context_Ljava_lang_String_Landroid_view_SurfaceHolder_ZZHandler")]
-		public virtual unsafe bool Init (global::Android.Content.Context context, string pipeline, global::Android.Views.ISurfaceHolder sh, bool enableZoom, bool enableFling)
+		public virtual unsafe bool Init (global::Android.Content.Context context, string pipeline, global::Android.Views.ISurfaceHolder holder, bool enableZoom, bool enableFling)
 		{
 			// The Java string is created before the try, so the finally releases it even when the
 			// Java call throws.
@@ -167,7 +166,7 @@ namespace Com.Belronex.Gstreamer
 				JniArgumentValue* __args = stackalloc JniArgumentValue [5];
 				__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((global::Java.Lang.Object) context).Handle);
 				__args [1] = new JniArgumentValue (native_pipeline);
-				__args [2] = new JniArgumentValue ((sh == null) ? IntPtr.Zero : ((global::Java.Lang.Object) sh).Handle);
+				__args [2] = new JniArgumentValue ((holder == null) ? IntPtr.Zero : ((global::Java.Lang.Object) holder).Handle);
 				__args [3] = new JniArgumentValue (enableZoom);
 				__args [4] = new JniArgumentValue (enableFling);
 				return _members.InstanceMethods.InvokeVirtualBooleanMethod ("Init.(Landroid/content/Context;Ljava/lang/String;Landroid/view/SurfaceHolder;ZZ)Z", this, __args);

@@ -1,4 +1,3 @@
-using  Com.Belronex.Gstreamer;
 using System;
 
 namespace Com.Belronex.Gstreamer
@@ -8,10 +7,10 @@ namespace Com.Belronex.Gstreamer
     	/// </summary>
     	public class GStreamerPlayerEventArgs : EventArgs
     {
-        string p0;
-		public GStreamerPlayerEventArgs (string p0)
+        string message;
+		public GStreamerPlayerEventArgs (string message)
 		{
-			this.p0 = p0;
+			this.message = message;
 		}
     }
 }

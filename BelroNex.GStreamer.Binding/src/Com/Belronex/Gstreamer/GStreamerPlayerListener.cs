@@ -77,23 +77,23 @@ namespace Com.Belronex.Gstreamer
 			return cb_OnMessageReceived_Ljava_lang_String_;
 		}
 
-		static void n_OnMessageReceived_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
+		static void n_OnMessageReceived_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_message)
 		{
 			var __this = global::Java.Lang.Object.GetObject<IGStreamerPlayerListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			var p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
-			__this.OnMessageReceived (p0);
+			var message = JNIEnv.GetString (native_message, JniHandleOwnership.DoNotTransfer);
+			__this.OnMessageReceived (message);
 		}
 
-		public unsafe void OnMessageReceived (string p0)
+		public unsafe void OnMessageReceived (string message)
 		{
 			// The method ID is looked up on first use and cached for this invoker.
 			if (id_OnMessageReceived_Ljava_lang_String_ == IntPtr.Zero)
 				id_OnMessageReceived_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "OnMessageReceived", "(Ljava/lang/String;)V");
-			IntPtr native_p0 = JNIEnv.NewString (p0);
+			IntPtr native_message = JNIEnv.NewString (message);
 			JValue* __args = stackalloc JValue [1];
-			__args [0] = new JValue (native_p0);
+			__args [0] = new JValue (native_message);
 			JNIEnv.CallVoidMethod (Handle, id_OnMessageReceived_Ljava_lang_String_, __args);
-			JNIEnv.DeleteLocalRef (native_p0);
+			JNIEnv.DeleteLocalRef (native_message);
 		}
 	}
 
@@ -113,13 +113,13 @@ namespace Com.Belronex.Gstreamer
 			this.sender = sender;
 		}
 
-		public void OnMessageReceived (string p0)
+		public void OnMessageReceived (string message)
 		{
 			// Copying to a local means an unsubscribe between the null check and the call cannot
 			// cause a null invocation.
 			var __h = Handler;
 			if (__h != null)
-				__h (sender, new GStreamerPlayerEventArgs (p0));
+				__h (sender, new GStreamerPlayerEventArgs (message));
 		}
 
 		/// <summary>

@@ -16,6 +16,6 @@ namespace Com.Belronex.Gstreamer
         /// callback cannot be routed to this member.
         /// </summary>
         [global::Android.Runtime.Register("OnMessageReceived", "(Ljava/lang/String;)V", "GetOnMessageReceived_Ljava_lang_String_Handler:Com.Belronex.Gstreamer.IGStreamerPlayerListenerInvoker, BelroNex.GStreamer.Binding")]
-        void OnMessageReceived(string p0);
+        void OnMessageReceived(string message);
     }
 }
