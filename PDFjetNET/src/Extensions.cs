@@ -124,7 +124,7 @@ namespace PDFjet.NET
             var strBuffer = new StringBuilder();
             for (var i = 0; i < str.Length; i++)
             {
-                var character = (int)str[i];
+                var character = str[i];
 
                 // CJK is checked before Cyrillic: the ranges of DetectCJKFont, Hangul included,
                 // plus full-width forms and CJK punctuation go to the CJK font.
@@ -157,7 +157,7 @@ namespace PDFjet.NET
 
                 // The character is appended only after the previous run is flushed, so it starts
                 // the new run.
-                strBuffer.Append((char)character);
+                strBuffer.Append(character);
             }
 
             // Print remaining part
@@ -199,18 +199,19 @@ namespace PDFjet.NET
         }
 
         /// <summary>
-        /// font selects font0, font1 or font2; any other value falls back to font0.
+        /// fontInUse selects requestedFont (0), cjkFont (1) or cyrillicFont (2); any other value falls
+        /// back to requestedFont.
         /// </summary>
-        private static void DrawUnicodeString(this Page page, StringBuilder buf, int font, Font font0, Font font1, Font font2, ref float x, ref float y)
+        private static void DrawUnicodeString(this Page page, StringBuilder buf, int fontInUse, Font requestedFont, Font cjkFont, Font cyrillicFont, ref float x, ref float y)
         {
-            Font curFont = font0;
-            if (font == 1)
+            Font curFont = requestedFont;
+            if (fontInUse == 1)
             {
-                curFont = font1;
+                curFont = cjkFont;
             }
-            else if (font == 2)
+            else if (fontInUse == 2)
             {
-                curFont = font2;
+                curFont = cyrillicFont;
             }
             var s = buf.ToString();            
             page.DrawString(curFont, s, x, y);
