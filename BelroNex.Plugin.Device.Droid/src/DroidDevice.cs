@@ -33,11 +33,11 @@ namespace BelroNex.Plugin.Device.Droid
 			Model = Build.Model;
 			IsSimulator = IsDroidSimulator ();
 
-			var ssw = ctx.Resources.Configuration.SmallestScreenWidthDp;
+			var smallestScreenWidthDp = ctx.Resources.Configuration.SmallestScreenWidthDp;
 
 			// SmallestScreenWidthDp does not change with rotation, so a device counts as a tablet
 			// in both orientations; 600 dp is the usual 7-inch tablet threshold.
-			IsTablet = ssw >= 600;
+			IsTablet = smallestScreenWidthDp >= 600;
 			IsPhone = !IsTablet;
 			Language = ctx.Resources.Configuration.Locale.Language;
 			AppBundle = ctx.PackageName;
