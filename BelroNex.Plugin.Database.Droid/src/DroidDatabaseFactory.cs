@@ -7,7 +7,7 @@ namespace BelroNex.Plugin.Database.Droid
 		/// </summary>
 		protected override IDatabase CreateDatabaseFromPath(string dbPath)
 		{
-			return DroidDatabase.FromPath(dbPath) as IDatabase;
+			return DroidDatabase.FromPath(dbPath);
 		}
 	}
 }
