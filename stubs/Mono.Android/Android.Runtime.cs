@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android (not served here): Android.Runtime, the classic JNI binding API that 006's
+// Stand-in for Mono.Android (not served here): Android.Runtime, the classic JNI binding API that the gesture views binding's
 // generated code calls (JNIEnv, JValue, RegisterAttribute). JNIEnv talks to the stand-in's Java side
 // (JavaSide.cs): handles are keys of its table, method ids stand for "name + signature".
 using System;

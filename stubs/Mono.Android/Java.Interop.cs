@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android (not served here): Java.Interop, the newer binding API (JniPeerMembers,
-// JniArgumentValue) that 002's generated code calls. Calls go to the stand-in's Java side by the
+// JniArgumentValue) that the GStreamer binding's generated code calls. Calls go to the stand-in's Java side by the
 // method name in "name.signature".
 using System;
 using System.Runtime.InteropServices;

@@ -229,7 +229,7 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
     public static class MvxAppCompatSetupHelper
     {
         /// <summary>
-        /// The AppCompat widgets' own bindings (Toolbar, SearchView, ...) are not bound by 008;
+        /// The AppCompat widgets' own bindings (Toolbar, SearchView, ...) are not bound by the app;
         /// other targets bind by property or event name.
         /// </summary>
         public static void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry)

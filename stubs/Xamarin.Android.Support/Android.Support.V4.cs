@@ -169,7 +169,7 @@ namespace Android.Support.V4.View
 
 namespace Android.Support.V4.Widget
 {
-	// Imported by 008 (MainView, SnapshotListViewHolder) though nothing of it is used; the
+	// Imported by the app (MainView, SnapshotListViewHolder) though nothing of it is used; the
 	// namespace has to exist.
 	public static class TextViewCompat { }
 }

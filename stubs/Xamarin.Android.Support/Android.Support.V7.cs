@@ -262,7 +262,7 @@ namespace Android.Support.V7.Widget.Helper
 
 namespace Android.Support.V7.RecyclerView.Extensions
 {
-	// Imported by 008 (GeneralSearchView, TextWithCursorBinding) though nothing of it is used;
+	// Imported by the app (GeneralSearchView, TextWithCursorBinding) though nothing of it is used;
 	// the namespace has to exist.
 	public abstract class ListAdapter : Android.Support.V7.Widget.RecyclerView.Adapter { }
 }
