@@ -31,14 +31,14 @@ namespace Fentenex.Quavodor.Droid
         /// </summary>
         public DeckOptionsPopupMenu(Context context, View view, bool sharePdf = true, bool shareImages = true) : base(context, view)
         {
-            this.Menu.Add(1, 0, 1, I18n.Translate("Decks-Options-Rename-Folder"));
-            this.Menu.Add(1, 1, 1, I18n.Translate("Decks-Options-Edit-Presenter"));
-            this.Menu.Add(1, 2, 1, I18n.Translate("Decks-Options-Edit-Location"));
-            this.Menu.Add(1, 3, 1, I18n.Translate("Select"));
+            this.Menu.Add(1, (int)EDeckOptions.RenameFolder, 1, I18n.Translate("Decks-Options-Rename-Folder"));
+            this.Menu.Add(1, (int)EDeckOptions.EditPresentor, 1, I18n.Translate("Decks-Options-Edit-Presenter"));
+            this.Menu.Add(1, (int)EDeckOptions.EditLocation, 1, I18n.Translate("Decks-Options-Edit-Location"));
+            this.Menu.Add(1, (int)EDeckOptions.Select, 1, I18n.Translate("Select"));
 
             // Added with an empty title, then given a red-coloured span so the delete entry stands
             // out.
-            var red = this.Menu.Add(1, 4, 1, "");
+            var red = this.Menu.Add(1, (int)EDeckOptions.DeleteFolder, 1, "");
             var spannable = new SpannableString(I18n.Translate("Delete"));
             spannable.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Red), 0, spannable.Length(), 0);
             red.SetTitle(spannable);

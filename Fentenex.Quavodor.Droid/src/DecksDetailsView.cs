@@ -229,7 +229,7 @@ namespace Fentenex.Quavodor.Droid
                 case EDeckOptions.Select:
                     CurrentViewModel.StartSnapshotsMultiSelectionCommand.Execute();
                     break;
-                case EDeckOptions.DelectFolder:
+                case EDeckOptions.DeleteFolder:
                     CurrentViewModel.DeleteFolderCommand.Execute();
                     break;
             }

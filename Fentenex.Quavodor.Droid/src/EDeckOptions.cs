@@ -9,6 +9,6 @@ namespace Fentenex.Quavodor.Droid
         EditPresentor = 1,
         EditLocation = 2,
         Select = 3,
-        DelectFolder = 4
+        DeleteFolder = 4
     }
 }

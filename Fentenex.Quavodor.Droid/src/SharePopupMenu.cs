@@ -17,14 +17,14 @@ namespace Fentenex.Quavodor.Droid
             {
                 // Item ids 0 to 3 identify the four actions to the click handler, so they must
                 // stay fixed even when a group of items is left out.
-                Menu.Add(1, 0, 1, I18n.Translate("Decks-Options-SaveToGalleryWithRemarks"));
-                Menu.Add(1, 1, 1, I18n.Translate("Decks-Options-SaveToGalleryWithoutRemarks"));
+                Menu.Add(1, (int)EShareType.SaveToGalleryWithRemarks, 1, I18n.Translate("Decks-Options-SaveToGalleryWithRemarks"));
+                Menu.Add(1, (int)EShareType.SaveToGalleryWithoutRemarks, 1, I18n.Translate("Decks-Options-SaveToGalleryWithoutRemarks"));
             }
 
             if (sharePdf)
             {
-                Menu.Add(1, 2, 1, I18n.Translate("Decks-Options-ShareWithRemarks"));
-                Menu.Add(1, 3, 1, I18n.Translate("Decks-Options-ShareWithoutRemarks"));
+                Menu.Add(1, (int)EShareType.SharePdfWithRemarks, 1, I18n.Translate("Decks-Options-ShareWithRemarks"));
+                Menu.Add(1, (int)EShareType.SharePdfWithoutRemarks, 1, I18n.Translate("Decks-Options-ShareWithoutRemarks"));
             }
         }
     }
