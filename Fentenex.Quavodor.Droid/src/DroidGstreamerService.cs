@@ -179,7 +179,7 @@ namespace Fentenex.Quavodor.Droid
                 return PictureResponse.Failed();
             }
 
-             return new PictureResponse(true, (float)width, (float)height);
+             return new PictureResponse(true, width, height);
 
         }
 

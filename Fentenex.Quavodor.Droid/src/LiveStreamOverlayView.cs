@@ -28,7 +28,7 @@ namespace Fentenex.Quavodor.Droid
 
             // Tapping anywhere in the content container dismisses the overlay.
             fragmentContent = view.FindViewById<View>( Resource.Id.livestreamoverlay_content_container );
-            ((View)fragmentContent).Click += OnfragmentContentClick;
+            fragmentContent.Click += OnfragmentContentClick;
 
             // Looked up on the host activity, not the dialog, so it is null if the activity layout
             // lacks it.
