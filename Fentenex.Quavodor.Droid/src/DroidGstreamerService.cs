@@ -140,10 +140,9 @@ namespace Fentenex.Quavodor.Droid
 			
             try
             {
-                Bitmap bitmap = null;
                 // Throws if no pipeline is loaded; the catch below turns that into a failed
                 // response.
-                bitmap = _gstBackend.TakeSnapshotWithTee();
+                Bitmap bitmap = _gstBackend.TakeSnapshotWithTee();
                 if (bitmap == null)
                 {
                     return PictureResponse.Failed();

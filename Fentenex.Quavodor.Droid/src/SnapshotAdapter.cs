@@ -73,8 +73,7 @@ namespace Fentenex.Quavodor.Droid
         {
             // Setup
             var bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
-            View itemView = null;
-            itemView = bindingContext.BindingInflate(viewType, parent, false);
+            View itemView = bindingContext.BindingInflate(viewType, parent, false);
             // Only the cell_list layout gets the snapshot holder with its callbacks; any other
             // view type gets a plain binding holder.
             if (viewType == Resource.Layout.cell_list)

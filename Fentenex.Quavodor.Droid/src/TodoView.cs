@@ -110,8 +110,7 @@ namespace Fentenex.Quavodor.Droid
         {
             // Setup
             var bindingContext = new MvvmCross.Platforms.Android.Binding.BindingContext.MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
-            Android.Views.View itemView = null;
-            itemView = bindingContext.BindingInflate(Resource.Layout.todo_list_item, parent, false);
+            Android.Views.View itemView = bindingContext.BindingInflate(Resource.Layout.todo_list_item, parent, false);
             return new TodoListViewHolder(itemView, bindingContext, itemClickAction, checkClickAction);
         }
 
