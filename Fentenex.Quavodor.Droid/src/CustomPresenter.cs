@@ -33,7 +33,7 @@ namespace Fentenex.Quavodor.Droid
         /// </summary>
         private bool _shouldGoBackToLiveStream;
 
-        public CustomPresenter(IEnumerable<Assembly> AndroidViewAssemblies) : base(AndroidViewAssemblies)
+        public CustomPresenter(IEnumerable<Assembly> androidViewAssemblies) : base(androidViewAssemblies)
         {
         }
 

@@ -48,7 +48,7 @@ namespace Fentenex.Quavodor.Droid
             _txtSearchView.TextChanged += OnTxtSearchViewTextChanged;
             _txtSearchView.EditorAction += OnTxtSearchEditorAction;
 
-            _snapshotsList.SpanCountChange += OnSnapshotsList;
+            _snapshotsList.SpanCountChange += OnSnapshotsListSpanCountChange;
 
             if (DroidConstants.IsTablet)
             {
@@ -68,7 +68,7 @@ namespace Fentenex.Quavodor.Droid
             _txtSearchView.TextChanged -= OnTxtSearchViewTextChanged;
             _txtSearchView.EditorAction -= OnTxtSearchEditorAction;
 
-            _snapshotsList.SpanCountChange -= OnSnapshotsList;
+            _snapshotsList.SpanCountChange -= OnSnapshotsListSpanCountChange;
         }
 
         protected void OnTxtSearchViewTextChanged( object sender, Android.Text.TextChangedEventArgs e )
@@ -105,12 +105,12 @@ namespace Fentenex.Quavodor.Droid
         /// <summary>
         /// Adds the spacing decoration once per resume, using the span count reported by the list.
         /// </summary>
-        private void OnSnapshotsList(int obj)
+        private void OnSnapshotsListSpanCountChange(int spanCount)
         {
             if (_snapshotItemDecorationColumns == null)
             {
                 int spacing = (int)Resources.GetDimension( Resource.Dimension.snapshoteListView_margin );
-                _snapshotItemDecorationColumns = new SnapshotItemDecorationColumns( spacing, obj, false );
+                _snapshotItemDecorationColumns = new SnapshotItemDecorationColumns( spacing, spanCount, false );
                 // The remove runs on the brand-new instance; an earlier decoration was removed on
                 // pause.
                 _snapshotsList.RemoveItemDecoration( _snapshotItemDecorationColumns );

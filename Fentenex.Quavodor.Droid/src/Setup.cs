@@ -65,7 +65,7 @@ namespace Fentenex.Quavodor.Droid
             // Register bindings
             registry.RegisterCustomBindingFactory<TextView>("HtmlText", textView => new HtmlTextBinding(textView));
             registry.RegisterCustomBindingFactory<TextView>("HtmlTagText", textView => new HtmlTagTextBinding(textView));
-            registry.RegisterCustomBindingFactory<ImageView>("Url", url => new ImageUrlBinding(url));
+            registry.RegisterCustomBindingFactory<ImageView>("Url", imageView => new ImageUrlBinding(imageView));
 
             registry.RegisterCustomBindingFactory<ListView>("ItemCheckedIndex",
                 listView => new ListItemCheckedBinding(listView));

@@ -41,7 +41,7 @@ namespace Fentenex.Quavodor.Droid
         /// Pages are found by a tag equal to their position. Returning true claims the drag for the
         /// child, so only a zoomed image can pan and an unzoomed one lets the pager swipe.
         /// </summary>
-        protected override bool CanScroll(View vValue, bool checkV, int dx, int xValue, int yValue)
+        protected override bool CanScroll(View v, bool checkV, int dx, int x, int y)
         {
             var viewWithTag = (this.FindViewWithTag((Java.Lang.Object)this.CurrentItem) as ViewGroup);
             if (viewWithTag != null && viewWithTag.ChildCount > 0)
