@@ -38,10 +38,10 @@ namespace Fentenex.Quavodor.Droid
 
             // Added with an empty title, then given a red-coloured span so the delete entry stands
             // out.
-            var red = this.Menu.Add(1, (int)EDeckOptions.DeleteFolder, 1, "");
+            var deleteItem = this.Menu.Add(1, (int)EDeckOptions.DeleteFolder, 1, "");
             var spannable = new SpannableString(I18n.Translate("Delete"));
             spannable.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Red), 0, spannable.Length(), 0);
-            red.SetTitle(spannable);
+            deleteItem.SetTitle(spannable);
         }
     }
 }

@@ -196,8 +196,8 @@ namespace Fentenex.Quavodor.Droid
         private void SetupGridLinearLayout()
         {
 
-            var layoutM = new GridLayoutManager(this.Context, 2);
-            snapshotsList.SetLayoutManager(layoutM);
+            var layoutManager = new GridLayoutManager(this.Context, 2);
+            snapshotsList.SetLayoutManager(layoutManager);
             snapshotsList.HasFixedSize = true;
 
             // Removing before adding keeps the divider from being added again every time OnStart

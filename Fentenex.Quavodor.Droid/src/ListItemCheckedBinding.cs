@@ -20,10 +20,10 @@ namespace Fentenex.Quavodor.Droid
             ListView targetView = target as ListView;
             // The bound value is cast unboxed, so a null or non-int source value throws here. Only
             // checks the given position; other items keep their state.
-            int targetValue = (int)value;
+            int position = (int)value;
             if (targetView != null)
             {
-                targetView.SetItemChecked(targetValue, true);
+                targetView.SetItemChecked(position, true);
             }
         }
     }

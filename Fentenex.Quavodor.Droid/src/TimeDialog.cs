@@ -120,11 +120,11 @@ namespace Fentenex.Quavodor.Droid
          wdgWheelMinute.CenterDrawable = CreateCenterDrawable();
          wdgWheelMinute.AddChangingListener(this);
          // minute adapter
-         var minuptAdapter = new NumericWheelAdapter(Activity, MinutesMin, MinutesMax, doubleDigitFormat, wdgWheelMinute);
-         minuptAdapter.TextColor = _textColor;
-         minuptAdapter.TextSize = textSize;
-         minuptAdapter.TextHeight = textHeight;
-         wdgWheelMinute.SetViewAdapter(minuptAdapter);
+         var minuteAdapter = new NumericWheelAdapter(Activity, MinutesMin, MinutesMax, doubleDigitFormat, wdgWheelMinute);
+         minuteAdapter.TextColor = _textColor;
+         minuteAdapter.TextSize = textSize;
+         minuteAdapter.TextHeight = textHeight;
+         wdgWheelMinute.SetViewAdapter(minuteAdapter);
 
          grpDone = view.FindViewById<ViewGroup>(Resource.Id.grpButton);
 

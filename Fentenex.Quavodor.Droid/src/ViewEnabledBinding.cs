@@ -20,9 +20,9 @@ namespace Fentenex.Quavodor.Droid
         /// </summary>
         protected override void SetValueImpl(object target, object value)
         {
-            var RealTarget = target as View;
-            var RealSource = (bool)value;
-            RealTarget.Enabled = RealSource;
+            var view = target as View;
+            var enabled = (bool)value;
+            view.Enabled = enabled;
         }
     }
 }
