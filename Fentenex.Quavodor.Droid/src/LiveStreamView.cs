@@ -33,7 +33,7 @@ namespace Fentenex.Quavodor.Droid {
 		private bool isGalleryShown;
 		private int animDuration;
 		private int galleryHeight;
-		private FrameLayout tabletTabletGalleryView;
+		private FrameLayout tabletGalleryView;
 		public EPlayerState CurrentState { get; private set; }
 		SurfaceView surfaceView;
 
@@ -69,7 +69,7 @@ namespace Fentenex.Quavodor.Droid {
 				var layoutManager = new LinearLayoutManager(Context, LinearLayoutManager.Horizontal, false);
 				var grid =  view.FindViewById <RecyclerView> (Resource.Id.grdDecks);
 				grid.SetLayoutManager (layoutManager);
-				tabletTabletGalleryView = view.FindViewById <FrameLayout> (Resource.Id.bottomContentTablet);
+				tabletGalleryView = view.FindViewById <FrameLayout> (Resource.Id.bottomContentTablet);
 				btnShowGallery = view.FindViewById <TextView> (Resource.Id.btnShowGallery);
 
 				// A duration of 0 hides the gallery at once, so it starts out of view with no
@@ -97,7 +97,7 @@ namespace Fentenex.Quavodor.Droid {
 			// so pausing always stops the stream.
 			ViewModel.SetVideoViewAndPlay (surfaceView);
 			UpdateViewForScreenState (ViewModel.LiveStreamScreenState);
-			ViewModel.PropertyChanged += ViewwModel_PropertyChanged;
+			ViewModel.PropertyChanged += ViewModel_PropertyChanged;
 			if (DroidConstants.IsTablet) {
 				btnMinimize.Click += OnBtnMinimizeClick;
 				btnShowGallery.Click += OnShowGalleryClick;
@@ -109,14 +109,14 @@ namespace Fentenex.Quavodor.Droid {
 			// Make sure to stop the player when closing
             if (Mvx.IoCProvider.CanResolve<IGstreamerService>())
                 Mvx.IoCProvider.Resolve<IGstreamerService>().UnloadPipeline();
-			ViewModel.PropertyChanged -= ViewwModel_PropertyChanged;
+			ViewModel.PropertyChanged -= ViewModel_PropertyChanged;
 			if (DroidConstants.IsTablet) {
 				btnShowGallery.Click -= OnShowGalleryClick;
 				btnMinimize.Click -= OnBtnMinimizeClick;
 			}
 		}
 
-		void ViewwModel_PropertyChanged(object sender, PropertyChangedEventArgs e) {
+		void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e) {
 			if (e.PropertyName == nameof (ViewModel.LiveStreamScreenState)) {
 				UpdateViewForScreenState (ViewModel.LiveStreamScreenState);
 			}
@@ -139,7 +139,7 @@ namespace Fentenex.Quavodor.Droid {
 		/// the toolbar on top of the gallery.
 		/// </summary>
 		void HideGallery (int duration) {
-			tabletTabletGalleryView
+			tabletGalleryView
 				.Animate ()
 				.TranslationY (galleryHeight)
 				.SetDuration (duration)
@@ -153,7 +153,7 @@ namespace Fentenex.Quavodor.Droid {
 		}
 
 		void ShowGallery () {
-			tabletTabletGalleryView
+			tabletGalleryView
 				.Animate ()
 				.TranslationY (0)
 				.SetDuration (animDuration)
