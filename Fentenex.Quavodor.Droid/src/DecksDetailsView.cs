@@ -45,7 +45,7 @@ namespace Fentenex.Quavodor.Droid
         protected override int LayoutId => Resource.Layout.fragment_decks_details;
 
         MvxRecyclerView snapshotsList;
-        RecyclerView.ItemDecoration snapshotItemDecorationColumns;
+        RecyclerView.ItemDecoration gridDividerDecoration;
 
         ItemTouchHelper itemTouchHelper;
 
@@ -75,7 +75,7 @@ namespace Fentenex.Quavodor.Droid
             set.Bind(snapshotAdapter).For(x => x.ItemsSource).To(vm => vm.Snapshots);
             set.Apply();
 
-            snapshotItemDecorationColumns = new GridDividerDecoration(this.Context);
+            gridDividerDecoration = new GridDividerDecoration(this.Context);
 
             // Every new view starts out of multi-selection mode, so a selection left over from an
             // earlier visit is not shown.
@@ -202,8 +202,8 @@ namespace Fentenex.Quavodor.Droid
 
             // Removing before adding keeps the divider from being added again every time OnStart
             // runs.
-            snapshotsList.RemoveItemDecoration(snapshotItemDecorationColumns);
-            snapshotsList.AddItemDecoration(snapshotItemDecorationColumns);
+            snapshotsList.RemoveItemDecoration(gridDividerDecoration);
+            snapshotsList.AddItemDecoration(gridDividerDecoration);
             this.snapshotAdapter.LayoutManagerType = ELayoutManager.Grid;
 
             // Cells are rebound so they pick up the grid layout type set on the adapter.

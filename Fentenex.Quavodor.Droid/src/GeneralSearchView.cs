@@ -38,7 +38,7 @@ namespace Fentenex.Quavodor.Droid
         MvvmCross.Droid.Support.V7.RecyclerView.MvxRecyclerView _snapshotsList;
         MvvmCross.Platforms.Android.Binding.Views.MvxGridView _searchTagGrid;
 
-        GridDividerDecoration _snapshotItemDecorationColumns;
+        GridDividerDecoration _gridDividerDecoration;
         DividerItemDecoration _lineDividerDecoration;
 
         protected override int LayoutId => Resource.Layout.view_search;
@@ -79,7 +79,7 @@ namespace Fentenex.Quavodor.Droid
             set.Apply();
 
             var totalMargins = Resources.GetDimension(Resource.Dimension.leftmargintoolbarFragments);
-            _snapshotItemDecorationColumns = new GridDividerDecoration(Context);
+            _gridDividerDecoration = new GridDividerDecoration(Context);
             _lineDividerDecoration = new DividerItemDecoration(Context, Resource.Drawable.line_divider);
 
             // Built once per view; its item ids are cast to EShareType in MenuItemClick, so menu
@@ -103,7 +103,7 @@ namespace Fentenex.Quavodor.Droid
             // Restores the highlighted category from the view model, since the grid's checked
             // state is not bound.
             _searchTagGrid.SetItemChecked(CurrentViewModel.SelectedCategoryIndex, true);
-            CurrentViewModel.PropertyChanged += OnDecksDetailsViewModelPropertyChanged;
+            CurrentViewModel.PropertyChanged += OnGeneralSearchViewModelPropertyChanged;
 
             // The layout manager is rebuilt on every resume from the current toggle state, keeping
             // list or grid in step with the control.
@@ -145,7 +145,7 @@ namespace Fentenex.Quavodor.Droid
 
             // Must mirror OnResume exactly; a handler left on the view model would keep this
             // fragment alive and react while paused.
-            CurrentViewModel.PropertyChanged -= OnDecksDetailsViewModelPropertyChanged;
+            CurrentViewModel.PropertyChanged -= OnGeneralSearchViewModelPropertyChanged;
 
             _searchTagGrid.OnItemClickListener = null;
 
@@ -208,7 +208,7 @@ namespace Fentenex.Quavodor.Droid
             CurrentViewModel.CancelSnapshotMultiSelectionCommand.Execute();
         }
 
-        void OnDecksDetailsViewModelPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        void OnGeneralSearchViewModelPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             // Only the multi-selection flag matters here; the adapter rebinds every row so
             // checkboxes and click targets switch together.
@@ -283,8 +283,8 @@ namespace Fentenex.Quavodor.Droid
             _snapshotsList.SetLayoutManager(layoutManager);
             _snapshotsList.HasFixedSize = true;
             // Removed before it is added, so a repeated call (each resume) does not add it twice.
-            _snapshotsList.RemoveItemDecoration(_snapshotItemDecorationColumns);
-            _snapshotsList.AddItemDecoration(_snapshotItemDecorationColumns);
+            _snapshotsList.RemoveItemDecoration(_gridDividerDecoration);
+            _snapshotsList.AddItemDecoration(_gridDividerDecoration);
             _snapshotsList.RemoveItemDecoration(_lineDividerDecoration);
 
             // Set before NotifyDataSetChanged so rebinding uses the grid item layout and holder
@@ -297,7 +297,7 @@ namespace Fentenex.Quavodor.Droid
         {
             LinearLayoutManager layoutManager = new LinearLayoutManager(Context, LinearLayoutManager.Vertical, false);
             _snapshotsList.SetLayoutManager(layoutManager);
-            _snapshotsList.RemoveItemDecoration(_snapshotItemDecorationColumns);
+            _snapshotsList.RemoveItemDecoration(_gridDividerDecoration);
             _snapshotsList.RemoveItemDecoration(_lineDividerDecoration);
             _snapshotsList.AddItemDecoration(_lineDividerDecoration);
 
