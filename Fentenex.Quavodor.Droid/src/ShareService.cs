@@ -55,11 +55,11 @@ namespace Fentenex.Quavodor.Droid
                     // The authority must match the FileProvider declared for this package; a
                     // mismatch makes GetUriForFile throw, and that exception is only traced, so
                     // the user sees nothing.
-                    var path = Android.Support.V4.Content.FileProvider.GetUriForFile(Android.App.Application.Context,
+                    var uri = Android.Support.V4.Content.FileProvider.GetUriForFile(Android.App.Application.Context,
                         _topActivity.Activity.PackageName + ".fileprovider", new File(pdfExport.Path));
 
                     var intent = new Intent(Intent.ActionView);
-                    intent.SetDataAndType(path, "application/pdf");
+                    intent.SetDataAndType(uri, "application/pdf");
                     // The viewer gets read access to the content URI only through this grant;
                     // without it the other app cannot open the file.
                     intent.AddFlags(ActivityFlags.GrantReadUriPermission);
@@ -148,18 +148,18 @@ namespace Fentenex.Quavodor.Droid
                             var images = await _imageGalleryService.CreateSnapshotGalleryImageWithRemarks(snapshot.DeckId, snapshot);
                             if (images != null)
                             {
-                                for (int snapshotIndex = 0; snapshotIndex < images.Count; snapshotIndex++)
+                                for (int annotationIndex = 0; annotationIndex < images.Count; annotationIndex++)
                                 {
                                     // Decoding happens before the error check, so one extra image
                                     // is decoded after a failure before the loop breaks.
-                                    var imageAsBitmap = BitmapFactory.DecodeByteArray(images[snapshotIndex], 0, images[snapshotIndex].Length);
+                                    var imageAsBitmap = BitmapFactory.DecodeByteArray(images[annotationIndex], 0, images[annotationIndex].Length);
                                     if (errorOccured)
                                     {
                                         imageAsBitmap?.Recycle();
                                         break;
                                     }
                                     // Errormessage
-                                    string annotationNumber = "-Annotation-" + snapshotIndex;
+                                    string annotationNumber = "-Annotation-" + annotationIndex;
                                     errorOccured = await SaveToPhotoAlbum(imageAsBitmap, $"{snapshot.Name}{annotationNumber}");
                                     imageAsBitmap?.Recycle();
                                 }
