@@ -31,7 +31,7 @@ namespace Fentenex.Quavodor.Droid
             _snapshotsList = view.FindViewById<RecyclerViewAutoFit>( Resource.Id.fragment_deckslist_list );
 
             // This value is not used further in this method.
-            var spanCount = (int)Resources.GetDimension( Resource.Dimension.snapshoteListView_margin );
+            var spacing = (int)Resources.GetDimension( Resource.Dimension.snapshoteListView_margin );
 
             // Item taps go through OnSelectDeck so the keyboard is hidden before navigation.
             _snapshotsList.ItemClick = new MvxCommand<Core.Model.Deck>( OnSelectDeck );
