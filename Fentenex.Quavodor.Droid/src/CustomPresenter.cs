@@ -196,7 +196,7 @@ namespace Fentenex.Quavodor.Droid
         {
             // Copies the fragment attribute into a cancelable dialog attribute that is kept out of
             // the back stack.
-            MvxDialogFragmentPresentationAttribute dialogAttribute = new MvxDialogFragmentPresentationAttribute
+            return new MvxDialogFragmentPresentationAttribute
             {
                 Cancelable = true,
                 ActivityHostViewModelType = attribute.ActivityHostViewModelType,
@@ -215,7 +215,6 @@ namespace Fentenex.Quavodor.Droid
                 TransitionStyle = attribute.TransitionStyle,
                 ViewModelType = attribute.ViewModelType
             };
-            return dialogAttribute;
         }
     }
 }

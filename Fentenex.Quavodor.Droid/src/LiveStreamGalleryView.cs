@@ -24,9 +24,7 @@ namespace Fentenex.Quavodor.Droid
 
         public override View OnCreateView( LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState )
         {
-            View view = base.OnCreateView( inflater, container, savedInstanceState );
-
-            return view;
+            return base.OnCreateView( inflater, container, savedInstanceState );
         }
     }
 }

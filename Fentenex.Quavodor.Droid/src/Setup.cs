@@ -105,8 +105,7 @@ namespace Fentenex.Quavodor.Droid
             get
             {
                 // Adding the RecyclerView assembly lets layout inflation find MvxRecyclerView.
-                var viewAssemblies = new List<Assembly>(base.AndroidViewAssemblies) {typeof(MvxRecyclerView).Assembly};
-                return viewAssemblies;
+                return new List<Assembly>(base.AndroidViewAssemblies) {typeof(MvxRecyclerView).Assembly};
             }
         }
 
