@@ -428,7 +428,7 @@ namespace Fentenex.Quavodor.Droid
         /// <summary>
         /// Passed to KeepAlive together with the gateway address and port.
         /// </summary>
-        private const int _keepAliveFreq = 20;
+        private const int _keepAliveInterval = 20;
         private KeepAlive _keepAlive;
         private ConnectivityManager _connectivityManager;
 
@@ -463,7 +463,7 @@ namespace Fentenex.Quavodor.Droid
                 }
 
                 StopKeepAlive();
-                _keepAlive = new KeepAlive(InetAddress.GetByName(addressStr), _keepAlivePort, _keepAliveFreq);
+                _keepAlive = new KeepAlive(InetAddress.GetByName(addressStr), _keepAlivePort, _keepAliveInterval);
                 _keepAlive.Start();
             }
             catch (UnknownHostException)
