@@ -45,7 +45,7 @@ namespace Fentenex.Quavodor.Droid
         protected override int LayoutId => Resource.Layout.fragment_decks_details;
 
         MvxRecyclerView snapshotsList;
-        RecyclerView.ItemDecoration snapshotItemDecorationColumns;
+        RecyclerView.ItemDecoration gridDividerDecoration;
 
         ItemTouchHelper itemTouchHelper;
 
@@ -75,7 +75,7 @@ namespace Fentenex.Quavodor.Droid
             set.Bind(snapshotAdapter).For(x => x.ItemsSource).To(vm => vm.Snapshots);
             set.Apply();
 
-            snapshotItemDecorationColumns = new GridDividerDecoration(this.Context);
+            gridDividerDecoration = new GridDividerDecoration(this.Context);
 
             // Every new view starts out of multi-selection mode, so a selection left over from an
             // earlier visit is not shown.
@@ -196,14 +196,14 @@ namespace Fentenex.Quavodor.Droid
         private void SetupGridLinearLayout()
         {
 
-            var layoutM = new GridLayoutManager(this.Context, 2);
-            snapshotsList.SetLayoutManager(layoutM);
+            var layoutManager = new GridLayoutManager(this.Context, 2);
+            snapshotsList.SetLayoutManager(layoutManager);
             snapshotsList.HasFixedSize = true;
 
             // Removing before adding keeps the divider from being added again every time OnStart
             // runs.
-            snapshotsList.RemoveItemDecoration(snapshotItemDecorationColumns);
-            snapshotsList.AddItemDecoration(snapshotItemDecorationColumns);
+            snapshotsList.RemoveItemDecoration(gridDividerDecoration);
+            snapshotsList.AddItemDecoration(gridDividerDecoration);
             this.snapshotAdapter.LayoutManagerType = ELayoutManager.Grid;
 
             // Cells are rebound so they pick up the grid layout type set on the adapter.
@@ -229,7 +229,7 @@ namespace Fentenex.Quavodor.Droid
                 case EDeckOptions.Select:
                     CurrentViewModel.StartSnapshotsMultiSelectionCommand.Execute();
                     break;
-                case EDeckOptions.DelectFolder:
+                case EDeckOptions.DeleteFolder:
                     CurrentViewModel.DeleteFolderCommand.Execute();
                     break;
             }

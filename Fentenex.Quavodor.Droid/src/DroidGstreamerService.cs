@@ -140,10 +140,9 @@ namespace Fentenex.Quavodor.Droid
 			
             try
             {
-                Bitmap bitmap = null;
                 // Throws if no pipeline is loaded; the catch below turns that into a failed
                 // response.
-                bitmap = _gstBackend.TakeSnapshotWithTee();
+                Bitmap bitmap = _gstBackend.TakeSnapshotWithTee();
                 if (bitmap == null)
                 {
                     return PictureResponse.Failed();
@@ -179,7 +178,7 @@ namespace Fentenex.Quavodor.Droid
                 return PictureResponse.Failed();
             }
 
-             return new PictureResponse(true, (float)width, (float)height);
+             return new PictureResponse(true, width, height);
 
         }
 
@@ -429,7 +428,7 @@ namespace Fentenex.Quavodor.Droid
         /// <summary>
         /// Passed to KeepAlive together with the gateway address and port.
         /// </summary>
-        private const int _keepAliveFreq = 20;
+        private const int _keepAliveInterval = 20;
         private KeepAlive _keepAlive;
         private ConnectivityManager _connectivityManager;
 
@@ -464,7 +463,7 @@ namespace Fentenex.Quavodor.Droid
                 }
 
                 StopKeepAlive();
-                _keepAlive = new KeepAlive(InetAddress.GetByName(addressStr), _keepAlivePort, _keepAliveFreq);
+                _keepAlive = new KeepAlive(InetAddress.GetByName(addressStr), _keepAlivePort, _keepAliveInterval);
                 _keepAlive.Start();
             }
             catch (UnknownHostException)
