@@ -19,7 +19,7 @@ namespace Fentenex.Quavodor.Core
     /// </summary>
     public class GeneralSearchViewModel : BaseSnapshotListViewModel
     {
-        private int _index;
+        private int _selectedCategoryIndex;
         private ObservableCollection<Snapshot> _allResults;
         private CoreTimer _delayedTextChangedTimer;
 
@@ -70,16 +70,16 @@ namespace Fentenex.Quavodor.Core
 
         public int SelectedCategoryIndex
         {
-            get => _index;
+            get => _selectedCategoryIndex;
             set
             {
-                if (_index == value)
+                if (_selectedCategoryIndex == value)
                 {
                     return;
                 }
 
                 // SelectedCategoryValue depends on the index, so it is notified together with it.
-                _index = value;
+                _selectedCategoryIndex = value;
                 this.RaisePropertyChanged(() => SelectedCategoryValue);
                 this.RaisePropertyChanged(() => SelectedCategoryIndex);
 
@@ -87,18 +87,18 @@ namespace Fentenex.Quavodor.Core
                 // index equals the enum value.
                 if (Device.IsPhone)
                 {
-                    SelectededCategory = (SearchCategory)(value + 1);
+                    SelectedCategory = (SearchCategory)(value + 1);
                 }
                 else
                 {
-                    SelectededCategory = (SearchCategory)(value);
+                    SelectedCategory = (SearchCategory)(value);
                 }
 
                 if (Device.IsTouch || Device.IsDroid)
                 {
-                    if (SelectededCategory == SearchCategory.SearchTags)
+                    if (SelectedCategory == SearchCategory.SearchTags)
                     {
-                        SelectededCategory = SearchCategory.SearchTitles;
+                        SelectedCategory = SearchCategory.SearchTitles;
                     }
                 }
 
@@ -107,7 +107,7 @@ namespace Fentenex.Quavodor.Core
             }
         }
 
-        public SearchCategory SelectededCategory
+        public SearchCategory SelectedCategory
         {
             get => _selectedCategory;
             set
@@ -118,7 +118,7 @@ namespace Fentenex.Quavodor.Core
                 }
 
                 _selectedCategory = value;
-                this.RaisePropertyChanged(() => SelectededCategory);
+                this.RaisePropertyChanged(() => SelectedCategory);
             }
         }
 
@@ -163,7 +163,7 @@ namespace Fentenex.Quavodor.Core
             IPdfService pdfService, IFileService fileService, IExceptionService exceptionService, IMvxMessenger messenger)
             :base(snapshotRepository, shareService, pdfService, fileService, exceptionService, messenger)
         {
-            this.SelectededCategory = Device.IsPhone ? SearchCategory.SearchAnnotations : SearchCategory.SearchAll;
+            this.SelectedCategory = Device.IsPhone ? SearchCategory.SearchAnnotations : SearchCategory.SearchAll;
         }
 
         /// <inheritdoc />
@@ -241,12 +241,12 @@ namespace Fentenex.Quavodor.Core
             {
                 this.SetLoading(true);
 
-                var results = await _snapshotRepository.SearchSnapshots(SelectededCategory, searchString.Trim());
+                var results = await _snapshotRepository.SearchSnapshots(SelectedCategory, searchString.Trim());
                 this.Snapshots = new ObservableCollection<Snapshot>(results);
 
                 // For the All category the main results already are the all-category results,
                 // saving a second query.
-                if (this.SelectededCategory == SearchCategory.SearchAll)
+                if (this.SelectedCategory == SearchCategory.SearchAll)
                 {
                     _allResults = this.Snapshots;
                 }
