@@ -119,9 +119,9 @@ namespace Fentenex.Quavodor.Core.Repositories
                 // The constraint is lowercased and trimmed once, so tag search and name search see
                 // the same text.
                 var trimmedConstraint = constraint.ToLower().Trim();
-                var decksIdesByTags = await _deckTagRepository.GetByFilterAsync(trimmedConstraint, allDecks);
+                var deckIdsByTags = await _deckTagRepository.GetByFilterAsync(trimmedConstraint, allDecks);
 
-                return await GetByFilterAsync(trimmedConstraint, decksIdesByTags, userId);
+                return await GetByFilterAsync(trimmedConstraint, deckIdsByTags, userId);
             }
             // An empty or null constraint returns the given dictionary unchanged.
             return allDecks;

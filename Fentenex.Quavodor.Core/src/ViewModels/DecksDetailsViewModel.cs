@@ -305,7 +305,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                     // rename one is disposed and nulled on disappear, so the next appear subscribes
                     // afresh; renames come from the deck info screen, which hides this one.
                     _deckSelectionChangedToken = _deckSelectionChangedToken ?? _messenger.SubscribeOnMainThread<DeckSelectionChangedMessage>(DeckSelectionChanged);
-                    _deckRenameToken = _deckRenameToken ?? _messenger.SubscribeOnMainThread<DeckRenameMessage>(OnDeckRenameMessageRecieved);
+                    _deckRenameToken = _deckRenameToken ?? _messenger.SubscribeOnMainThread<DeckRenameMessage>(OnDeckRenameMessageReceived);
                     _playerMinimizeToken = _playerMinimizeToken ?? _messenger.SubscribeOnMainThread<PlayerMinimizeMessage>(OnMinimizePlayer);
                     _deckDeletedToken = _deckDeletedToken ?? _messenger.SubscribeOnMainThread<DeckDeletedMessage>(DeckDeleted);
                 }
@@ -358,7 +358,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         {
             base.OnStartSnapshotMultiSelection();
 
-            RemoveNewsSnapshotsOptions();
+            RemoveNewSnapshotOptions();
         }
 
         public override void OnCancelSnapshotMultiSelection()
@@ -368,7 +368,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             base.OnCancelSnapshotMultiSelection();
 
             if (wasSelecting)
-                InsertNewsSnapshotsOptions();
+                InsertNewSnapshotOptions();
         }
         #endregion Override
 
@@ -521,7 +521,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// A rename message with StartRename false reports a finished rename. The name is copied
         /// only when the Id matches the shown deck.
         /// </summary>
-        void OnDeckRenameMessageRecieved(DeckRenameMessage msg)
+        void OnDeckRenameMessageReceived(DeckRenameMessage msg)
         {
             if (!msg.StartRename)
             {
@@ -668,10 +668,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
         }
 
         /// <summary>
-        /// This mirrors RemoveNewsSnapshotsOptions. Each call adds one placeholder, so it runs
+        /// This mirrors RemoveNewSnapshotOptions. Each call adds one placeholder, so it runs
         /// only on a cancel that follows a start.
         /// </summary>
-        void InsertNewsSnapshotsOptions()
+        void InsertNewSnapshotOptions()
         {
             if (!Device.IsWindows && !Device.IsMac)
             {
@@ -691,7 +691,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// This drops whatever item is last, on the assumption that it is the placeholder. That
         /// only holds on platforms that append one, hence the same platform check as the insert.
         /// </summary>
-        void RemoveNewsSnapshotsOptions()
+        void RemoveNewSnapshotOptions()
         {
             if (!Device.IsWindows && !Device.IsMac)
             {

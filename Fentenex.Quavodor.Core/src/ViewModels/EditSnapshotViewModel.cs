@@ -273,7 +273,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 }
 
                 // Only the view is updated here. Saving the thickness for the next slide is done
-                // by OnSelectedPenTicknessChanged.
+                // by OnSelectedPenThicknessChanged.
                 SkiaView.LineThickness = value;
 
                 RaisePropertyChanged(() => PenThicknessSelectedCommand);
@@ -761,7 +761,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         {
             get
             {
-                _penThicknessSelectedCommand = _penThicknessSelectedCommand ?? new MvxCommand<LineThickness>(OnPenTicknessSelected);
+                _penThicknessSelectedCommand = _penThicknessSelectedCommand ?? new MvxCommand<LineThickness>(OnPenThicknessSelected);
                 return _penThicknessSelectedCommand;
             }
         }
@@ -887,16 +887,16 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 {
                     // Handlers run on the main thread because they change bound properties and the
                     // view.
-                    _annotationChangedToken = _messenger.SubscribeOnMainThread<AnnotationChangedMessage>(async obj => await OnAnnotationChangedMessageRecieved(obj));
+                    _annotationChangedToken = _messenger.SubscribeOnMainThread<AnnotationChangedMessage>(async obj => await OnAnnotationChangedMessageReceived(obj));
                 }
 
                 if (_annotationDeletedToken == null)
                 {
-                    _annotationDeletedToken = _messenger.SubscribeOnMainThread<AnnotationDeletedMessage>(async obj => await OnAnnotationDeletedMessageRecieved(obj));
+                    _annotationDeletedToken = _messenger.SubscribeOnMainThread<AnnotationDeletedMessage>(async obj => await OnAnnotationDeletedMessageReceived(obj));
                 }
                 if (_showHideAnnotationsChangedMessageToken == null)
                 {
-                    _showHideAnnotationsChangedMessageToken = _messenger.SubscribeOnMainThread<ShowHideAnnotationsChangedMessage>(OnShowHideAnnotationsChangedMessageRecieved);
+                    _showHideAnnotationsChangedMessageToken = _messenger.SubscribeOnMainThread<ShowHideAnnotationsChangedMessage>(OnShowHideAnnotationsChangedMessageReceived);
                 }
                 if (_playerMaximizeToken == null)
                 {
@@ -1037,7 +1037,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             GlobalState.Instance.SelectedColor = SelectedColor;
         }
 
-        public void OnSelectedPenTicknessChanged()
+        public void OnSelectedPenThicknessChanged()
         {
             GlobalState.Instance.SelectedLineThickness = SelectedLineThickness;
         }
@@ -1045,7 +1045,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// <summary>
         /// Only acts on notes drawn on this slide; messages for other slides are ignored.
         /// </summary>
-        private async Task OnAnnotationDeletedMessageRecieved(AnnotationDeletedMessage msg)
+        private async Task OnAnnotationDeletedMessageReceived(AnnotationDeletedMessage msg)
         {
             var changedDrawable = SkiaView.Drawables.FirstOrDefault(x => x is AnnotationDrawable
                                                                          && ((AnnotationDrawable)x).Id == msg.AnnotationId) as AnnotationDrawable;
@@ -1072,7 +1072,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// Copies the number and due-date marker from the stored note onto its drawable, then
         /// redraws. Nothing is marked as changed if the lookup throws.
         /// </summary>
-        private async Task OnAnnotationChangedMessageRecieved(AnnotationChangedMessage msg)
+        private async Task OnAnnotationChangedMessageReceived(AnnotationChangedMessage msg)
         {
             var changedDrawable = SkiaView.Drawables.FirstOrDefault(x => x is AnnotationDrawable
                                                                          && ((AnnotationDrawable)x).Id == msg.AnnotationId) as AnnotationDrawable;
@@ -1095,7 +1095,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             }
         }
 
-        private void OnShowHideAnnotationsChangedMessageRecieved(ShowHideAnnotationsChangedMessage msg)
+        private void OnShowHideAnnotationsChangedMessageReceived(ShowHideAnnotationsChangedMessage msg)
         {
             ShowAllAnnotations = msg.Show;
         }
@@ -1452,10 +1452,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// <summary>
         /// Applies the thickness to the view, then stores it globally for the next slide.
         /// </summary>
-        private void OnPenTicknessSelected(LineThickness thickness)
+        private void OnPenThicknessSelected(LineThickness thickness)
         {
             SelectedLineThickness = thickness;
-            OnSelectedPenTicknessChanged();
+            OnSelectedPenThicknessChanged();
         }
 
         private void OnColorSelected(Color color)

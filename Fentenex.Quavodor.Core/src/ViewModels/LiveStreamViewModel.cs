@@ -225,8 +225,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
         private MvxCommand<Snapshot> _editSnapshotCommand;
         public ICommand EditSnapshotCommand => _editSnapshotCommand ?? (_editSnapshotCommand = new MvxCommand<Snapshot>(OnEditSnapshot));
 
-        private MvxCommand _takAndEditSnapshotCommand;
-        public ICommand TakeAndEditSnapshotCommand => _takAndEditSnapshotCommand ?? (_takAndEditSnapshotCommand = new MvxCommand(OnTakeAndEditSnapshot));
+        private MvxCommand _takeAndEditSnapshotCommand;
+        public ICommand TakeAndEditSnapshotCommand => _takeAndEditSnapshotCommand ?? (_takeAndEditSnapshotCommand = new MvxCommand(OnTakeAndEditSnapshot));
 
         private MvxCommand _addBlankSnapshotCommand;
         public ICommand AddBlankSnapshotCommand => _addBlankSnapshotCommand ?? (_addBlankSnapshotCommand = new MvxCommand(OnAddBlankSnapshot));
@@ -244,7 +244,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         private readonly IImageCacheService _imageCacheService;
         private readonly ISnapshotRepository _snapshotRepository;
         private readonly ISnapshotHelperService _snapshotHelperService;
-        private readonly ISettingsService _setttingsService;
+        private readonly ISettingsService _settingsService;
         private readonly INetworkService _networkService;
         private CoreTimer _snapshotTimer;
         private bool _canMaximizeStream = true;
@@ -270,7 +270,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             // The backing field is set directly so that the setter's refresh and notifications do
             // not run during construction.
             _liveStreamScreenState = LiveStreamScreenStateEnum.Minimized;
-            _setttingsService = settingsService;
+            _settingsService = settingsService;
             _networkService = networkService;
         }
 
@@ -673,7 +673,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 
                 // The overlay is shown at most once until HasSeenOverLayAfterDisconnecting is
                 // reset elsewhere. The flag is set only after the navigation call completes.
-                if (_setttingsService.ShouldShowLiveStreamOverlay && !GlobalState.Instance.HasSeenOverLayAfterDisconnecting)
+                if (_settingsService.ShouldShowLiveStreamOverlay && !GlobalState.Instance.HasSeenOverLayAfterDisconnecting)
                 {
                     await Navigation.Navigate<LiveStreamOverlayViewModel>(PresentationHints.BundlePresentAsChildVC);
                     GlobalState.Instance.HasSeenOverLayAfterDisconnecting = true;

@@ -37,7 +37,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// Non-null only while the reconnect dialog is showing; cancelling it closes that dialog
         /// once the network returns.
         /// </summary>
-        private CancellationTokenSource _reconnectDialogIdenticator;
+        private CancellationTokenSource _reconnectDialogCancellation;
 
         private ReadOnlyCollection<Tab> _tabItems;
 
@@ -356,10 +356,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 {
                     // The network came back while the reconnect dialog was open, so it is
                     // dismissed.
-                    if (_reconnectDialogIdenticator != null)
+                    if (_reconnectDialogCancellation != null)
                     {
-                        _reconnectDialogIdenticator.Cancel();
-                        _reconnectDialogIdenticator = null;
+                        _reconnectDialogCancellation.Cancel();
+                        _reconnectDialogCancellation = null;
                     }
 
                     await Navigation.Navigate<LiveStreamViewModel>();
@@ -414,8 +414,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
             try
             {
                 // Stored so a later successful poll can cancel this dialog.
-                _reconnectDialogIdenticator = new CancellationTokenSource();
-                var result = await UserDialogs.Instance.ConfirmAsync(config, _reconnectDialogIdenticator.Token);
+                _reconnectDialogCancellation = new CancellationTokenSource();
+                var result = await UserDialogs.Instance.ConfirmAsync(config, _reconnectDialogCancellation.Token);
 
                 if (result)
                 {

@@ -22,10 +22,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
         private readonly ISnapshotRepository _snapshotRepo;
         private readonly MvvmCross.Plugin.Messenger.MvxSubscriptionToken _snapshotUpdatedToken;
 
-        public TodoViewModel(IAnnotationRepository annotationRepository, ISnapshotRepository snapshotRespository)
+        public TodoViewModel(IAnnotationRepository annotationRepository, ISnapshotRepository snapshotRepository)
         {
             _annotationRepo = annotationRepository;
-            _snapshotRepo = snapshotRespository;
+            _snapshotRepo = snapshotRepository;
             // To-dos resolved on other screens, such as the to-do detail, leave the list.
             _snapshotUpdatedToken = MvvmCross.Mvx.IoCProvider.Resolve<MvvmCross.Plugin.Messenger.IMvxMessenger>().SubscribeOnMainThread<SnapshotUpdatedMessage>(msg => GetOrReload().Forget());
         }
