@@ -9,14 +9,14 @@ namespace Fentenex.Quavodor.Core
   /// </summary>
   public class ShowSnapshotMessage : MvxMessage
   {
-    public ShowSnapshotMessage(object sender, string deck, string snapshotId)
+    public ShowSnapshotMessage(object sender, string deckId, string snapshotId)
         : base(sender)
     {
-      this.SelectedDeck = deck;
+      this.SelectedDeckId = deckId;
       this.SelectedSnapshotId = snapshotId;
     }
 
-    public string SelectedDeck { get; set; }
+    public string SelectedDeckId { get; set; }
 
     public string SelectedSnapshotId { get; set; }
   }

@@ -63,10 +63,10 @@ namespace Fentenex.Quavodor.Core
             using (var thumbnailstream = await (await folder.CreateFileAsync($"{snapshot.Id}-Thumbnail.jpg", CreationCollisionOption.ReplaceExisting)).OpenAsync(FileAccess.ReadAndWrite))
             {
                 // create a thumbnail version of the file/image
-                var thumbnailFile = await _imageResizer.ResizeImage(imageByteArray, 320, 180);
+                var thumbnailBytes = await _imageResizer.ResizeImage(imageByteArray, 320, 180);
 
                 // write data to it
-                await thumbnailstream.WriteAsync(thumbnailFile, 0, thumbnailFile.Length);
+                await thumbnailstream.WriteAsync(thumbnailBytes, 0, thumbnailBytes.Length);
             }
         }
 

@@ -185,26 +185,26 @@ namespace Fentenex.Quavodor.Core.Services
       var folder = await this.GetOrCreateFolder(deckId);
       if (await folder.CheckExistsAsync($"{snapshotId}-WithoutAnnotation.jpg") == ExistenceCheckResult.FileExists)
       {
-        var withoutRemark = await folder.GetFileAsync($"{snapshotId}-WithoutAnnotation.jpg");
-        await withoutRemark.DeleteAsync();
+        var file = await folder.GetFileAsync($"{snapshotId}-WithoutAnnotation.jpg");
+        await file.DeleteAsync();
       }
 
       if (await folder.CheckExistsAsync($"{snapshotId}-Annotation.jpg") == ExistenceCheckResult.FileExists)
       {
-        var withoutRemark = await folder.GetFileAsync($"{snapshotId}-Annotation.jpg");
-        await withoutRemark.DeleteAsync();
+        var file = await folder.GetFileAsync($"{snapshotId}-Annotation.jpg");
+        await file.DeleteAsync();
       }
 
       if (await folder.CheckExistsAsync($"{snapshotId}-Image.jpg") == ExistenceCheckResult.FileExists)
       {
-        var withoutRemark = await folder.GetFileAsync($"{snapshotId}-Image.jpg");
-        await withoutRemark.DeleteAsync();
+        var file = await folder.GetFileAsync($"{snapshotId}-Image.jpg");
+        await file.DeleteAsync();
       }
 
       if (await folder.CheckExistsAsync($"{snapshotId}-Thumbnail.jpg") == ExistenceCheckResult.FileExists)
       {
-        var withoutRemark = await folder.GetFileAsync($"{snapshotId}-Thumbnail.jpg");
-        await withoutRemark.DeleteAsync();
+        var file = await folder.GetFileAsync($"{snapshotId}-Thumbnail.jpg");
+        await file.DeleteAsync();
       }
     }
 
@@ -215,14 +215,14 @@ namespace Fentenex.Quavodor.Core.Services
       var folder = await this.GetOrCreateFolder(deckId);
       if (await folder.CheckExistsAsync($"{snapshotId}-WithoutAnnotation.jpg") == ExistenceCheckResult.FileExists)
       {
-        var withoutRemark = await folder.GetFileAsync($"{snapshotId}-WithoutAnnotation.jpg");
-        await withoutRemark.DeleteAsync();
+        var file = await folder.GetFileAsync($"{snapshotId}-WithoutAnnotation.jpg");
+        await file.DeleteAsync();
       }
 
       if (await folder.CheckExistsAsync($"{snapshotId}-Annotation.jpg") == ExistenceCheckResult.FileExists)
       {
-        var withoutRemark = await folder.GetFileAsync($"{snapshotId}-Annotation.jpg");
-        await withoutRemark.DeleteAsync();
+        var file = await folder.GetFileAsync($"{snapshotId}-Annotation.jpg");
+        await file.DeleteAsync();
       }
     }
 

@@ -79,54 +79,54 @@ namespace Fentenex.Quavodor.Core.Services
         var lineCount = 0;
         foreach (var annotation in annotations)
         {
-          var charCount = 0;
-          var result = string.Empty;
+          var wordIndex = 0;
+          var line = string.Empty;
           // Each annotation is drawn as "Number - Content" and wrapped by words; for example,
           // Number 3 with Content "Hi" gives "3 - Hi".
-          string[] split = $"{annotation.Number} - {annotation.Content}".Split(' ');
+          string[] words = $"{annotation.Number} - {annotation.Content}".Split(' ');
           var linebreak = false;
 
           string textToDraw;
           do
           {
             textToDraw = string.Empty;
-            foreach (var word in split)
+            foreach (var word in words)
             {
               // A single word longer than a line is cut into a first part of 190 characters, and
               // the rest goes on the next line.
-              if (result.Length == 0 && word.Length > FullLineMaxChar && !linebreak)
+              if (line.Length == 0 && word.Length > FullLineMaxChar && !linebreak)
               {
-                result = word.Substring(0, FullLineMaxChar);
-                split[charCount] = word.Substring(FullLineMaxChar);
-                textToDraw = string.Join(" ", split, charCount, split.Length - charCount);
+                line = word.Substring(0, FullLineMaxChar);
+                words[wordIndex] = word.Substring(FullLineMaxChar);
+                textToDraw = string.Join(" ", words, wordIndex, words.Length - wordIndex);
                 linebreak = true;
               }
-              else if (result.Length + word.Length > FullLineMaxChar && !linebreak)
+              else if (line.Length + word.Length > FullLineMaxChar && !linebreak)
               {
-                // The words from index charCount onward are carried to the next line when the
+                // The words from index wordIndex onward are carried to the next line when the
                 // current word would overflow the line.
-                textToDraw = string.Join(" ", split, charCount, split.Length - charCount);
+                textToDraw = string.Join(" ", words, wordIndex, words.Length - wordIndex);
                 linebreak = true;
               }
               else if (!linebreak)
               {
-                result += " " + word;
-                charCount++;
+                line += " " + word;
+                wordIndex++;
               }
               else
               {
-                textToDraw = string.Join(" ", split, charCount, split.Length - charCount);
+                textToDraw = string.Join(" ", words, wordIndex, words.Length - wordIndex);
               }
             }
 
             // Text starts at y 80, and each line is 20 lower; for example, line 10 is drawn at y
             // 280.
-            this._skcanvas.DrawText(result, 20, 80 + (20 * lineCount), this._paint);
+            this._skcanvas.DrawText(line, BaseMargin, 80 + (LineHeight * lineCount), this._paint);
             if (textToDraw.Length > 0)
             {
-              split = textToDraw.Split(' ');
-              result = "";
-              charCount = 0;
+              words = textToDraw.Split(' ');
+              line = "";
+              wordIndex = 0;
               lineCount++;
               linebreak = false;
               lineCount = this.CreateNewPageAndResetLineCountIfNeeded(lineCount);

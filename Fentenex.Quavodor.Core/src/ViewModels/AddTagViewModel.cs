@@ -355,8 +355,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 return;
             }
 
-            existingTag = new Tag(TagType.Tag, requestedTag, false);
-            OnTagSelected(existingTag);
+            OnTagSelected(new Tag(TagType.Tag, requestedTag, false));
         }
 
         #endregion

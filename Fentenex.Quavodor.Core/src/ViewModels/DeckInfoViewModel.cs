@@ -153,7 +153,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             return null;
         }
 
-        private MvxCommand _editCommand;
+        private MvxCommand _saveCommand;
         private List<SectionInfoItem> _items;
         private MvxCommand<int> _addCommand;
         private MvxCommand<Tuple<TextInputInfoItem, TagType>> _editMacCommand;
@@ -161,7 +161,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         private Model.Deck _currentSelectedDeck;
         private MvxCommand _deleteDeckCommand;
         private MvxCommand _closeCommand;
-        public System.Windows.Input.ICommand SaveCommand => _editCommand = _editCommand ?? new MvxCommand(OnSave);
+        public System.Windows.Input.ICommand SaveCommand => _saveCommand = _saveCommand ?? new MvxCommand(OnSave);
         public System.Windows.Input.ICommand AddCommand => _addCommand = _addCommand ?? new MvxCommand<int>(OnAddClicked);
         public System.Windows.Input.ICommand EditMacCommand => _editMacCommand = _editMacCommand ?? new MvxCommand<Tuple<TextInputInfoItem, TagType>>(OnEditMac);
         public System.Windows.Input.ICommand RemoveMacCommand => _removeMacCommand = _removeMacCommand ?? new MvxCommand<Tuple<int, int>>(OnRemoveMac);
@@ -220,8 +220,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
             // Section indices follow the order built in GetOrReloadAllDeckInfo: 0 is the name, 1
             // is presenters, 2 is locations.
             var index = type == TagType.Presenter ? PRESENTER : LOCATION;
-            var presentersTags = Items[index].Items.Cast<TextInputInfoItem>();
-            foreach (var item in presentersTags)
+            var inputItems = Items[index].Items.Cast<TextInputInfoItem>();
+            foreach (var item in inputItems)
             {
                 var tag = item.Tag;
                 if (tag == null)
@@ -434,18 +434,18 @@ namespace Fentenex.Quavodor.Core.ViewModels
         private void OnRemoveMac(Tuple<int, int> option)
         {
             int section = option.Item1;
-            int items = option.Item2;
+            int itemIndex = option.Item2;
 
             // The tuple carries the section index and the item index. Both must be in range, or
             // the indexer throws before the null check is reached.
-            var item = (TextInputInfoItem)Items[section].Items[items];
+            var item = (TextInputInfoItem)Items[section].Items[itemIndex];
 
             if (item == null)
             {
                 return;
             }
 
-            Items[section].Items.RemoveAt(items);
+            Items[section].Items.RemoveAt(itemIndex);
 
             if (item.Tag != null)
             {

@@ -772,11 +772,11 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
                 ButtonClick("DeleteDeck");
                 HidePlayerOnTouchPhone();
-                var title = string.Format(I18n.Translate("Decks-Delete-Message"), SelectedDeck.Name);
+                var message = string.Format(I18n.Translate("Decks-Delete-Message"), SelectedDeck.Name);
 
                 // The player is hidden while the dialog is open and shown again whatever the
                 // answer.
-                var result = await UserDialogs.Instance.ConfirmAsync(title, TxtDeleteDeckTitle, TxtDelete, TxtCancel);
+                var result = await UserDialogs.Instance.ConfirmAsync(message, TxtDeleteDeckTitle, TxtDelete, TxtCancel);
                 ShowPlayerOnTouchPhone();
 
                 if (result)

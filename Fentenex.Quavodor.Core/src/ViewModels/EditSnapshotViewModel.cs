@@ -977,10 +977,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
         }
 
         /// <summary>
-        /// Clears every tool flag, then sets only the flag for ignoreThisTool to toolSelectValue.
+        /// Clears every tool flag, then sets only the flag for tool to toolSelectValue.
         /// With a null value nothing is reselected, so at most one tool flag is ever true.
         /// </summary>
-        private void DeselectAllTools(EDrawingTool ignoreThisTool, bool? toolSelectValue = null)
+        private void DeselectAllTools(EDrawingTool tool, bool? toolSelectValue = null)
         {
             PenToolSelected = false;
             MarkerToolSelected = false;
@@ -992,7 +992,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
             if (toolSelectValue.HasValue)
             {
-                switch (ignoreThisTool)
+                switch (tool)
                 {
                     case EDrawingTool.NoToolSelected:
                         break;

@@ -341,13 +341,13 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
                     if (SnapShots != null)
                     {
-                        foreach (var image in SnapShots)
+                        foreach (var snapshot in SnapShots)
                         {
                             // Commands are attached to each item so that cells in the strip can
                             // edit the snapshot or open the gallery without a reference back to
                             // this view model.
-                            image.EditSnapshotCommand = EditSnapshotCommand;
-                            image.ShowGalleryCommand = ShowGalleryCommand;
+                            snapshot.EditSnapshotCommand = EditSnapshotCommand;
+                            snapshot.ShowGalleryCommand = ShowGalleryCommand;
                         }
                     }
 

@@ -301,9 +301,9 @@ namespace Fentenex.Quavodor.Core.ViewModels
             SettingsTab = new Tab(id: 3, tabPageEnum: TabPageEnum.Settings, viewModel: Mvx.IoCProvider.IoCConstruct<SettingsViewModel>(), title: I18n.Translate("SettingsTitle"), iconName: "tab_saved");
             SearchTab = new Tab(id: 4, tabPageEnum: TabPageEnum.Search, viewModel: Mvx.IoCProvider.IoCConstruct<GeneralSearchViewModel>(), title: I18n.Translate("Search-Title"), iconName: "ic_tabbar_search");
             // SettingsTab is built but not part of the tab list.
-            var viewModels = new List<Tab> { ConnectTab, DecksTab, TodoTab, SearchTab};
+            var tabs = new List<Tab> { ConnectTab, DecksTab, TodoTab, SearchTab};
 
-            TabItems = new ReadOnlyCollection<Tab>(viewModels);
+            TabItems = new ReadOnlyCollection<Tab>(tabs);
         }
 
         /// <summary>

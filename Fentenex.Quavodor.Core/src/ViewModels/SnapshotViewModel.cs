@@ -356,7 +356,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         {
             try
             {
-                DeckId = msg.SelectedDeck;
+                DeckId = msg.SelectedDeckId;
                 SnapshotId = msg.SelectedSnapshotId;
                 await DidAppearAsync(true);
             }

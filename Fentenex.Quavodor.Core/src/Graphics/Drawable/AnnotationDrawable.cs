@@ -78,15 +78,15 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
 
             // Draws a gray ring 3 * Scale outside the pin, then a white ring 2 * Scale outside,
             // and the pin fill last. Together they leave a white then gray border.
-            using (var blackPaint = new SKPaint())
+            using (var grayPaint = new SKPaint())
             {
-                blackPaint.IsAntialias = true;
-                blackPaint.Color = SKColors.Gray;
+                grayPaint.IsAntialias = true;
+                grayPaint.Color = SKColors.Gray;
 
-                var blackDiameter = 3f * GlobalState.Instance.Scale;
+                var grayDiameter = 3f * GlobalState.Instance.Scale;
 
-                var blackPr = new SKRect(TopLeftPoint.X - blackDiameter, TopLeftPoint.Y - blackDiameter, BottomRightPoint.X + blackDiameter, BottomRightPoint.Y + blackDiameter);
-                canvas.DrawOval(blackPr, blackPaint);
+                var grayPr = new SKRect(TopLeftPoint.X - grayDiameter, TopLeftPoint.Y - grayDiameter, BottomRightPoint.X + grayDiameter, BottomRightPoint.Y + grayDiameter);
+                canvas.DrawOval(grayPr, grayPaint);
             }
 
             using (var whitePaint = new SKPaint())

@@ -32,7 +32,6 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
                 return;
             }
 
-            // Heart
             _fileStream.Seek(0, SeekOrigin.Begin);
             using (var managedStream = new SKManagedStream(_fileStream))
             {
@@ -57,12 +56,12 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
                         BrPoint.Y = y;
 
 
-                        var heartRec = new SKRect(
+                        var rect = new SKRect(
                             TlPoint.X,
                             TlPoint.Y,
                             x,
                             y);
-                        canvas.DrawBitmap(bitmap, heartRec.Standardized, paint);
+                        canvas.DrawBitmap(bitmap, rect.Standardized, paint);
                     }
                 }
             }

@@ -23,14 +23,14 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
                 return;
             }
 
-            using (SKPaint pinPaint = new SKPaint())
+            using (SKPaint paint = new SKPaint())
             {
-                pinPaint.IsAntialias = true;
+                paint.IsAntialias = true;
                 // Uses PaintColor as it is, so a selected circle draws at half alpha.
-                pinPaint.Color = PaintColor;
+                paint.Color = PaintColor;
 
-                var pr = new SKRect(TlPoint.X, TlPoint.Y, BrPoint.X, BrPoint.Y);
-                canvas.DrawOval(pr, pinPaint);
+                var rect = new SKRect(TlPoint.X, TlPoint.Y, BrPoint.X, BrPoint.Y);
+                canvas.DrawOval(rect, paint);
             }
         }
 

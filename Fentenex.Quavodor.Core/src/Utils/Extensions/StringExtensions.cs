@@ -48,8 +48,8 @@ namespace Fentenex.Quavodor.Core.Utils.Extensions
             System.DateTime result;
             // A fixed culture keeps parsing the same on every device. Failed or null input yields
             // MinValue, which callers must check for.
-            var dateTime = System.DateTime.TryParse(source, new System.Globalization.CultureInfo("en"), System.Globalization.DateTimeStyles.None, out result);
-            if (dateTime)
+            var parsed = System.DateTime.TryParse(source, new System.Globalization.CultureInfo("en"), System.Globalization.DateTimeStyles.None, out result);
+            if (parsed)
             {
                 return result;
             }
