@@ -250,15 +250,15 @@ namespace Fentenex.Quavodor.Core
                 Message = I18n.Translate("Decks-Alert-Message"),
             };
 
-            createDeckConfig.OnAction += async obj =>
+            createDeckConfig.OnAction += async result =>
             {
                 ShowPlayerOnTouchPhone();
 
-                if (obj.Ok)
+                if (result.Ok)
                 {
                     // An empty name shows an alert instead of creating a deck; whitespace-only
                     // names are accepted.
-                    if (string.IsNullOrEmpty(obj.Text))
+                    if (string.IsNullOrEmpty(result.Text))
                     {
                         ShowEmptyNameFolderInfo();
                     }
@@ -266,7 +266,7 @@ namespace Fentenex.Quavodor.Core
                     {
                         var newDeck = new Deck
                         {
-                            Name = obj.Text,
+                            Name = result.Text,
                             UserId = _settings.UserId,
                             DeckCreatedAt = DateTime.Now
                         };

@@ -95,10 +95,10 @@ namespace Fentenex.Quavodor.Core.Services
 
 		static ILanguageBinder CreateTextProvider(string language)
 		{
-			var def = typeof(App).GetTypeInfo();
+			var appType = typeof(App).GetTypeInfo();
 
 			// The assembly name of App serves as the resource namespace for the text files.
-			var defaultNamespace = def.Assembly.GetName().Name;
+			var defaultNamespace = appType.Assembly.GetName().Name;
 			return new LanguageBinder(
 				new TextProviderBuilder(defaultNamespace, language, true).TextProvider);
 		}

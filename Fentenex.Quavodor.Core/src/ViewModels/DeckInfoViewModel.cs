@@ -332,9 +332,9 @@ namespace Fentenex.Quavodor.Core.ViewModels
             ShowAddEditPrompt(option.Item2, option.Item1);
         }
 
-        private void OnEditMacGroup(TextInputInfoItem InputItem)
+        private void OnEditMacGroup(TextInputInfoItem inputItem)
         {
-            ShowAddEditPrompt(InputItem.Tag.Type, InputItem);
+            ShowAddEditPrompt(inputItem.Tag.Type, inputItem);
         }
 
         private void ShowAddEditPrompt(TagType tagType = TagType.Tag, TextInputInfoItem item = null)
@@ -359,14 +359,14 @@ namespace Fentenex.Quavodor.Core.ViewModels
                         Message = tagType == TagType.Presenter ?
                             I18n.Translate("AddTag-Edit-Presenter-Placeholder") : I18n.Translate("AddTag-Edit-Location-Placeholder")
                     };
-            config.OnAction += obj =>
+            config.OnAction += result =>
             {
                 // The player is shown again on every prompt result, whether OK or cancel, to pair
                 // with the hide done before the prompt opens.
                 ShowPlayerOnTouchPhone();
-                if (obj.Ok)
+                if (result.Ok)
                 {
-                    if (string.IsNullOrEmpty(obj.Text))
+                    if (string.IsNullOrEmpty(result.Text))
                     {
                         ShowEmptyNameInfo();
                         return;
@@ -381,7 +381,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                         if (index >= 0)
                         {
                             Items[_section].Items.RemoveAt(index);
-                            item.Value = obj.Text;
+                            item.Value = result.Text;
 
                             // The entry is replaced with a new item rather than updated in place,
                             // and it is inserted at the same index so the item keeps its position
@@ -391,7 +391,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                     }
                     else
                     {
-                        TextInputInfoItem textItem = new TextInputInfoItem(new Tag(_tagType, obj.Text), OnRemove, OnEditMacGroup, maxLength: int.MaxValue);
+                        TextInputInfoItem textItem = new TextInputInfoItem(new Tag(_tagType, result.Text), OnRemove, OnEditMacGroup, maxLength: int.MaxValue);
                         // Inserting at Count appends, so new presenters or locations appear at the
                         // end of the section.
                         Items[_section].Items.Insert(Items[_section].Items.Count, textItem);

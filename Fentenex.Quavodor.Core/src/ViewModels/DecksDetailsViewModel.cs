@@ -261,8 +261,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
                                      IPdfService pdfService,
                                      IFileService fileService,
                                      IExceptionService exceptionService,
-                                     IMvxMessenger _messenger,
-                                     ISnapshotHelperService _snapshotHelperService,
+                                     IMvxMessenger messenger,
+                                     ISnapshotHelperService snapshotHelperService,
                                      IDeckRepository deckRepository,
                                      IDevice device,
                                      ISettingsService settings)
@@ -271,10 +271,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
                    pdfService,
                    fileService,
                    exceptionService,
-                   _messenger)
+                   messenger)
         {
-            this._messenger = _messenger;
-            this._snapshotHelperService = _snapshotHelperService;
+            this._messenger = messenger;
+            this._snapshotHelperService = snapshotHelperService;
             _deckRepository = deckRepository;
             _device = device;
             _settings = settings;
@@ -604,7 +604,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// When the player is minimised, the globally selected deck is reloaded, since it may have
         /// changed meanwhile.
         /// </summary>
-        async void OnMinimizePlayer(PlayerMinimizeMessage obj)
+        async void OnMinimizePlayer(PlayerMinimizeMessage message)
         {
             await SelectDeck(GlobalState.Instance.SelectedDeck);
         }
@@ -628,21 +628,21 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
             // The player is shown again when the prompt closes, whether it was confirmed or
             // cancelled. It is hidden just before the prompt opens.
-            config.OnAction += (obj) =>
+            config.OnAction += (result) =>
             {
                 ShowPlayerOnTouchPhone();
 
-                if (obj.Ok)
+                if (result.Ok)
                 {
                     // An empty name is rejected with an alert and the deck keeps its old name. A
                     // name of only spaces is still accepted.
-                    if (string.IsNullOrEmpty(obj.Text))
+                    if (string.IsNullOrEmpty(result.Text))
                     {
                         ShowEmptyNameFolderInfo();
                         return;
                     }
 
-                    SelectedDeck.Name = obj.Text;
+                    SelectedDeck.Name = result.Text;
                     OnChangeDeckName(SelectedDeck);
                 }
             };

@@ -237,14 +237,14 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 Placeholder = TxtAddItemPlaceholder,
                 Message = TxtAddItemPlaceholder
             };
-            config.OnAction += (obj) =>
+            config.OnAction += (result) =>
                    {
                        ShowPlayerOnTouchPhone();
-                       if (obj.Ok)
+                       if (result.Ok)
                        {
                            // Empty text shows an alert and changes nothing. Whitespace-only text
                            // passes here and is removed later by OnSave.
-                           if (string.IsNullOrEmpty(obj.Text))
+                           if (string.IsNullOrEmpty(result.Text))
                            {
                                ShowEmptyNameInfo();
                                return;
@@ -262,7 +262,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                                    // stored on the shared Tag.
                                    items.RemoveAt(index);
 
-                                   item.Value = obj.Text;
+                                   item.Value = result.Text;
 
                                    items.Insert(index, new TextInputInfoItem(item.Tag, OnRemove, OnEdit));
                                }
@@ -271,7 +271,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                            {
                                // Inserts just before the last element, which is the add row on
                                // phones; this assumes the add row is always last in Items.
-                               items.Insert(items.Count - 1, new TextInputInfoItem(new Tag(tagType, obj.Text), OnRemove, OnEdit));
+                               items.Insert(items.Count - 1, new TextInputInfoItem(new Tag(tagType, result.Text), OnRemove, OnEdit));
                            }
                        }
                    };
@@ -308,9 +308,9 @@ namespace Fentenex.Quavodor.Core.ViewModels
         private async void OnSave()
         {
             // update or insert
-            foreach (var obj in items)
+            foreach (var item in items)
             {
-                if (obj is TextInputInfoItem inputItem)
+                if (item is TextInputInfoItem inputItem)
                 {
                     var tag = inputItem.Tag;
 

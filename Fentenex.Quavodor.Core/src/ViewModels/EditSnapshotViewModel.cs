@@ -848,7 +848,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             SelectTool(EDrawingTool.Pen);
         }
 
-        private bool ShouldShowMiniPlayer = true;
+        private bool _shouldShowMiniPlayer = true;
 
         /// <summary>
         /// On appear, the player is hidden, and navigating to a note form clears the mini player
@@ -860,13 +860,13 @@ namespace Fentenex.Quavodor.Core.ViewModels
             base.DidAppear(didAppear);
             if (didAppear)
             {
-                ShouldShowMiniPlayer = true;
+                _shouldShowMiniPlayer = true;
                 HidePlayerOnTouchPhone();
             }
-            else if (Device.IsPhone && ShouldShowMiniPlayer)
+            else if (Device.IsPhone && _shouldShowMiniPlayer)
             {
                 ShowPlayerOnTouchPhone();
-                ShouldShowMiniPlayer = true;
+                _shouldShowMiniPlayer = true;
             }
             else if (Device.IsTablet)
             {
@@ -887,12 +887,12 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 {
                     // Handlers run on the main thread because they change bound properties and the
                     // view.
-                    _annotationChangedToken = _messenger.SubscribeOnMainThread<AnnotationChangedMessage>(async obj => await OnAnnotationChangedMessageReceived(obj));
+                    _annotationChangedToken = _messenger.SubscribeOnMainThread<AnnotationChangedMessage>(async message => await OnAnnotationChangedMessageReceived(message));
                 }
 
                 if (_annotationDeletedToken == null)
                 {
-                    _annotationDeletedToken = _messenger.SubscribeOnMainThread<AnnotationDeletedMessage>(async obj => await OnAnnotationDeletedMessageReceived(obj));
+                    _annotationDeletedToken = _messenger.SubscribeOnMainThread<AnnotationDeletedMessage>(async message => await OnAnnotationDeletedMessageReceived(message));
                 }
                 if (_showHideAnnotationsChangedMessageToken == null)
                 {
@@ -900,7 +900,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 }
                 if (_playerMaximizeToken == null)
                 {
-                    _playerMaximizeToken = _messenger.SubscribeOnMainThread<PlayerMaximizeMessage>(async obj => await OnMaximizePlayer(obj));
+                    _playerMaximizeToken = _messenger.SubscribeOnMainThread<PlayerMaximizeMessage>(async message => await OnMaximizePlayer(message));
                 }
                 if (_popoverShouldCloseToken == null)
                 {
@@ -1100,12 +1100,12 @@ namespace Fentenex.Quavodor.Core.ViewModels
             ShowAllAnnotations = msg.Show;
         }
 
-        private async Task OnMaximizePlayer(PlayerMaximizeMessage obj)
+        private async Task OnMaximizePlayer(PlayerMaximizeMessage message)
         {
             await OnClose();
         }
 
-        private void OnClosePopover(ClosePopoversMessage obj)
+        private void OnClosePopover(ClosePopoversMessage message)
         {
             PopoverShouldClose = true;
         }
@@ -1221,7 +1221,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 };
 
                 // Keeps the mini player from reappearing while the form sheet covers this screen.
-                ShouldShowMiniPlayer = false;
+                _shouldShowMiniPlayer = false;
                 await Navigation.Navigate<EditAnnotationViewModel, EditAnnotationViewModelParameter>(param, PresentationHints.BundlePresentedFormSheet());
             }
             else if (changedArgs.AnnotationChangeType == AnnotationChangeType.Move)
@@ -1264,7 +1264,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                         IsCreate = false
                     };
 
-                    ShouldShowMiniPlayer = false;
+                    _shouldShowMiniPlayer = false;
                     await Navigation.Navigate<EditAnnotationViewModel, EditAnnotationViewModelParameter>(param, PresentationHints.BundlePresentedFormSheet());
                 }
                 else
@@ -1440,7 +1440,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 IsCreate = false
             };
 
-            ShouldShowMiniPlayer = false;
+            _shouldShowMiniPlayer = false;
             await Navigation.Navigate<EditAnnotationViewModel, EditAnnotationViewModelParameter>(param, PresentationHints.BundlePresentedFormSheet());
         }
 

@@ -664,7 +664,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             _canMaximizeStream = !message.PopupShown;
         }
 
-        private async void OnMaximize(PlayerMaximizeMessage obj)
+        private async void OnMaximize(PlayerMaximizeMessage message)
         {
             try
             {
@@ -687,7 +687,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             }
         }
 
-        private void OnMinimize(PlayerMinimizeMessage obj)
+        private void OnMinimize(PlayerMinimizeMessage message)
         {
             IsSnapshotCollectionViewVisible = false;
             // The player minimizes with its buttons visible and the snapshot tab bar hidden.

@@ -239,15 +239,15 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
                 return false;
             }
 
-            var sumX = x - lastX;
-            var sumY = y - lastY;
+            var dx = x - lastX;
+            var dy = y - lastY;
 
-            var tl1 = TopLeftPoint.X + sumX;
-            var tl2 = TopLeftPoint.Y + sumY;
-            var br1 = BottomRightPoint.X + sumX;
-            var br2 = BottomRightPoint.Y + sumY;
+            var left = TopLeftPoint.X + dx;
+            var top = TopLeftPoint.Y + dy;
+            var right = BottomRightPoint.X + dx;
+            var bottom = BottomRightPoint.Y + dy;
 
-            if (tl1 < 0 || tl2 < 0 || br1 > size.Width || br2 > size.Height)
+            if (left < 0 || top < 0 || right > size.Width || bottom > size.Height)
             {
                 return true;
             }

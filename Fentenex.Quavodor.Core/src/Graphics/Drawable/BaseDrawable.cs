@@ -124,15 +124,15 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
                 return false;
             }
 
-            var sumX = x - lastX;
-            var sumY = y - lastY;
+            var dx = x - lastX;
+            var dy = y - lastY;
 
-            var tl1 = TlPoint.X + sumX;
-            var tl2 = TlPoint.Y + sumY;
-            var br1 = BrPoint.X + sumX;
-            var br2 = BrPoint.Y + sumY;
+            var left = TlPoint.X + dx;
+            var top = TlPoint.Y + dy;
+            var right = BrPoint.X + dx;
+            var bottom = BrPoint.Y + dy;
 
-            if (tl1 < 0 || tl2 < 0 || br1 > size.Width || br2 > size.Height)
+            if (left < 0 || top < 0 || right > size.Width || bottom > size.Height)
             {
                 return true;
             }

@@ -376,13 +376,13 @@ namespace Fentenex.Quavodor.Core.ViewModels.Base
 
             // The player is shown again whether the prompt is confirmed or cancelled; the rename
             // is applied only on OK.
-            config.OnAction += (obj) =>
+            config.OnAction += (result) =>
             {
                 ShowPlayerOnTouchPhone();
 
-                if (obj.Ok)
+                if (result.Ok)
                 {
-                    snapshot.NewName = obj.Text;
+                    snapshot.NewName = result.Text;
 
                     OnChangeSnapshotName(snapshot);
                 }

@@ -266,11 +266,11 @@ namespace Fentenex.Quavodor.Core.ViewModels.EditSnapshot
             var annotations = await _annotationRepository.GetAsync<Annotation>(a => a.SnapshotId == snapshotId);
             // The result is materialised once so that Any and Max do not enumerate the query
             // twice.
-            var enumerable = annotations as Annotation[] ?? annotations.ToArray();
-            if (enumerable.Any())
+            var annotationArray = annotations as Annotation[] ?? annotations.ToArray();
+            if (annotationArray.Any())
             {
-                var maxAnnotation = enumerable.Max(lm => lm.Number);
-                number = maxAnnotation + 1;
+                var maxNumber = annotationArray.Max(a => a.Number);
+                number = maxNumber + 1;
             }
 
             return new Annotation
