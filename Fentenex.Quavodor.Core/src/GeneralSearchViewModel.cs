@@ -126,8 +126,7 @@ namespace Fentenex.Quavodor.Core
         {
             get
             {
-                var searchCategoryIndex = SelectedCategoryIndex;
-                return SearchCategories[searchCategoryIndex];
+                return SearchCategories[SelectedCategoryIndex];
             }
         }
 

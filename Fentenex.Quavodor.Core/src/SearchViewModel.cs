@@ -217,8 +217,7 @@ namespace Fentenex.Quavodor.Core
                 // with the number of decks.
                 foreach (var deck in Decks)
                 {
-                    long count = await _snapshotRepository.GetCountInDeckAsync(deck.Id);
-                    deck.Count = count;
+                    deck.Count = await _snapshotRepository.GetCountInDeckAsync(deck.Id);
                     deck.Snapshot = await _snapshotRepository.GetFirstInDeckAsync(deck.Id);
                 }
 
@@ -329,8 +328,7 @@ namespace Fentenex.Quavodor.Core
                 this.Decks = new ObservableCollection<Deck>(decks);
                 foreach (var deck in decks)
                 {
-                    long count = await _snapshotRepository.GetCountInDeckAsync(deck.Id);
-                    deck.Count = count;
+                    deck.Count = await _snapshotRepository.GetCountInDeckAsync(deck.Id);
                     deck.Snapshot = await _snapshotRepository.GetFirstInDeckAsync(deck.Id);
                 }
                 // Set after all counts are loaded, so the empty flag may lag the list briefly.

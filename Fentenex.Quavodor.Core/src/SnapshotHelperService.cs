@@ -34,15 +34,13 @@ namespace Fentenex.Quavodor.Core
             var newSnapshotId = Guid.NewGuid();
             var now = DateTime.Now;
 
-            var newSnapshot = new Snapshot
+            return new Snapshot
             {
                 Id = newSnapshotId.ToString(),
                 DeckId = deckId,
                 Name = $"CB_{now.Year}{now.Month}{now.Day}{now.Hour}{now.Minute}",
                 Index = index,
             };
-
-            return newSnapshot;
         }
 
         /// <summary>

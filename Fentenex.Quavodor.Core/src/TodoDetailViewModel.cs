@@ -76,8 +76,7 @@ namespace Fentenex.Quavodor.Core
             {
                 // Loading is cleared in finally, so a failed lookup never leaves the spinner on.
                 SetLoading(true);
-                var idAnno = InfoParameter.AnnotationId;
-                Annotation = await _annotationRepository.GetByIdAsync(idAnno);
+                Annotation = await _annotationRepository.GetByIdAsync(InfoParameter.AnnotationId);
                 // The snapshot is looked up through the annotation, so this must run after the
                 // annotation is loaded.
                 Snapshot = await _snapshotRepository.GetByIdAsync(Annotation.SnapshotId);
@@ -127,8 +126,7 @@ namespace Fentenex.Quavodor.Core
                     var allAnnotationsBySnapshot = await _annotationRepository.GetBySnapshotIdAsync(Snapshot.Id);
                     // A snapshot still has to-dos while any annotation with a due date is
                     // unchecked; annotations without a due date never count.
-                    var hasTodo = allAnnotationsBySnapshot.Any(x => x.DueDate != null && x.Checked == false);
-                    Snapshot.HasTodos = hasTodo;
+                    Snapshot.HasTodos = allAnnotationsBySnapshot.Any(x => x.DueDate != null && x.Checked == false);
                     await _snapshotRepository.UpdateAsync(Snapshot);
 
                     // Other screens refresh the snapshot from this message before this screen

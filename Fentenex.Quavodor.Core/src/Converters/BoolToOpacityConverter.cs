@@ -13,12 +13,12 @@ namespace Fentenex.Quavodor.Core.Converters
         protected override double Convert(bool? value, Type targetType, object parameter, CultureInfo culture)
         {
             bool result;
-            if (value is bool? && (bool?) value == true)
+            if (value is bool? && value == true)
             {
                 return parameter == null ? 1d : 0d;
             }
 
-            if (value is bool? && (bool?) value == false)
+            if (value is bool? && value == false)
             {
                 return parameter == null ? 0d : 1d;
             }

@@ -163,11 +163,9 @@ namespace Fentenex.Quavodor.Core.Graphics
             // scribbles when creates outnumber deletes, or when its loaded image had them.
             Snapshot.HasScribles = _hadScribles || createdScribles > deletedScribles;
 
-            var hasNotes = Drawables.Any(x => x is AnnotationDrawable);
-            Snapshot.HasNotes = hasNotes;
+            Snapshot.HasNotes = Drawables.Any(x => x is AnnotationDrawable);
             var annotations = await _annotationRepository.GetBySnapshotIdAsync(Snapshot.Id);
-            var hasTodos = annotations.Any(x=>x.DueDate.HasValue && !x.Checked);
-            Snapshot.HasTodos = hasTodos;
+            Snapshot.HasTodos = annotations.Any(x=>x.DueDate.HasValue && !x.Checked);
             await _snapshotRepository.UpdateAsync(Snapshot);
 
             // When annotations are hidden and the slide has scribbles, the annotated bitmap is
@@ -414,9 +412,8 @@ namespace Fentenex.Quavodor.Core.Graphics
                     {
                         if (!TryToSelectBeforeCreatingNewDrawable(sender, x, y))
                         {
-                            var drawable = new AnnotationDrawable(Guid.NewGuid().ToString(), x, y,
+                            _activeDrawable = new AnnotationDrawable(Guid.NewGuid().ToString(), x, y,
                                 referenceResolution.Width, referenceResolution.Height, null);
-                            _activeDrawable = drawable;
                             sender.Redraw();
                         }
                         break;

@@ -81,8 +81,7 @@ namespace Fentenex.Quavodor.Core.Repositories
         public async Task<Snapshot> GetFirstInDeckAsync(string deckId)
         {
             // The lowest Index in the deck, or null when the deck is empty.
-            var snapshot = (await GetAsync(x => x.DeckId == deckId, orderBy: x=>x.Index)).FirstOrDefault();
-            return snapshot;
+            return (await GetAsync(x => x.DeckId == deckId, orderBy: x=>x.Index)).FirstOrDefault();
         }
 
         /// <summary>
@@ -91,26 +90,23 @@ namespace Fentenex.Quavodor.Core.Repositories
         /// </summary>
         public async Task<IEnumerable<Snapshot>> GetSmallSnapshotsAsync(string deckId, int? count = null)
         {
-            var snapshots = (await GetAsync<Snapshot>(x => x.DeckId == deckId)).OrderByDescending(x => (double)(x.SnapshotTakenAtDouble));
+            var snapshots = (await GetAsync<Snapshot>(x => x.DeckId == deckId)).OrderByDescending(x => x.SnapshotTakenAtDouble);
             return count.HasValue ? snapshots.Take(count.Value) : snapshots; 
         }
 
         public async Task<Snapshot> GetSmallSnapshotAsync(string snapshotId)
         {
-            var snapshot = (await GetAsync(x => x.Id == snapshotId));
-            return snapshot;
+            return await GetAsync(x => x.Id == snapshotId);
         }
 
         public async Task<long> GetCountInDeckAsync(string deckId)
         {
-            var count = await GetCountAsync(x => x.DeckId == deckId);
-            return count;
+            return await GetCountAsync(x => x.DeckId == deckId);
         }
 
         public async Task<IEnumerable<Snapshot>> GetSnapshotsByDeckIdsAsync(List<string> deckIds)
         {
-            var snapshots = await GetAsync<Snapshot>(x => deckIds.Contains(x.DeckId));
-            return snapshots;
+            return await GetAsync<Snapshot>(x => deckIds.Contains(x.DeckId));
         }
 
         public async Task UpdateAsync(Snapshot snapshot,bool isUpdated){
@@ -160,8 +156,7 @@ namespace Fentenex.Quavodor.Core.Repositories
             // A snapshot matched by name, note and tag would otherwise appear up to three times;
             // duplicates are dropped by Id, keeping the first occurrence, so name matches take
             // precedence.
-            var resCollection = snapshotsWithTitle.Concat(snapshotsWithAnnotations).Concat(snapshotsWithTags).DistinctBy(x=>x.Id);
-            return resCollection;
+            return snapshotsWithTitle.Concat(snapshotsWithAnnotations).Concat(snapshotsWithTags).DistinctBy(x=>x.Id);
         }
 
         async Task<IEnumerable<Snapshot>> SearchSnapshotsWithAnnotationsContaining(string searchString)
@@ -173,8 +168,7 @@ namespace Fentenex.Quavodor.Core.Repositories
             if (annotationsWithContent != null && annotationsWithContent.Count() > 0)
             {
                 var snapshotIds = annotationsWithContent.Select(x => x.SnapshotId).Distinct();
-                var snapshots = await GetAsync<Snapshot>(x => snapshotIds.Contains(x.Id));
-                return snapshots;
+                return await GetAsync<Snapshot>(x => snapshotIds.Contains(x.Id));
             }
             else
             {
@@ -197,8 +191,7 @@ namespace Fentenex.Quavodor.Core.Repositories
                     // Relations can point at objects other than snapshots; ids that match no
                     // snapshot simply drop out of the final query.
                     var relationsObjectIds = relations.Select(x => x.RelationID).Distinct();
-                    var snapshots = await GetAsync<Snapshot>(x => relationsObjectIds.Contains(x.Id));
-                    return snapshots;
+                    return await GetAsync<Snapshot>(x => relationsObjectIds.Contains(x.Id));
                 }
                 else {
                     return Enumerable.Empty<Snapshot>();

@@ -144,8 +144,7 @@ namespace Fentenex.Quavodor.Core.Services
         // after all earlier full pages.
         using var image = this._sksurface.Snapshot();
         using var data = image.Encode(SKEncodedImageFormat.Jpeg, 90);
-        var arrayToReturn = data.AsStream().ConvertToByteArray();
-        this._returnList.Add(arrayToReturn);
+        this._returnList.Add(data.AsStream().ConvertToByteArray());
         return this._returnList;
       }
       finally
@@ -171,8 +170,7 @@ namespace Fentenex.Quavodor.Core.Services
       {
         using var image = this._sksurface.Snapshot();
         using var data = image.Encode(SKEncodedImageFormat.Jpeg, 90);
-        var arrayToReturn = data.AsStream().ConvertToByteArray();
-        this._returnList.Add(arrayToReturn);
+        this._returnList.Add(data.AsStream().ConvertToByteArray());
         this.CreateNewPage();
         lineCount = 0;
       }

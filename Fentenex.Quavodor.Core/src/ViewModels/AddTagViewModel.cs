@@ -168,9 +168,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
             // Except uses the tag type's equality; if Tag does not override it, only identical
             // instances are removed.
-            var items = _allTags.Except(SelectedTags).ToList();
-            
-            Items = new ObservableCollection<Tag>(items);
+            Items = new ObservableCollection<Tag>(_allTags.Except(SelectedTags).ToList());
         }
 
         private async Task GetSelectedTags()

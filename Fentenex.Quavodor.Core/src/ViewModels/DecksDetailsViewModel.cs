@@ -388,8 +388,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 if (snapshot is NewSnapshot)
                     continue;
 
-                var index = updatedSnapshots.IndexOf(snapshot);
-                snapshot.Index = index;
+                snapshot.Index = updatedSnapshots.IndexOf(snapshot);
                 _snapshotRepository.UpdateAsync(snapshot).Forget();
             }
 

@@ -92,8 +92,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             {
                 // Snapshots are fetched one at a time, one await per annotation, so the load time
                 // grows with the number of to-dos.
-                var snapshot = await _snapshotRepo.GetByIdAsync(annotation.SnapshotId);
-                annotation.Snapshot = snapshot;
+                annotation.Snapshot = await _snapshotRepo.GetByIdAsync(annotation.SnapshotId);
             }
 
             // The whole collection is replaced rather than refilled, so Items and HasItems notify
@@ -119,8 +118,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 // one keeps it true; ticking the last sets it false.
                 var snapshot = await _snapshotRepo.GetByIdAsync(annotation.SnapshotId);
                 var remainingToDos = await _annotationRepo.GetBySnapshotIdAsync(snapshot.Id);
-                var hasTodos = remainingToDos.Any(x => x.DueDate.HasValue && x.Checked == false);
-                snapshot.HasTodos = hasTodos;
+                snapshot.HasTodos = remainingToDos.Any(x => x.DueDate.HasValue && x.Checked == false);
                 await _snapshotRepo.UpdateAsync(snapshot);
                 // Lets other screens showing this snapshot refresh their to-do marker.
                 MvvmCross.Mvx.IoCProvider.Resolve<MvvmCross.Plugin.Messenger.IMvxMessenger>().Publish(new SnapshotUpdatedMessage(this, snapshot));

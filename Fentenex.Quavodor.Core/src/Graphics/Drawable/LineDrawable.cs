@@ -87,8 +87,7 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
 
         public void AddPoint(float x, float y)
         {
-            Point point = new Point {X = x, Y = y};
-            _points.Add(point);
+            _points.Add(new Point {X = x, Y = y});
         }
 
         /// <summary>

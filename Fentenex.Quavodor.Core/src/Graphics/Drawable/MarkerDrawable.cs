@@ -80,8 +80,7 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
                 _points = new List<Point>();
             }
 
-            Point point = new Point {X = x, Y = y};
-            _points.Add(point);
+            _points.Add(new Point {X = x, Y = y});
         }
 
         public override string ToString()
