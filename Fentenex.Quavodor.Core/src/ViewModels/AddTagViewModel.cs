@@ -166,8 +166,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
             // tag exists at all.
             NoTagsCreatedYet = !_allTags.Any();
 
-            // Except uses the tag type's equality; if Tag does not override it, only identical
-            // instances are removed.
+            // Except uses Tag's equality, which compares Content only, so a tag with the same text
+            // as a selected one is removed.
             Items = new ObservableCollection<Tag>(_allTags.Except(SelectedTags).ToList());
         }
 

@@ -28,7 +28,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         private readonly INetworkService _networkService;
         private readonly IGstreamerService _gstreamerService;
 
-        // Interval between every network check in ms (defined in CU4DAB-344)
+        // Interval between every network check in ms
         private const int _networkCheckIntervalInMs = 5000;
 
         private CoreTimer _networkMonitorTimer;
@@ -424,7 +424,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             }
             catch (TaskCanceledException)
             {
-                //OnNetworkConnected cancel current dialog
+                //CheckCBNetworkConnection cancels the current dialog
             }
         }
 

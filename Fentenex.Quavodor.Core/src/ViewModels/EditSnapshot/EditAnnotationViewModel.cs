@@ -181,7 +181,7 @@ namespace Fentenex.Quavodor.Core.ViewModels.EditSnapshot
 
             if (didAppear)
             {
-                // The ??= guard ensures repeated appearances add only one subscription. The
+                // The ?? guard ensures repeated appearances add only one subscription. The
                 // message asks the view to close its popover through ShoudClosePopover.
                 _shouldClosePopoverToken = _shouldClosePopoverToken ?? _messenger.SubscribeOnMainThread<ClosePopoversMessage>(obj =>
                 {
