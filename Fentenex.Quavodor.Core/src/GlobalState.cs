@@ -41,7 +41,7 @@ namespace Fentenex.Quavodor.Core
 
     public LineThickness SelectedLineThickness { get; set; } = LineThickness.Thin;
 
-    public PlayerVisiblityState PlayerVisibility { get; set; } = PlayerVisiblityState.Closed;
+    public PlayerVisibilityState PlayerVisibility { get; set; } = PlayerVisibilityState.Closed;
 
     public bool IsFullScreen { get; set; }
 

@@ -102,9 +102,9 @@ namespace Fentenex.Quavodor.Droid
             {
                 // Unavailable is kept, so hiding never makes a missing stream appear hidden by the
                 // user.
-                if (GlobalState.Instance.PlayerVisibility != PlayerVisiblityState.Closed)
+                if (GlobalState.Instance.PlayerVisibility != PlayerVisibilityState.Closed)
                 {
-                    GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.Hidden;
+                    GlobalState.Instance.PlayerVisibility = PlayerVisibilityState.Hidden;
                 }
                 _streamPresenter?.ChangeState(EPlayerState.Hidden);
                 return await base.ChangePresentation(hint);
@@ -115,7 +115,7 @@ namespace Fentenex.Quavodor.Droid
                 // unchanged.
                 if (_streamPresenter?.State == EPlayerState.Hidden)
                 {
-                    GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.Showing;
+                    GlobalState.Instance.PlayerVisibility = PlayerVisibilityState.Showing;
                     // Restore player state
                     _streamPresenter?.ChangeState(_shouldGoBackToLiveStream ? EPlayerState.FullScreen : EPlayerState.Small);
                     return await base.ChangePresentation(hint);

@@ -47,7 +47,7 @@ namespace Fentenex.Quavodor.Droid {
 			surfaceView = view.FindViewById <SurfaceView> (Resource.Id.surfView);
 
 			//Player is visible
-			GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.Showing;
+			GlobalState.Instance.PlayerVisibility = PlayerVisibilityState.Showing;
 
 			toolbarTop = view.FindViewById <View> (Resource.Id.viewToolbarTop);
 			toolbarBottom = view.FindViewById <View> (Resource.Id.viewToolbarBottom);
@@ -88,7 +88,7 @@ namespace Fentenex.Quavodor.Droid {
 			Activity.Window.ClearFlags (WindowManagerFlags.KeepScreenOn);
 
 			//Player is no longer visible
-			GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.Closed;
+			GlobalState.Instance.PlayerVisibility = PlayerVisibilityState.Closed;
         }
 		
         public override void OnResume () {

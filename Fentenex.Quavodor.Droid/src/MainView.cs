@@ -128,7 +128,7 @@ namespace Fentenex.Quavodor.Droid {
             // Reselecting the first tab brings the player back, but only when a deck is selected
             // and the player is visible.
             if (tab.Position == 0 && GlobalState.Instance.SelectedDeck != null
-                && GlobalState.Instance.PlayerVisibility == PlayerVisiblityState.Showing)
+                && GlobalState.Instance.PlayerVisibility == PlayerVisibilityState.Showing)
             {
                 ViewModel.ShowVideoPlayerCommand.Execute ();
             }

@@ -254,7 +254,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             // Tapping Connect while a deck is chosen and the player is hidden reopens the live
             // stream instead of restarting the Connect view.
             if (selectedTab == ConnectTab && GlobalState.Instance.SelectedDeck != null
-                                          && GlobalState.Instance.PlayerVisibility == PlayerVisiblityState.Hidden)
+                                          && GlobalState.Instance.PlayerVisibility == PlayerVisibilityState.Hidden)
             {
                 await Navigation.Navigate<LiveStreamViewModel>();
             }
@@ -351,8 +351,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 // The player is reopened only when the network comes back, and only if it was
                 // visible before; a user-hidden or phone-closed player stays closed.
                 if (!GlobalState.Instance.IsConnectedToCBNetwork &&
-                    GlobalState.Instance.PlayerVisibility != PlayerVisiblityState.Hidden &&
-                    GlobalState.Instance.PlayerVisibility != PlayerVisiblityState.TemporarilyClosedOnPhone)
+                    GlobalState.Instance.PlayerVisibility != PlayerVisibilityState.Hidden &&
+                    GlobalState.Instance.PlayerVisibility != PlayerVisibilityState.TemporarilyClosedOnPhone)
                 {
                     // The network came back while the reconnect dialog was open, so it is
                     // dismissed.

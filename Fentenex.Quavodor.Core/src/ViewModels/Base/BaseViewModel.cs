@@ -177,7 +177,7 @@ namespace Fentenex.Quavodor.Core.ViewModels.Base
                 {
                     // The global state records that the player is temporarily closed, so other
                     // screens can see why it is hidden.
-                    GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.TemporarilyClosedOnPhone;
+                    GlobalState.Instance.PlayerVisibility = PlayerVisibilityState.TemporarilyClosedOnPhone;
                     Navigation.ChangePresentation(new HidePlayerPresentationHint(false));
                 }
             }
@@ -190,7 +190,7 @@ namespace Fentenex.Quavodor.Core.ViewModels.Base
             {
                 if (Device.IsPhone)
                 {
-                    GlobalState.Instance.PlayerVisibility = PlayerVisiblityState.Showing;
+                    GlobalState.Instance.PlayerVisibility = PlayerVisibilityState.Showing;
                     Navigation.ChangePresentation(new ShowPlayerPresentationHint());
                 }
             }

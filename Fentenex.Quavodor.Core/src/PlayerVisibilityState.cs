@@ -3,7 +3,7 @@ namespace Fentenex.Quavodor.Core
     /// <summary>
     /// TemporarilyClosedOnPhone keeps 3 after Closed, which is 2.
     /// </summary>
-    public enum PlayerVisiblityState
+    public enum PlayerVisibilityState
     {
         Showing,
 
