@@ -13,7 +13,7 @@ namespace Fentenex.Quavodor.Core.Services
         Japanese = 5,
         Spanish = 6,
         Hungarian = 7,
-        Portugese = 8,
+        Portuguese = 8,
         Russian = 9
 	}
 }

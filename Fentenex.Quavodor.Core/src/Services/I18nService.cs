@@ -115,7 +115,7 @@ namespace Fentenex.Quavodor.Core.Services
 			case ELanguage.Japanese: return "ja";
 			case ELanguage.Spanish: return "es";
 			case ELanguage.Hungarian: return "hu";
-			case ELanguage.Portugese: return "pt";
+			case ELanguage.Portuguese: return "pt";
 			case ELanguage.Russian: return "ru";
 			// Only the ten enum values above are accepted; anything else throws.
 			default: throw new ArgumentException("Unknown language");
@@ -139,7 +139,7 @@ namespace Fentenex.Quavodor.Core.Services
 			case "ja": return ELanguage.Japanese;
 			case "es": return ELanguage.Spanish;
 			case "hu": return ELanguage.Hungarian;
-			case "pt": return ELanguage.Portugese;
+			case "pt": return ELanguage.Portuguese;
 			case "ru": return ELanguage.Russian;
 			}
 			return ELanguage.English;

@@ -29,7 +29,7 @@ namespace Fentenex.Quavodor.Core.Services
 
     private Snapshot _snapshot;
 
-    private List<byte[]> _returnList;
+    private List<byte[]> _pageImages;
 
     /// <summary>
     /// BaseMargin is the left margin of the title. PageLineCount is the number of text lines that
@@ -63,7 +63,7 @@ namespace Fentenex.Quavodor.Core.Services
       }
 
       this._pageIndex = 0;
-      this._returnList = new List<byte[]>();
+      this._pageImages = new List<byte[]>();
       this._snapshot = snapshot;
       this._paint = new SKPaint
       {
@@ -144,8 +144,8 @@ namespace Fentenex.Quavodor.Core.Services
         // after all earlier full pages.
         using var image = this._sksurface.Snapshot();
         using var data = image.Encode(SKEncodedImageFormat.Jpeg, 90);
-        this._returnList.Add(data.AsStream().ConvertToByteArray());
-        return this._returnList;
+        this._pageImages.Add(data.AsStream().ConvertToByteArray());
+        return this._pageImages;
       }
       finally
       {
@@ -158,7 +158,7 @@ namespace Fentenex.Quavodor.Core.Services
         this._paint.Dispose();
         // Replaces the list field rather than clearing it, so the list already returned to the
         // caller is left intact.
-        this._returnList = new List<byte[]>();
+        this._pageImages = new List<byte[]>();
       }
     }
 
@@ -170,7 +170,7 @@ namespace Fentenex.Quavodor.Core.Services
       {
         using var image = this._sksurface.Snapshot();
         using var data = image.Encode(SKEncodedImageFormat.Jpeg, 90);
-        this._returnList.Add(data.AsStream().ConvertToByteArray());
+        this._pageImages.Add(data.AsStream().ConvertToByteArray());
         this.CreateNewPage();
         lineCount = 0;
       }

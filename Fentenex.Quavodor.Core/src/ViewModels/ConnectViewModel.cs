@@ -36,7 +36,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         public string TxtSettings => I18n.Translate("Connect-Settings");
         public string TxtWifi => I18n.Translate("Connect-Wifi");
         public string TxtNoWifiFound => I18n.Translate("Connect-TxtNoWifiFound");
-        public string LookingDBDevices => I18n.Translate("Connect-TxtLookingCbDevices");
+        public string LookingCbDevices => I18n.Translate("Connect-TxtLookingCbDevices");
         public string TxtWifiSettings => I18n.Translate("TxtLiveStreamInfoDroidTitle");
         public string ConnectWiFiDroid => I18n.Translate("Connect-WiFi");
         /// <summary>

@@ -201,10 +201,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
         private async Task<bool> Rename()
         {
-            var editName = Items.First().Items.First() as TextInputInfoItem;
-            if (!string.IsNullOrWhiteSpace(editName?.Value))
+            var nameItem = Items.First().Items.First() as TextInputInfoItem;
+            if (!string.IsNullOrWhiteSpace(nameItem?.Value))
             {
-                _currentSelectedDeck.Name = editName?.Value;
+                _currentSelectedDeck.Name = nameItem?.Value;
                 await _deckRepository.UpdateAsync(_currentSelectedDeck);
                 _messenger.Publish(new DeckRenameMessage(this, false, _currentSelectedDeck));
                 RaisePropertyChanged(nameof(Title));
@@ -249,15 +249,15 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
         private async void OnSave()
         {
-            bool response = false;
+            bool renamed = false;
             try
             {
                 SetLoading(true, true);
                 // Renaming runs first and gates everything else. A blank name shows an alert and
                 // returns false, so no presenter, location or pending removal is written and the
                 // screen stays open.
-                response = await Rename();
-                if (response)
+                renamed = await Rename();
+                if (renamed)
                 {
                     await SaveOrRemovePresentersLocations(TagType.Presenter);
                     await SaveOrRemovePresentersLocations(TagType.Location);
@@ -277,9 +277,9 @@ namespace Fentenex.Quavodor.Core.ViewModels
             {
                 SetLoading(false);
                 // Navigation closes only after a successful rename. If a later step throws, the
-                // exception is tracked and the screen still closes, because response is already
+                // exception is tracked and the screen still closes, because renamed is already
                 // true.
-                if (response == true)
+                if (renamed)
                 {
                     await Navigation.Close(this);
                 }
