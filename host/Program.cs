@@ -48,7 +48,7 @@ namespace Fentenex.Quavodor.Host
 			var activity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity as DroidMainView;
 			var main = activity?.SupportFragmentManager.FindFragmentById(Resource.Id.mainContent);
 			var app = Mvx.IoCProvider.GetSingleton<IMvxApplication>() as App;
-			return main != null && main.IsResumed && main.ChildFragmentManager.Fragments.Count > 0 && app?.MobileServiceAwaiter == null;
+			return main != null && main.IsResumed && main.ChildFragmentManager.Fragments.Count > 0 && app?.DatabaseSetupTask == null;
 		}
 
 		static void Print(FragmentManager fragments, string indent)

@@ -16,7 +16,7 @@ namespace Fentenex.Quavodor.Core
   /// </summary>
   public class App : MvxApplication
   {
-    public Task MobileServiceAwaiter { get; private set; }
+    public Task DatabaseSetupTask { get; private set; }
 
     /// <summary>
     /// Initialize MvvmCross application.
@@ -48,7 +48,7 @@ namespace Fentenex.Quavodor.Core
 
       // Not awaited here, so startup is not blocked; CustomStart decides whether to wait for this
       // task.
-      this.MobileServiceAwaiter = this.SetupDB();
+      this.DatabaseSetupTask = this.SetupDB();
 
       this.RegisterCustomAppStart<CustomStart>();
     }
@@ -76,7 +76,7 @@ namespace Fentenex.Quavodor.Core
 
       // Clearing the task tells CustomStart that setup has finished and there is nothing left to
       // wait for.
-      this.MobileServiceAwaiter = null;
+      this.DatabaseSetupTask = null;
     }
   }
 }

@@ -27,19 +27,19 @@ namespace Fentenex.Quavodor.Core
     {
       var currentApp = Mvx.IoCProvider.GetSingleton<IMvxApplication>() as App;
       // A null task means setup has already finished, or the application is not App.
-      if (currentApp?.MobileServiceAwaiter != null)
+      if (currentApp?.DatabaseSetupTask != null)
       {
         if (this._device.IsWindows || this._device.IsDroid)
         {
           // On Windows and Android the first view model is shown only after storage and the
           // default deck are ready.
-          await currentApp.MobileServiceAwaiter;
+          await currentApp.DatabaseSetupTask;
         }
         else
         {
           // On other platforms navigation goes ahead at once and setup keeps running in the
           // background.
-          currentApp.MobileServiceAwaiter.Forget();
+          currentApp.DatabaseSetupTask.Forget();
         }
       }
 
