@@ -14,11 +14,11 @@ namespace Fentenex.Quavodor.Core.Repositories
 		{
 		}
 
-		public async Task<IEnumerable<string>> GetDistinctSnapshotIdsAsync(IEnumerable<string> snapshotList)
+		public async Task<IEnumerable<string>> GetDistinctSnapshotIdsAsync(IEnumerable<string> snapshotIds)
 		{
-			// Queries Snapshot rows though the repository is typed for Annotation; Distinct
-			// removes repeated ids.
-			return (await GetAsync<Snapshot>(x => snapshotList.Contains(x.SnapshotId))).Select(x => x.SnapshotId).Distinct();
+			// Queries Annotation rows; Snapshot only fills the type argument of the unused orderBy.
+			// Distinct removes repeated ids.
+			return (await GetAsync<Snapshot>(x => snapshotIds.Contains(x.SnapshotId))).Select(x => x.SnapshotId).Distinct();
 		}
 
 		public async Task<IEnumerable<Annotation>> GetBySnapshotIdAsync(string snapshotId)

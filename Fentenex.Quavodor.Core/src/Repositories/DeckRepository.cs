@@ -77,11 +77,11 @@ namespace Fentenex.Quavodor.Core.Repositories
         /// Only the user's own or shared decks are returned: those whose lowercased name contains
         /// the (lowercase) filter, and when tag matches produced deck ids, those with one of them.
         /// </summary>
-        public async Task<Dictionary<string, Deck>> GetByFilterAsync(string filter, IList<string> allDecks, string userId)
+        public async Task<Dictionary<string, Deck>> GetByFilterAsync(string filter, IList<string> deckIdsByTags, string userId)
         {
             // search in tags and decknames and save ids in list. get decks by ids
-            if (allDecks.Count > 0)
-                return (await GetAsync<Deck>(x => (x.UserId == userId || x.UserId == null) && (allDecks.Contains(x.Id) || x.Name.ToLower().Contains(filter))))
+            if (deckIdsByTags.Count > 0)
+                return (await GetAsync<Deck>(x => (x.UserId == userId || x.UserId == null) && (deckIdsByTags.Contains(x.Id) || x.Name.ToLower().Contains(filter))))
                     .ToDictionary(x => x.Id, x => x);
 
             // ToDictionary throws if two rows carry the same Id.

@@ -13,7 +13,7 @@ namespace Fentenex.Quavodor.Core.Repositories.Interface
 		/// Returns each snapshot id from the given list at most once, even if it has several
 		/// annotations.
 		/// </summary>
-		Task<IEnumerable<string>> GetDistinctSnapshotIdsAsync(IEnumerable<string> snapshotList);
+		Task<IEnumerable<string>> GetDistinctSnapshotIdsAsync(IEnumerable<string> snapshotIds);
         Task<IEnumerable<Annotation>> GetBySnapshotIdAsync(string snapshotId);
 		Task DeleteBySnapshotIdAsync(string snapshotId);
 		Task UpdateOrInsertAsync(Annotation annotation);

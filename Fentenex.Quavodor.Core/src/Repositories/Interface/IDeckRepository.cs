@@ -13,9 +13,9 @@ namespace Fentenex.Quavodor.Core.Repositories.Interface
 		Task<IEnumerable<Deck>> GetByUserIdAsync(string userId);
         Task<List<string>> GetIdsByUserIdAsync(string userId);
 		/// <summary>
-		/// Results are keyed by deck id; allDecks limits which decks are searched.
+		/// Results are keyed by deck id; a deck matches by its name or by being in deckIdsByTags.
 		/// </summary>
-		Task<Dictionary<string, Deck>> GetByFilterAsync(string filter, IList<string> allDecks, string userId);
+		Task<Dictionary<string, Deck>> GetByFilterAsync(string filter, IList<string> deckIdsByTags, string userId);
 		Task DeleteByIdAsync(string id);
 		/// <summary>
 		/// Whether the deck can be taken up again by this user.
