@@ -30,8 +30,8 @@ namespace Fentenex.Quavodor.Core.Repositories
 		public async Task DeleteBySnapshotIdAsync(string snapshotId)
 		{
 			// Deletes one row at a time; a failed delete is logged and the loop carries on.
-			var list = await GetAsync<Annotation>(x => x.SnapshotId == snapshotId);
-			foreach (var annotation in list)
+			var annotations = await GetAsync<Annotation>(x => x.SnapshotId == snapshotId);
+			foreach (var annotation in annotations)
 			{
 				await DeleteAsync(annotation);
 			}

@@ -151,8 +151,8 @@ namespace Fentenex.Quavodor.Core.Services
       var tempStream = data.AsStream();
       var dataToConvert = tempStream.ConvertToByteArray();
       // Thumbnails are resized to 320 by 180, the same 16:9 shape as the 1920 by 1080 pages.
-      var tempImage = await this._imageResizer.ResizeImage(dataToConvert, 320, 180);
-      await stream.WriteAsync(tempImage, 0, tempImage.Length);
+      var thumbnailBytes = await this._imageResizer.ResizeImage(dataToConvert, 320, 180);
+      await stream.WriteAsync(thumbnailBytes, 0, thumbnailBytes.Length);
     }
 
     /// <inheritdoc />
