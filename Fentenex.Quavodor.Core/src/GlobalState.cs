@@ -31,7 +31,7 @@ namespace Fentenex.Quavodor.Core
     /// <summary>
     /// Derived on each read from SelectedColor, so it never holds a value of its own.
     /// </summary>
-    public SKColor SelectedSKColor => Colors.CBColors.ConvertMvxColorToSKColor(Instance.SelectedColor);
+    public SKColor SelectedSKColor => Colors.CBColors.ConvertColorToSKColor(Instance.SelectedColor);
 
     public bool IsConnectedToCBNetwork { get; set; }
 

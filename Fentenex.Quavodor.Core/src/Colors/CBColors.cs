@@ -26,7 +26,7 @@ namespace Fentenex.Quavodor.Core.Colors
 			Color.FromArgb(255, 255, 255, 255),
 		};
 
-		public static SKColor ConvertMvxColorToSKColor(Color color)
+		public static SKColor ConvertColorToSKColor(Color color)
 		{
 			return new SKColor(color.R, color.G, color.B, color.A);
 		}
