@@ -210,8 +210,7 @@ namespace Fentenex.Quavodor.Core.Graphics
             // does nothing).
             thumbnailData.Dispose();
             // Publishes only after every image and the thumbnail have been written.
-            var messenger = Mvx.IoCProvider.Resolve<IMvxMessenger>();
-            messenger.Publish(new SnapshotUpdatedMessage(this, Snapshot));
+            Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new SnapshotUpdatedMessage(this, Snapshot));
         }
 
         public void TryRedraw()

@@ -140,16 +140,14 @@ namespace Fentenex.Quavodor.Core.Services
     private static async Task SaveSnapshot(SKData data, IFile file)
     {
       using var stream = await file.OpenAsync(PCLStorage.FileAccess.ReadAndWrite);
-      var tempStream = data.AsStream();
-      var imageToWrite = tempStream.ConvertToByteArray();
+      var imageToWrite = data.AsStream().ConvertToByteArray();
       await stream.WriteAsync(imageToWrite, 0, imageToWrite.Length);
     }
 
     private async Task SaveThumbnail(SKData data, IFile file)
     {
       using var stream = await file.OpenAsync(PCLStorage.FileAccess.ReadAndWrite);
-      var tempStream = data.AsStream();
-      var dataToConvert = tempStream.ConvertToByteArray();
+      var dataToConvert = data.AsStream().ConvertToByteArray();
       // Thumbnails are resized to 320 by 180, the same 16:9 shape as the 1920 by 1080 pages.
       var thumbnailBytes = await this._imageResizer.ResizeImage(dataToConvert, 320, 180);
       await stream.WriteAsync(thumbnailBytes, 0, thumbnailBytes.Length);
