@@ -31,7 +31,7 @@ namespace Fentenex.Quavodor.Core
     /// <summary>
     /// Derived on each read from SelectedColor, so it never holds a value of its own.
     /// </summary>
-    public SKColor SelectedSKColor => Colors.CBColors.ConvertMvxColorToSKColor(Instance.SelectedColor);
+    public SKColor SelectedSKColor => Colors.CBColors.ConvertColorToSKColor(Instance.SelectedColor);
 
     public bool IsConnectedToCBNetwork { get; set; }
 
@@ -41,7 +41,7 @@ namespace Fentenex.Quavodor.Core
 
     public LineThickness SelectedLineThickness { get; set; } = LineThickness.Thin;
 
-    public PlayerVisiblityState PlayerVisibility { get; set; } = PlayerVisiblityState.Closed;
+    public PlayerVisibilityState PlayerVisibility { get; set; } = PlayerVisibilityState.Closed;
 
     public bool IsFullScreen { get; set; }
 

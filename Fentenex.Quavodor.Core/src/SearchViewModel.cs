@@ -217,8 +217,7 @@ namespace Fentenex.Quavodor.Core
                 // with the number of decks.
                 foreach (var deck in Decks)
                 {
-                    long count = await _snapshotRepository.GetCountInDeckAsync(deck.Id);
-                    deck.Count = count;
+                    deck.Count = await _snapshotRepository.GetCountInDeckAsync(deck.Id);
                     deck.Snapshot = await _snapshotRepository.GetFirstInDeckAsync(deck.Id);
                 }
 
@@ -250,15 +249,15 @@ namespace Fentenex.Quavodor.Core
                 Message = I18n.Translate("Decks-Alert-Message"),
             };
 
-            createDeckConfig.OnAction += async obj =>
+            createDeckConfig.OnAction += async result =>
             {
                 ShowPlayerOnTouchPhone();
 
-                if (obj.Ok)
+                if (result.Ok)
                 {
                     // An empty name shows an alert instead of creating a deck; whitespace-only
                     // names are accepted.
-                    if (string.IsNullOrEmpty(obj.Text))
+                    if (string.IsNullOrEmpty(result.Text))
                     {
                         ShowEmptyNameFolderInfo();
                     }
@@ -266,7 +265,7 @@ namespace Fentenex.Quavodor.Core
                     {
                         var newDeck = new Deck
                         {
-                            Name = obj.Text,
+                            Name = result.Text,
                             UserId = _settings.UserId,
                             DeckCreatedAt = DateTime.Now
                         };
@@ -329,8 +328,7 @@ namespace Fentenex.Quavodor.Core
                 this.Decks = new ObservableCollection<Deck>(decks);
                 foreach (var deck in decks)
                 {
-                    long count = await _snapshotRepository.GetCountInDeckAsync(deck.Id);
-                    deck.Count = count;
+                    deck.Count = await _snapshotRepository.GetCountInDeckAsync(deck.Id);
                     deck.Snapshot = await _snapshotRepository.GetFirstInDeckAsync(deck.Id);
                 }
                 // Set after all counts are loaded, so the empty flag may lag the list briefly.

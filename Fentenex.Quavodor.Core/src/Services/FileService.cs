@@ -140,19 +140,17 @@ namespace Fentenex.Quavodor.Core.Services
     private static async Task SaveSnapshot(SKData data, IFile file)
     {
       using var stream = await file.OpenAsync(PCLStorage.FileAccess.ReadAndWrite);
-      var tempStream = data.AsStream();
-      var imageToWrite = tempStream.ConvertToByteArray();
+      var imageToWrite = data.AsStream().ConvertToByteArray();
       await stream.WriteAsync(imageToWrite, 0, imageToWrite.Length);
     }
 
     private async Task SaveThumbnail(SKData data, IFile file)
     {
       using var stream = await file.OpenAsync(PCLStorage.FileAccess.ReadAndWrite);
-      var tempStream = data.AsStream();
-      var dataToConvert = tempStream.ConvertToByteArray();
+      var dataToConvert = data.AsStream().ConvertToByteArray();
       // Thumbnails are resized to 320 by 180, the same 16:9 shape as the 1920 by 1080 pages.
-      var tempImage = await this._imageResizer.ResizeImage(dataToConvert, 320, 180);
-      await stream.WriteAsync(tempImage, 0, tempImage.Length);
+      var thumbnailBytes = await this._imageResizer.ResizeImage(dataToConvert, 320, 180);
+      await stream.WriteAsync(thumbnailBytes, 0, thumbnailBytes.Length);
     }
 
     /// <inheritdoc />
@@ -185,26 +183,26 @@ namespace Fentenex.Quavodor.Core.Services
       var folder = await this.GetOrCreateFolder(deckId);
       if (await folder.CheckExistsAsync($"{snapshotId}-WithoutAnnotation.jpg") == ExistenceCheckResult.FileExists)
       {
-        var withoutRemark = await folder.GetFileAsync($"{snapshotId}-WithoutAnnotation.jpg");
-        await withoutRemark.DeleteAsync();
+        var file = await folder.GetFileAsync($"{snapshotId}-WithoutAnnotation.jpg");
+        await file.DeleteAsync();
       }
 
       if (await folder.CheckExistsAsync($"{snapshotId}-Annotation.jpg") == ExistenceCheckResult.FileExists)
       {
-        var withoutRemark = await folder.GetFileAsync($"{snapshotId}-Annotation.jpg");
-        await withoutRemark.DeleteAsync();
+        var file = await folder.GetFileAsync($"{snapshotId}-Annotation.jpg");
+        await file.DeleteAsync();
       }
 
       if (await folder.CheckExistsAsync($"{snapshotId}-Image.jpg") == ExistenceCheckResult.FileExists)
       {
-        var withoutRemark = await folder.GetFileAsync($"{snapshotId}-Image.jpg");
-        await withoutRemark.DeleteAsync();
+        var file = await folder.GetFileAsync($"{snapshotId}-Image.jpg");
+        await file.DeleteAsync();
       }
 
       if (await folder.CheckExistsAsync($"{snapshotId}-Thumbnail.jpg") == ExistenceCheckResult.FileExists)
       {
-        var withoutRemark = await folder.GetFileAsync($"{snapshotId}-Thumbnail.jpg");
-        await withoutRemark.DeleteAsync();
+        var file = await folder.GetFileAsync($"{snapshotId}-Thumbnail.jpg");
+        await file.DeleteAsync();
       }
     }
 
@@ -215,14 +213,14 @@ namespace Fentenex.Quavodor.Core.Services
       var folder = await this.GetOrCreateFolder(deckId);
       if (await folder.CheckExistsAsync($"{snapshotId}-WithoutAnnotation.jpg") == ExistenceCheckResult.FileExists)
       {
-        var withoutRemark = await folder.GetFileAsync($"{snapshotId}-WithoutAnnotation.jpg");
-        await withoutRemark.DeleteAsync();
+        var file = await folder.GetFileAsync($"{snapshotId}-WithoutAnnotation.jpg");
+        await file.DeleteAsync();
       }
 
       if (await folder.CheckExistsAsync($"{snapshotId}-Annotation.jpg") == ExistenceCheckResult.FileExists)
       {
-        var withoutRemark = await folder.GetFileAsync($"{snapshotId}-Annotation.jpg");
-        await withoutRemark.DeleteAsync();
+        var file = await folder.GetFileAsync($"{snapshotId}-Annotation.jpg");
+        await file.DeleteAsync();
       }
     }
 

@@ -166,11 +166,9 @@ namespace Fentenex.Quavodor.Core.ViewModels
             // tag exists at all.
             NoTagsCreatedYet = !_allTags.Any();
 
-            // Except uses the tag type's equality; if Tag does not override it, only identical
-            // instances are removed.
-            var items = _allTags.Except(SelectedTags).ToList();
-            
-            Items = new ObservableCollection<Tag>(items);
+            // Except uses Tag's equality, which compares Content only, so a tag with the same text
+            // as a selected one is removed.
+            Items = new ObservableCollection<Tag>(_allTags.Except(SelectedTags).ToList());
         }
 
         private async Task GetSelectedTags()
@@ -355,8 +353,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 return;
             }
 
-            existingTag = new Tag(TagType.Tag, requestedTag, false);
-            OnTagSelected(existingTag);
+            OnTagSelected(new Tag(TagType.Tag, requestedTag, false));
         }
 
         #endregion

@@ -153,7 +153,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             return null;
         }
 
-        private MvxCommand _editCommand;
+        private MvxCommand _saveCommand;
         private List<SectionInfoItem> _items;
         private MvxCommand<int> _addCommand;
         private MvxCommand<Tuple<TextInputInfoItem, TagType>> _editMacCommand;
@@ -161,7 +161,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         private Model.Deck _currentSelectedDeck;
         private MvxCommand _deleteDeckCommand;
         private MvxCommand _closeCommand;
-        public System.Windows.Input.ICommand SaveCommand => _editCommand = _editCommand ?? new MvxCommand(OnSave);
+        public System.Windows.Input.ICommand SaveCommand => _saveCommand = _saveCommand ?? new MvxCommand(OnSave);
         public System.Windows.Input.ICommand AddCommand => _addCommand = _addCommand ?? new MvxCommand<int>(OnAddClicked);
         public System.Windows.Input.ICommand EditMacCommand => _editMacCommand = _editMacCommand ?? new MvxCommand<Tuple<TextInputInfoItem, TagType>>(OnEditMac);
         public System.Windows.Input.ICommand RemoveMacCommand => _removeMacCommand = _removeMacCommand ?? new MvxCommand<Tuple<int, int>>(OnRemoveMac);
@@ -201,10 +201,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
         private async Task<bool> Rename()
         {
-            var editName = Items.First().Items.First() as TextInputInfoItem;
-            if (!string.IsNullOrWhiteSpace(editName?.Value))
+            var nameItem = Items.First().Items.First() as TextInputInfoItem;
+            if (!string.IsNullOrWhiteSpace(nameItem?.Value))
             {
-                _currentSelectedDeck.Name = editName?.Value;
+                _currentSelectedDeck.Name = nameItem?.Value;
                 await _deckRepository.UpdateAsync(_currentSelectedDeck);
                 _messenger.Publish(new DeckRenameMessage(this, false, _currentSelectedDeck));
                 RaisePropertyChanged(nameof(Title));
@@ -220,8 +220,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
             // Section indices follow the order built in GetOrReloadAllDeckInfo: 0 is the name, 1
             // is presenters, 2 is locations.
             var index = type == TagType.Presenter ? PRESENTER : LOCATION;
-            var presentersTags = Items[index].Items.Cast<TextInputInfoItem>();
-            foreach (var item in presentersTags)
+            var inputItems = Items[index].Items.Cast<TextInputInfoItem>();
+            foreach (var item in inputItems)
             {
                 var tag = item.Tag;
                 if (tag == null)
@@ -249,15 +249,15 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
         private async void OnSave()
         {
-            bool response = false;
+            bool renamed = false;
             try
             {
                 SetLoading(true, true);
                 // Renaming runs first and gates everything else. A blank name shows an alert and
                 // returns false, so no presenter, location or pending removal is written and the
                 // screen stays open.
-                response = await Rename();
-                if (response)
+                renamed = await Rename();
+                if (renamed)
                 {
                     await SaveOrRemovePresentersLocations(TagType.Presenter);
                     await SaveOrRemovePresentersLocations(TagType.Location);
@@ -277,9 +277,9 @@ namespace Fentenex.Quavodor.Core.ViewModels
             {
                 SetLoading(false);
                 // Navigation closes only after a successful rename. If a later step throws, the
-                // exception is tracked and the screen still closes, because response is already
+                // exception is tracked and the screen still closes, because renamed is already
                 // true.
-                if (response == true)
+                if (renamed)
                 {
                     await Navigation.Close(this);
                 }
@@ -332,9 +332,9 @@ namespace Fentenex.Quavodor.Core.ViewModels
             ShowAddEditPrompt(option.Item2, option.Item1);
         }
 
-        private void OnEditMacGroup(TextInputInfoItem InputItem)
+        private void OnEditMacGroup(TextInputInfoItem inputItem)
         {
-            ShowAddEditPrompt(InputItem.Tag.Type, InputItem);
+            ShowAddEditPrompt(inputItem.Tag.Type, inputItem);
         }
 
         private void ShowAddEditPrompt(TagType tagType = TagType.Tag, TextInputInfoItem item = null)
@@ -359,14 +359,14 @@ namespace Fentenex.Quavodor.Core.ViewModels
                         Message = tagType == TagType.Presenter ?
                             I18n.Translate("AddTag-Edit-Presenter-Placeholder") : I18n.Translate("AddTag-Edit-Location-Placeholder")
                     };
-            config.OnAction += obj =>
+            config.OnAction += result =>
             {
                 // The player is shown again on every prompt result, whether OK or cancel, to pair
                 // with the hide done before the prompt opens.
                 ShowPlayerOnTouchPhone();
-                if (obj.Ok)
+                if (result.Ok)
                 {
-                    if (string.IsNullOrEmpty(obj.Text))
+                    if (string.IsNullOrEmpty(result.Text))
                     {
                         ShowEmptyNameInfo();
                         return;
@@ -381,7 +381,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                         if (index >= 0)
                         {
                             Items[_section].Items.RemoveAt(index);
-                            item.Value = obj.Text;
+                            item.Value = result.Text;
 
                             // The entry is replaced with a new item rather than updated in place,
                             // and it is inserted at the same index so the item keeps its position
@@ -391,7 +391,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                     }
                     else
                     {
-                        TextInputInfoItem textItem = new TextInputInfoItem(new Tag(_tagType, obj.Text), OnRemove, OnEditMacGroup, maxLength: int.MaxValue);
+                        TextInputInfoItem textItem = new TextInputInfoItem(new Tag(_tagType, result.Text), OnRemove, OnEditMacGroup, maxLength: int.MaxValue);
                         // Inserting at Count appends, so new presenters or locations appear at the
                         // end of the section.
                         Items[_section].Items.Insert(Items[_section].Items.Count, textItem);
@@ -434,18 +434,18 @@ namespace Fentenex.Quavodor.Core.ViewModels
         private void OnRemoveMac(Tuple<int, int> option)
         {
             int section = option.Item1;
-            int items = option.Item2;
+            int itemIndex = option.Item2;
 
             // The tuple carries the section index and the item index. Both must be in range, or
             // the indexer throws before the null check is reached.
-            var item = (TextInputInfoItem)Items[section].Items[items];
+            var item = (TextInputInfoItem)Items[section].Items[itemIndex];
 
             if (item == null)
             {
                 return;
             }
 
-            Items[section].Items.RemoveAt(items);
+            Items[section].Items.RemoveAt(itemIndex);
 
             if (item.Tag != null)
             {

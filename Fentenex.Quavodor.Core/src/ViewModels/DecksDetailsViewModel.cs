@@ -261,8 +261,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
                                      IPdfService pdfService,
                                      IFileService fileService,
                                      IExceptionService exceptionService,
-                                     IMvxMessenger _messenger,
-                                     ISnapshotHelperService _snapshotHelperService,
+                                     IMvxMessenger messenger,
+                                     ISnapshotHelperService snapshotHelperService,
                                      IDeckRepository deckRepository,
                                      IDevice device,
                                      ISettingsService settings)
@@ -271,10 +271,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
                    pdfService,
                    fileService,
                    exceptionService,
-                   _messenger)
+                   messenger)
         {
-            this._messenger = _messenger;
-            this._snapshotHelperService = _snapshotHelperService;
+            this._messenger = messenger;
+            this._snapshotHelperService = snapshotHelperService;
             _deckRepository = deckRepository;
             _device = device;
             _settings = settings;
@@ -305,7 +305,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                     // rename one is disposed and nulled on disappear, so the next appear subscribes
                     // afresh; renames come from the deck info screen, which hides this one.
                     _deckSelectionChangedToken = _deckSelectionChangedToken ?? _messenger.SubscribeOnMainThread<DeckSelectionChangedMessage>(DeckSelectionChanged);
-                    _deckRenameToken = _deckRenameToken ?? _messenger.SubscribeOnMainThread<DeckRenameMessage>(OnDeckRenameMessageRecieved);
+                    _deckRenameToken = _deckRenameToken ?? _messenger.SubscribeOnMainThread<DeckRenameMessage>(OnDeckRenameMessageReceived);
                     _playerMinimizeToken = _playerMinimizeToken ?? _messenger.SubscribeOnMainThread<PlayerMinimizeMessage>(OnMinimizePlayer);
                     _deckDeletedToken = _deckDeletedToken ?? _messenger.SubscribeOnMainThread<DeckDeletedMessage>(DeckDeleted);
                 }
@@ -358,7 +358,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         {
             base.OnStartSnapshotMultiSelection();
 
-            RemoveNewsSnapshotsOptions();
+            RemoveNewSnapshotOptions();
         }
 
         public override void OnCancelSnapshotMultiSelection()
@@ -368,7 +368,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             base.OnCancelSnapshotMultiSelection();
 
             if (wasSelecting)
-                InsertNewsSnapshotsOptions();
+                InsertNewSnapshotOptions();
         }
         #endregion Override
 
@@ -388,8 +388,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 if (snapshot is NewSnapshot)
                     continue;
 
-                var index = updatedSnapshots.IndexOf(snapshot);
-                snapshot.Index = index;
+                snapshot.Index = updatedSnapshots.IndexOf(snapshot);
                 _snapshotRepository.UpdateAsync(snapshot).Forget();
             }
 
@@ -521,7 +520,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// A rename message with StartRename false reports a finished rename. The name is copied
         /// only when the Id matches the shown deck.
         /// </summary>
-        void OnDeckRenameMessageRecieved(DeckRenameMessage msg)
+        void OnDeckRenameMessageReceived(DeckRenameMessage msg)
         {
             if (!msg.StartRename)
             {
@@ -604,7 +603,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// When the player is minimised, the globally selected deck is reloaded, since it may have
         /// changed meanwhile.
         /// </summary>
-        async void OnMinimizePlayer(PlayerMinimizeMessage obj)
+        async void OnMinimizePlayer(PlayerMinimizeMessage message)
         {
             await SelectDeck(GlobalState.Instance.SelectedDeck);
         }
@@ -628,21 +627,21 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
             // The player is shown again when the prompt closes, whether it was confirmed or
             // cancelled. It is hidden just before the prompt opens.
-            config.OnAction += (obj) =>
+            config.OnAction += (result) =>
             {
                 ShowPlayerOnTouchPhone();
 
-                if (obj.Ok)
+                if (result.Ok)
                 {
                     // An empty name is rejected with an alert and the deck keeps its old name. A
                     // name of only spaces is still accepted.
-                    if (string.IsNullOrEmpty(obj.Text))
+                    if (string.IsNullOrEmpty(result.Text))
                     {
                         ShowEmptyNameFolderInfo();
                         return;
                     }
 
-                    SelectedDeck.Name = obj.Text;
+                    SelectedDeck.Name = result.Text;
                     OnChangeDeckName(SelectedDeck);
                 }
             };
@@ -668,10 +667,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
         }
 
         /// <summary>
-        /// This mirrors RemoveNewsSnapshotsOptions. Each call adds one placeholder, so it runs
+        /// This mirrors RemoveNewSnapshotOptions. Each call adds one placeholder, so it runs
         /// only on a cancel that follows a start.
         /// </summary>
-        void InsertNewsSnapshotsOptions()
+        void InsertNewSnapshotOptions()
         {
             if (!Device.IsWindows && !Device.IsMac)
             {
@@ -691,7 +690,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// This drops whatever item is last, on the assumption that it is the placeholder. That
         /// only holds on platforms that append one, hence the same platform check as the insert.
         /// </summary>
-        void RemoveNewsSnapshotsOptions()
+        void RemoveNewSnapshotOptions()
         {
             if (!Device.IsWindows && !Device.IsMac)
             {
@@ -772,11 +771,11 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
                 ButtonClick("DeleteDeck");
                 HidePlayerOnTouchPhone();
-                var title = string.Format(I18n.Translate("Decks-Delete-Message"), SelectedDeck.Name);
+                var message = string.Format(I18n.Translate("Decks-Delete-Message"), SelectedDeck.Name);
 
                 // The player is hidden while the dialog is open and shown again whatever the
                 // answer.
-                var result = await UserDialogs.Instance.ConfirmAsync(title, TxtDeleteDeckTitle, TxtDelete, TxtCancel);
+                var result = await UserDialogs.Instance.ConfirmAsync(message, TxtDeleteDeckTitle, TxtDelete, TxtCancel);
                 ShowPlayerOnTouchPhone();
 
                 if (result)

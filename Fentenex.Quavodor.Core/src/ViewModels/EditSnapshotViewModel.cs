@@ -273,7 +273,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 }
 
                 // Only the view is updated here. Saving the thickness for the next slide is done
-                // by OnSelectedPenTicknessChanged.
+                // by OnSelectedPenThicknessChanged.
                 SkiaView.LineThickness = value;
 
                 RaisePropertyChanged(() => PenThicknessSelectedCommand);
@@ -761,7 +761,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         {
             get
             {
-                _penThicknessSelectedCommand = _penThicknessSelectedCommand ?? new MvxCommand<LineThickness>(OnPenTicknessSelected);
+                _penThicknessSelectedCommand = _penThicknessSelectedCommand ?? new MvxCommand<LineThickness>(OnPenThicknessSelected);
                 return _penThicknessSelectedCommand;
             }
         }
@@ -848,7 +848,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             SelectTool(EDrawingTool.Pen);
         }
 
-        private bool ShouldShowMiniPlayer = true;
+        private bool _shouldShowMiniPlayer = true;
 
         /// <summary>
         /// On appear, the player is hidden, and navigating to a note form clears the mini player
@@ -860,13 +860,13 @@ namespace Fentenex.Quavodor.Core.ViewModels
             base.DidAppear(didAppear);
             if (didAppear)
             {
-                ShouldShowMiniPlayer = true;
+                _shouldShowMiniPlayer = true;
                 HidePlayerOnTouchPhone();
             }
-            else if (Device.IsPhone && ShouldShowMiniPlayer)
+            else if (Device.IsPhone && _shouldShowMiniPlayer)
             {
                 ShowPlayerOnTouchPhone();
-                ShouldShowMiniPlayer = true;
+                _shouldShowMiniPlayer = true;
             }
             else if (Device.IsTablet)
             {
@@ -887,20 +887,20 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 {
                     // Handlers run on the main thread because they change bound properties and the
                     // view.
-                    _annotationChangedToken = _messenger.SubscribeOnMainThread<AnnotationChangedMessage>(async obj => await OnAnnotationChangedMessageRecieved(obj));
+                    _annotationChangedToken = _messenger.SubscribeOnMainThread<AnnotationChangedMessage>(async message => await OnAnnotationChangedMessageReceived(message));
                 }
 
                 if (_annotationDeletedToken == null)
                 {
-                    _annotationDeletedToken = _messenger.SubscribeOnMainThread<AnnotationDeletedMessage>(async obj => await OnAnnotationDeletedMessageRecieved(obj));
+                    _annotationDeletedToken = _messenger.SubscribeOnMainThread<AnnotationDeletedMessage>(async message => await OnAnnotationDeletedMessageReceived(message));
                 }
                 if (_showHideAnnotationsChangedMessageToken == null)
                 {
-                    _showHideAnnotationsChangedMessageToken = _messenger.SubscribeOnMainThread<ShowHideAnnotationsChangedMessage>(OnShowHideAnnotationsChangedMessageRecieved);
+                    _showHideAnnotationsChangedMessageToken = _messenger.SubscribeOnMainThread<ShowHideAnnotationsChangedMessage>(OnShowHideAnnotationsChangedMessageReceived);
                 }
                 if (_playerMaximizeToken == null)
                 {
-                    _playerMaximizeToken = _messenger.SubscribeOnMainThread<PlayerMaximizeMessage>(async obj => await OnMaximizePlayer(obj));
+                    _playerMaximizeToken = _messenger.SubscribeOnMainThread<PlayerMaximizeMessage>(async message => await OnMaximizePlayer(message));
                 }
                 if (_popoverShouldCloseToken == null)
                 {
@@ -977,10 +977,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
         }
 
         /// <summary>
-        /// Clears every tool flag, then sets only the flag for ignoreThisTool to toolSelectValue.
+        /// Clears every tool flag, then sets only the flag for tool to toolSelectValue.
         /// With a null value nothing is reselected, so at most one tool flag is ever true.
         /// </summary>
-        private void DeselectAllTools(EDrawingTool ignoreThisTool, bool? toolSelectValue = null)
+        private void DeselectAllTools(EDrawingTool tool, bool? toolSelectValue = null)
         {
             PenToolSelected = false;
             MarkerToolSelected = false;
@@ -992,7 +992,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
             if (toolSelectValue.HasValue)
             {
-                switch (ignoreThisTool)
+                switch (tool)
                 {
                     case EDrawingTool.NoToolSelected:
                         break;
@@ -1037,7 +1037,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             GlobalState.Instance.SelectedColor = SelectedColor;
         }
 
-        public void OnSelectedPenTicknessChanged()
+        public void OnSelectedPenThicknessChanged()
         {
             GlobalState.Instance.SelectedLineThickness = SelectedLineThickness;
         }
@@ -1045,7 +1045,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// <summary>
         /// Only acts on notes drawn on this slide; messages for other slides are ignored.
         /// </summary>
-        private async Task OnAnnotationDeletedMessageRecieved(AnnotationDeletedMessage msg)
+        private async Task OnAnnotationDeletedMessageReceived(AnnotationDeletedMessage msg)
         {
             var changedDrawable = SkiaView.Drawables.FirstOrDefault(x => x is AnnotationDrawable
                                                                          && ((AnnotationDrawable)x).Id == msg.AnnotationId) as AnnotationDrawable;
@@ -1072,7 +1072,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// Copies the number and due-date marker from the stored note onto its drawable, then
         /// redraws. Nothing is marked as changed if the lookup throws.
         /// </summary>
-        private async Task OnAnnotationChangedMessageRecieved(AnnotationChangedMessage msg)
+        private async Task OnAnnotationChangedMessageReceived(AnnotationChangedMessage msg)
         {
             var changedDrawable = SkiaView.Drawables.FirstOrDefault(x => x is AnnotationDrawable
                                                                          && ((AnnotationDrawable)x).Id == msg.AnnotationId) as AnnotationDrawable;
@@ -1095,17 +1095,17 @@ namespace Fentenex.Quavodor.Core.ViewModels
             }
         }
 
-        private void OnShowHideAnnotationsChangedMessageRecieved(ShowHideAnnotationsChangedMessage msg)
+        private void OnShowHideAnnotationsChangedMessageReceived(ShowHideAnnotationsChangedMessage msg)
         {
             ShowAllAnnotations = msg.Show;
         }
 
-        private async Task OnMaximizePlayer(PlayerMaximizeMessage obj)
+        private async Task OnMaximizePlayer(PlayerMaximizeMessage message)
         {
             await OnClose();
         }
 
-        private void OnClosePopover(ClosePopoversMessage obj)
+        private void OnClosePopover(ClosePopoversMessage message)
         {
             PopoverShouldClose = true;
         }
@@ -1221,7 +1221,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 };
 
                 // Keeps the mini player from reappearing while the form sheet covers this screen.
-                ShouldShowMiniPlayer = false;
+                _shouldShowMiniPlayer = false;
                 await Navigation.Navigate<EditAnnotationViewModel, EditAnnotationViewModelParameter>(param, PresentationHints.BundlePresentedFormSheet());
             }
             else if (changedArgs.AnnotationChangeType == AnnotationChangeType.Move)
@@ -1264,7 +1264,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                         IsCreate = false
                     };
 
-                    ShouldShowMiniPlayer = false;
+                    _shouldShowMiniPlayer = false;
                     await Navigation.Navigate<EditAnnotationViewModel, EditAnnotationViewModelParameter>(param, PresentationHints.BundlePresentedFormSheet());
                 }
                 else
@@ -1440,7 +1440,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 IsCreate = false
             };
 
-            ShouldShowMiniPlayer = false;
+            _shouldShowMiniPlayer = false;
             await Navigation.Navigate<EditAnnotationViewModel, EditAnnotationViewModelParameter>(param, PresentationHints.BundlePresentedFormSheet());
         }
 
@@ -1452,10 +1452,10 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// <summary>
         /// Applies the thickness to the view, then stores it globally for the next slide.
         /// </summary>
-        private void OnPenTicknessSelected(LineThickness thickness)
+        private void OnPenThicknessSelected(LineThickness thickness)
         {
             SelectedLineThickness = thickness;
-            OnSelectedPenTicknessChanged();
+            OnSelectedPenThicknessChanged();
         }
 
         private void OnColorSelected(Color color)

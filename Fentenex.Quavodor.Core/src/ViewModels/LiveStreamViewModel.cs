@@ -225,8 +225,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
         private MvxCommand<Snapshot> _editSnapshotCommand;
         public ICommand EditSnapshotCommand => _editSnapshotCommand ?? (_editSnapshotCommand = new MvxCommand<Snapshot>(OnEditSnapshot));
 
-        private MvxCommand _takAndEditSnapshotCommand;
-        public ICommand TakeAndEditSnapshotCommand => _takAndEditSnapshotCommand ?? (_takAndEditSnapshotCommand = new MvxCommand(OnTakeAndEditSnapshot));
+        private MvxCommand _takeAndEditSnapshotCommand;
+        public ICommand TakeAndEditSnapshotCommand => _takeAndEditSnapshotCommand ?? (_takeAndEditSnapshotCommand = new MvxCommand(OnTakeAndEditSnapshot));
 
         private MvxCommand _addBlankSnapshotCommand;
         public ICommand AddBlankSnapshotCommand => _addBlankSnapshotCommand ?? (_addBlankSnapshotCommand = new MvxCommand(OnAddBlankSnapshot));
@@ -244,7 +244,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         private readonly IImageCacheService _imageCacheService;
         private readonly ISnapshotRepository _snapshotRepository;
         private readonly ISnapshotHelperService _snapshotHelperService;
-        private readonly ISettingsService _setttingsService;
+        private readonly ISettingsService _settingsService;
         private readonly INetworkService _networkService;
         private CoreTimer _snapshotTimer;
         private bool _canMaximizeStream = true;
@@ -270,7 +270,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             // The backing field is set directly so that the setter's refresh and notifications do
             // not run during construction.
             _liveStreamScreenState = LiveStreamScreenStateEnum.Minimized;
-            _setttingsService = settingsService;
+            _settingsService = settingsService;
             _networkService = networkService;
         }
 
@@ -341,13 +341,13 @@ namespace Fentenex.Quavodor.Core.ViewModels
 
                     if (SnapShots != null)
                     {
-                        foreach (var image in SnapShots)
+                        foreach (var snapshot in SnapShots)
                         {
                             // Commands are attached to each item so that cells in the strip can
                             // edit the snapshot or open the gallery without a reference back to
                             // this view model.
-                            image.EditSnapshotCommand = EditSnapshotCommand;
-                            image.ShowGalleryCommand = ShowGalleryCommand;
+                            snapshot.EditSnapshotCommand = EditSnapshotCommand;
+                            snapshot.ShowGalleryCommand = ShowGalleryCommand;
                         }
                     }
 
@@ -664,7 +664,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             _canMaximizeStream = !message.PopupShown;
         }
 
-        private async void OnMaximize(PlayerMaximizeMessage obj)
+        private async void OnMaximize(PlayerMaximizeMessage message)
         {
             try
             {
@@ -673,7 +673,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 
                 // The overlay is shown at most once until HasSeenOverLayAfterDisconnecting is
                 // reset elsewhere. The flag is set only after the navigation call completes.
-                if (_setttingsService.ShouldShowLiveStreamOverlay && !GlobalState.Instance.HasSeenOverLayAfterDisconnecting)
+                if (_settingsService.ShouldShowLiveStreamOverlay && !GlobalState.Instance.HasSeenOverLayAfterDisconnecting)
                 {
                     await Navigation.Navigate<LiveStreamOverlayViewModel>(PresentationHints.BundlePresentAsChildVC);
                     GlobalState.Instance.HasSeenOverLayAfterDisconnecting = true;
@@ -687,7 +687,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             }
         }
 
-        private void OnMinimize(PlayerMinimizeMessage obj)
+        private void OnMinimize(PlayerMinimizeMessage message)
         {
             IsSnapshotCollectionViewVisible = false;
             // The player minimizes with its buttons visible and the snapshot tab bar hidden.

@@ -28,7 +28,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         private readonly INetworkService _networkService;
         private readonly IGstreamerService _gstreamerService;
 
-        // Interval between every network check in ms (defined in CU4DAB-344)
+        // Interval between every network check in ms
         private const int _networkCheckIntervalInMs = 5000;
 
         private CoreTimer _networkMonitorTimer;
@@ -37,7 +37,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
         /// Non-null only while the reconnect dialog is showing; cancelling it closes that dialog
         /// once the network returns.
         /// </summary>
-        private CancellationTokenSource _reconnectDialogIdenticator;
+        private CancellationTokenSource _reconnectDialogCancellation;
 
         private ReadOnlyCollection<Tab> _tabItems;
 
@@ -254,7 +254,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             // Tapping Connect while a deck is chosen and the player is hidden reopens the live
             // stream instead of restarting the Connect view.
             if (selectedTab == ConnectTab && GlobalState.Instance.SelectedDeck != null
-                                          && GlobalState.Instance.PlayerVisibility == PlayerVisiblityState.Hidden)
+                                          && GlobalState.Instance.PlayerVisibility == PlayerVisibilityState.Hidden)
             {
                 await Navigation.Navigate<LiveStreamViewModel>();
             }
@@ -301,9 +301,9 @@ namespace Fentenex.Quavodor.Core.ViewModels
             SettingsTab = new Tab(id: 3, tabPageEnum: TabPageEnum.Settings, viewModel: Mvx.IoCProvider.IoCConstruct<SettingsViewModel>(), title: I18n.Translate("SettingsTitle"), iconName: "tab_saved");
             SearchTab = new Tab(id: 4, tabPageEnum: TabPageEnum.Search, viewModel: Mvx.IoCProvider.IoCConstruct<GeneralSearchViewModel>(), title: I18n.Translate("Search-Title"), iconName: "ic_tabbar_search");
             // SettingsTab is built but not part of the tab list.
-            var viewModels = new List<Tab> { ConnectTab, DecksTab, TodoTab, SearchTab};
+            var tabs = new List<Tab> { ConnectTab, DecksTab, TodoTab, SearchTab};
 
-            TabItems = new ReadOnlyCollection<Tab>(viewModels);
+            TabItems = new ReadOnlyCollection<Tab>(tabs);
         }
 
         /// <summary>
@@ -351,15 +351,15 @@ namespace Fentenex.Quavodor.Core.ViewModels
                 // The player is reopened only when the network comes back, and only if it was
                 // visible before; a user-hidden or phone-closed player stays closed.
                 if (!GlobalState.Instance.IsConnectedToCBNetwork &&
-                    GlobalState.Instance.PlayerVisibility != PlayerVisiblityState.Hidden &&
-                    GlobalState.Instance.PlayerVisibility != PlayerVisiblityState.TemporarilyClosedOnPhone)
+                    GlobalState.Instance.PlayerVisibility != PlayerVisibilityState.Hidden &&
+                    GlobalState.Instance.PlayerVisibility != PlayerVisibilityState.TemporarilyClosedOnPhone)
                 {
                     // The network came back while the reconnect dialog was open, so it is
                     // dismissed.
-                    if (_reconnectDialogIdenticator != null)
+                    if (_reconnectDialogCancellation != null)
                     {
-                        _reconnectDialogIdenticator.Cancel();
-                        _reconnectDialogIdenticator = null;
+                        _reconnectDialogCancellation.Cancel();
+                        _reconnectDialogCancellation = null;
                     }
 
                     await Navigation.Navigate<LiveStreamViewModel>();
@@ -414,8 +414,8 @@ namespace Fentenex.Quavodor.Core.ViewModels
             try
             {
                 // Stored so a later successful poll can cancel this dialog.
-                _reconnectDialogIdenticator = new CancellationTokenSource();
-                var result = await UserDialogs.Instance.ConfirmAsync(config, _reconnectDialogIdenticator.Token);
+                _reconnectDialogCancellation = new CancellationTokenSource();
+                var result = await UserDialogs.Instance.ConfirmAsync(config, _reconnectDialogCancellation.Token);
 
                 if (result)
                 {
@@ -424,7 +424,7 @@ namespace Fentenex.Quavodor.Core.ViewModels
             }
             catch (TaskCanceledException)
             {
-                //OnNetworkConnected cancel current dialog
+                //CheckCBNetworkConnection cancels the current dialog
             }
         }
 

@@ -78,15 +78,15 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
 
             // Draws a gray ring 3 * Scale outside the pin, then a white ring 2 * Scale outside,
             // and the pin fill last. Together they leave a white then gray border.
-            using (var blackPaint = new SKPaint())
+            using (var grayPaint = new SKPaint())
             {
-                blackPaint.IsAntialias = true;
-                blackPaint.Color = SKColors.Gray;
+                grayPaint.IsAntialias = true;
+                grayPaint.Color = SKColors.Gray;
 
-                var blackDiameter = 3f * GlobalState.Instance.Scale;
+                var grayDiameter = 3f * GlobalState.Instance.Scale;
 
-                var blackPr = new SKRect(TopLeftPoint.X - blackDiameter, TopLeftPoint.Y - blackDiameter, BottomRightPoint.X + blackDiameter, BottomRightPoint.Y + blackDiameter);
-                canvas.DrawOval(blackPr, blackPaint);
+                var grayPr = new SKRect(TopLeftPoint.X - grayDiameter, TopLeftPoint.Y - grayDiameter, BottomRightPoint.X + grayDiameter, BottomRightPoint.Y + grayDiameter);
+                canvas.DrawOval(grayPr, grayPaint);
             }
 
             using (var whitePaint = new SKPaint())
@@ -239,15 +239,15 @@ namespace Fentenex.Quavodor.Core.Graphics.Drawable
                 return false;
             }
 
-            var sumX = x - lastX;
-            var sumY = y - lastY;
+            var dx = x - lastX;
+            var dy = y - lastY;
 
-            var tl1 = TopLeftPoint.X + sumX;
-            var tl2 = TopLeftPoint.Y + sumY;
-            var br1 = BottomRightPoint.X + sumX;
-            var br2 = BottomRightPoint.Y + sumY;
+            var left = TopLeftPoint.X + dx;
+            var top = TopLeftPoint.Y + dy;
+            var right = BottomRightPoint.X + dx;
+            var bottom = BottomRightPoint.Y + dy;
 
-            if (tl1 < 0 || tl2 < 0 || br1 > size.Width || br2 > size.Height)
+            if (left < 0 || top < 0 || right > size.Width || bottom > size.Height)
             {
                 return true;
             }
