@@ -246,7 +246,7 @@ namespace Fentenex.Quavodor.Core
 
         internal static readonly PropertyChangedEventArgs SelectedDueDate = new PropertyChangedEventArgs("SelectedDueDate");
 
-        internal static readonly PropertyChangedEventArgs SelectededCategory = new PropertyChangedEventArgs("SelectededCategory");
+        internal static readonly PropertyChangedEventArgs SelectedCategory = new PropertyChangedEventArgs("SelectedCategory");
 
         internal static readonly PropertyChangedEventArgs SelectedLineThickness = new PropertyChangedEventArgs("SelectedLineThickness");
 
