@@ -127,7 +127,7 @@ namespace Fentenex.Quavodor.Droid {
         public void OnTabSelected (TabLayout.Tab tab) {
             // Reselecting the first tab brings the player back, but only when a deck is selected
             // and the player is visible.
-            if (tab.Position == 0 && GlobalState.Instance.SelectedDeck != null
+            if (tab.Position == (int)TabPageEnum.Connect && GlobalState.Instance.SelectedDeck != null
                 && GlobalState.Instance.PlayerVisibility == PlayerVisibilityState.Showing)
             {
                 ViewModel.ShowVideoPlayerCommand.Execute ();
