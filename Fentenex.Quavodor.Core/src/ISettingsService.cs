@@ -17,7 +17,7 @@ namespace Fentenex.Quavodor.Core
 
         #endregion
 
-        #region Application Sstuff
+        #region Application Stuff
 
         /// <summary>
         /// Stored schema version of the local database.
